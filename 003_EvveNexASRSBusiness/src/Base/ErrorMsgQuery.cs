@@ -1,0 +1,36 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Data.SqlClient;
+using EvveNex.ASRS.DAL;
+using EvveNex.ASRS.Repository;
+
+namespace EvveNex.ASRS.Business.Base
+{
+    public class ErrorMsgQuery
+    {
+        public EvveNex.ASRS.DAL.DBContext db = new EvveNex.ASRS.DAL.DBContext();
+
+        public string GetErrorMsg(string guid)
+        {
+            IGenericRepository<CHECKERRORMSG> checkerrorRepository = new GenericRepository<CHECKERRORMSG>(db);
+            StringBuilder sbErrorMsg = new StringBuilder();
+            var generatePositionList = checkerrorRepository.Get().Where(p => p.guid == guid);
+            if (generatePositionList != null && generatePositionList.Count() > 0)
+            {
+                foreach (var u in generatePositionList)
+                {
+                    sbErrorMsg.Append(u.errormsg + "\r\n");
+                }
+            }
+
+            //删除数据
+            string strDeletSql = string.Format(@" delete from CHECKERRORMSG m where m.guid='{0}' ",guid.EscapeSql());
+            db.Database.ExecuteSqlCommand(strDeletSql);
+
+            string retErrorMessage = sbErrorMsg.ToString() ;
+
+            return retErrorMessage;
+        }
+    }
+}
