@@ -68,7 +68,7 @@ namespace EvveNex.ASRS.Business
                     // Single quotes in the ticket code are doubled before being placed into the
                     // literal, so a code such as O'1 still matches as written.
                     sql = string.Format(sql, (cTicketCode ?? "").Replace("'", "''"));
-                    dt = EvveNex.ASRS.Business.SqlDBHelp.ExecuteToDataTable(sql);
+                    dt = EvveNex.ASRS.DAL.SqlDBHelp.ExecuteToDataTable(sql);
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         // The heading uses the PONO of the first row only, even when the joined

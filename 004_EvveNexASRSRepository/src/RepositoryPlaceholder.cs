@@ -2,10 +2,8 @@ using System.Linq.Expressions;
 using System.Data.Entity;
 using System.Data.Entity.Validation;
 using System.Data.Entity.Infrastructure;
-using EvveNex.ASRS.DAL.Entities;
 using EvveNex.ASRS.DAL;
 using System.Data.SqlClient;
-using EvveNex.ASRS.DAL.ViewModel;
 
 namespace EvveNex.ASRS.Repository
 {

@@ -1,7 +1,6 @@
 using EvveNex.ASRS.Business.SP;
 using EvveNex.ASRS.Business.SP.ProcedureModel;
 using EvveNex.ASRS.DAL;
-using EvveNex.ASRS.DAL.Entities;
 using System;
 using System.Data;
 using System.Data.Entity;

@@ -1,3 +1,4 @@
+using EvveNex.ASRS.DAL;
 namespace EvveNex.ASRS.Business.Base
 {
    public class Fun_CreateNo

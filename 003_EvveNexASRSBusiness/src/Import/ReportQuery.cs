@@ -1,6 +1,5 @@
 using EvveNex.ASRS.Business.SP;
 using EvveNex.ASRS.DAL;
-using EvveNex.ASRS.Model;
 using System;
 using System.Data;
 using System.Data.SqlClient;

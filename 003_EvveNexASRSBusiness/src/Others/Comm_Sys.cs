@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data.SqlClient;
 using System.Data;
 using EvveNex.ASRS.Repository;
+using EvveNex.ASRS.DAL;
 namespace EvveNex.ASRS.Business.Others
 {
     /// <summary>

@@ -131,7 +131,7 @@ namespace EvveNex.ExternalService.NCS
             // Formatting and reparsing drops the time of day, so only the date reaches the ERP.
             inasnModel.DocDate = Convert.ToDateTime(lastDate.ToString("yyyy-MM-dd"));
             inasnModel.DocDueDate = inAsn.DocDueDate.Value;
-            inasnModel.WMSNO = inAsn.cticketcode;
+            inasnModel.WmsNo = inAsn.cticketcode;
             inasnModel.HYNum = string.IsNullOrEmpty(inAsn.HYNum) ? "" : inAsn.HYNum;
             inasnModel.Cardcode = inAsn.cvendercode;
             inasnModel.CardName = inAsn.cvender;

@@ -34,7 +34,7 @@ namespace EvveNex.ExternalService.NCS
                         // The scheduled pass dates the document by the latest audit time, and
                         // .Value throws if every bill lacks one.
                         DateTime lastDate = unSyncOutbills.Max(x => x.daudittime).Value;
-                        CKQR[] requestData = new CKQR[] { GetSyncData(outAsn,lastDate) };
+                        OutAsnCompletion[] requestData = new OutAsnCompletion[] { GetSyncData(outAsn,lastDate) };
                         string outmsg = string.Empty;
                         syncResult = CallMethod(requestData, out outmsg);
                         if (syncResult)
@@ -88,9 +88,9 @@ namespace EvveNex.ExternalService.NCS
                 // This path dates the document by the latest bill date, while the scheduled pass
                 // uses audit time.
                 DateTime lastDate = unSyncOutbills.Max(x => x.dindate);
-                CKQR requestsinData = GetSyncData(outAsn,lastDate);
+                OutAsnCompletion requestsinData = GetSyncData(outAsn,lastDate);
                 string outmsg = string.Empty;
-                CKQR[] requestData = new CKQR[] { requestsinData };
+                OutAsnCompletion[] requestData = new OutAsnCompletion[] { requestsinData };
                 syncResult = CallMethod(requestData, out outmsg);
                 if (syncResult)
                 {
@@ -119,9 +119,9 @@ namespace EvveNex.ExternalService.NCS
         /// Builds the outbound request. A non-numeric ERP code or sales order number throws, and so
         /// does a missing DocDueDate.
         /// </summary>
-        private CKQR GetSyncData(OutAsnModel outAsn, DateTime lastDate)
+        private OutAsnCompletion GetSyncData(OutAsnModel outAsn, DateTime lastDate)
         {
-            CKQR outaasnModel = new CKQR();
+            OutAsnCompletion outaasnModel = new OutAsnCompletion();
             OutStockRepository repository = new OutStockRepository();
             outaasnModel.Docentry = Convert.ToInt32(outAsn.cerpcode);
             outaasnModel.DocType = "";
@@ -131,17 +131,17 @@ namespace EvveNex.ExternalService.NCS
             // Keeps only the date part of the chosen bill time.
             outaasnModel.Docdate = Convert.ToDateTime(lastDate.ToString("yyyy-MM-dd"));
             outaasnModel.DocDueDate = outAsn.DocDueDate.Value;
-            outaasnModel.WMSNO = outAsn.cticketcode;
+            outaasnModel.WmsNo = outAsn.cticketcode;
             outaasnModel.HYNum = string.IsNullOrEmpty(outAsn.HYNum) ? "" : outAsn.HYNum;
             outaasnModel.Cardcode = outAsn.cclientcode;
             outaasnModel.CardName = outAsn.cclient;
             List<OutBill_DModel> outbillDetails = repository.GetOutBillDetailsByAsnId(outAsn.id);
             List<OutAsn_DModel> outasnDetails = repository.GetOutAsnDetailsByAsnId(outAsn.id);
-            CKQR_DF[] details = new CKQR_DF[outasnDetails.Count];
+            OutAsnCompletionLine[] details = new OutAsnCompletionLine[outasnDetails.Count];
             int m = 0;
             foreach (var item in outasnDetails)
             {
-                CKQR_DF detail = new CKQR_DF();
+                OutAsnCompletionLine detail = new OutAsnCompletionLine();
                 detail.Docentry = Convert.ToInt32(outAsn.cerpcode);
                 detail.Docline = Convert.ToInt32(item.cerpcodeline);
                 // Base entry and line are set only when a sales order reference exists; otherwise
@@ -174,7 +174,7 @@ namespace EvveNex.ExternalService.NCS
         /// Success means result code "1"; otherwise the ERP message or the exception text is
         /// returned through outmsg.
         /// </summary>
-        private bool CallMethod(CKQR[] requestData, out string outmsg)
+        private bool CallMethod(OutAsnCompletion[] requestData, out string outmsg)
         {
             LogHelper.Log("开始调用ERP接口WS_OUTASN_COMPLETE，请求参数是：");
             outmsg = string.Empty;
