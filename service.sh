@@ -1,15 +1,17 @@
 #!/usr/bin/env bash
-# Starts or stops the WMS job service (EvveNex.WinService) under Mono's mono-service.
-#   ./service.sh start   builds the solution and starts the service in the background
-#   ./service.sh stop    stops it
+# Starts or stops the WMS job service (EvveNex.WinService) under Mono's mono-service, with the
+# stand-ins of stubs/ it talks to (ports as in 001_EvveNex/App.config).
+#   ./service.sh start   builds the solution, starts the stand-ins, then the service, in the background
+#   ./service.sh stop    stops them
 set -euo pipefail
 cd "$(dirname "$0")"
-run=$PWD/.run
+run=$PWD/.run/service
 bin=$PWD/001_EvveNex/bin/Debug/net48
 mkdir -p "$run"
 case "${1:-}" in
     start)
         dotnet build EvveNex.sln -v q -nologo
+        stubs/standins.sh start "$run" 1433
         # the trailing slash matters: the service builds its log path from its base directory
         mono-service -l:"$run/service.lock" -d:"$bin/" -m:EvveNex "$bin/EvveNex.WinService.exe"
         echo "service started; log in $bin/Log"
@@ -19,6 +21,7 @@ case "${1:-}" in
             kill "$(cat "$run/service.lock")" || true
             rm -f "$run/service.lock"
         fi
+        stubs/standins.sh stop "$run"
         echo "service stopped"
         ;;
     *)

@@ -141,12 +141,12 @@ namespace EvveNex.ExternalService
 
         /// <summary>
         /// Splits rows 1..count into 1-based inclusive ranges of rptcount. Example: count 25 and
-        /// rptcount 10 give 1-10, 11-20, 21-25. An exact multiple leaves an empty last range: count
-        /// 20 gives 1-10, 11-20, 21-20. rptcount 0 throws DivideByZeroException.
+        /// rptcount 10 give 1-10, 11-20, 21-25; an exact multiple such as count 20 gives 1-10, 11-20.
+        /// rptcount 0 throws DivideByZeroException.
         /// </summary>
         public static void GetGroupByCount(int count, int rptcount, out int[] start, out int[] end)
          {
-            int gcount = count / rptcount + 1;
+            int gcount = (count + rptcount - 1) / rptcount;
             List<int> startlist = new List<int>();
             List<int> endlist = new List<int>();
             for (int i = 0; i < gcount-1; i++)

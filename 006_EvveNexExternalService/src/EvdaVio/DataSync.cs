@@ -906,7 +906,7 @@ namespace EvveNex.ExternalService.EvdaVio
                                         modPart.calias = cInvMnemCode.Value.Trim();
                                     }
 
-                                    XElement rowcVUnit = row.Descendants("rowcVUnit").FirstOrDefault();
+                                    XElement rowcVUnit = row.Descendants("cVUnit").FirstOrDefault();
                                     if (rowcVUnit != null)
                                     {
                                         if (!string.IsNullOrEmpty(rowcVUnit.Value.Trim()) && System.Text.Encoding.Default.GetBytes(rowcVUnit.Value.Trim()).Length > 20)
@@ -2517,9 +2517,7 @@ namespace EvveNex.ExternalService.EvdaVio
             LogHelper.Log("新增其他出库接口WS_OTHEROUTASN_U8收到请求,请求参数为：----" + xml);
             using (DBContext modContext = context)
             {
-                // Here num starts at 1 and is increased at the end of the loop body, not at the
-                // top.
-                int num = 1;
+                int num = 0;
                 DateTime runTime = DateTime.Parse(interfacelstrundate);
                 try
                 {
@@ -2540,6 +2538,7 @@ namespace EvveNex.ExternalService.EvdaVio
 
                             foreach (var row in lines)
                             {
+                                num++;
 
                                 bool isAdd = true;
                                 bool isAddDetail = true;
@@ -2858,8 +2857,6 @@ namespace EvveNex.ExternalService.EvdaVio
                                     break;
                                 }
 
-                                // Reached only by rows that were not skipped with continue.
-                                num++;
 
                             }
 

@@ -1,0 +1,587 @@
+// Part of the stand-in for Microsoft SQL Server, used because no SQL Server can run here.
+// SQLite functions and the collation that give T-SQL built-ins their SQL Server behaviour.
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
+
+namespace SqlServerStandIn
+{
+    internal static class Functions
+    {
+        private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+        private static readonly ConcurrentDictionary<string, Regex> LikeCache = new ConcurrentDictionary<string, Regex>();
+
+        /// <summary>Case-insensitive, trailing spaces ignored: like a _CI_AS collation.</summary>
+        public static int CompareText(string? a, string? b)
+        {
+            a = (a ?? "").TrimEnd(' ');
+            b = (b ?? "").TrimEnd(' ');
+            int c = string.Compare(a, b, StringComparison.OrdinalIgnoreCase);
+            return c;
+        }
+
+        public static void Register(SqliteConnection conn, Session session)
+        {
+            conn.CreateCollation("SQLSRV", (a, b) => CompareText(a, b));
+
+            void F(string name, Func<object?[], object?> body)
+            {
+                conn.CreateFunction(name, (object[] args) =>
+                {
+                    try
+                    {
+                        var a = new object?[args.Length];
+                        for (int i = 0; i < args.Length; i++)
+                        {
+                            a[i] = args[i] is DBNull ? null : args[i];
+                        }
+                        return body(a);
+                    }
+                    catch (SqlErrorException ex)
+                    {
+                        session.PendingError = ex;
+                        throw;
+                    }
+                    catch (Exception ex) when (!(ex is SqliteException))
+                    {
+                        var e = new SqlErrorException(ex.Message, 50000);
+                        session.PendingError = e;
+                        throw e;
+                    }
+                }, false);
+            }
+
+            F("tsql_now", a => SqlTypes.FormatDateTime(DateTime.Now));
+            F("tsql_utcnow", a => SqlTypes.FormatDateTime(DateTime.UtcNow));
+            F("tsql_newid", a => Guid.NewGuid().ToString("D").ToUpperInvariant());
+            F("tsql_convert", a =>
+            {
+                SqlTypeInfo to = SqlTypes.ParseDeclared((string)a[1]!);
+                SqlTypeInfo from = SqlTypes.ParseDeclared((string)a[3]!);
+                int style = (int)(long)a[2]!;
+                bool tryCast = a.Length > 4 && a[4] is long t && t != 0;
+                try
+                {
+                    return SqlTypes.Convert(a[0], from, to, style);
+                }
+                catch (SqlErrorException) when (tryCast)
+                {
+                    return null;
+                }
+            });
+            F("tsql_div", a =>
+            {
+                if (a[0] == null || a[1] == null)
+                {
+                    return null;
+                }
+                double d = ToDouble(a[1]);
+                if (d == 0)
+                {
+                    throw new SqlErrorException("Divide by zero error encountered.", 8134);
+                }
+                if (a[2] is long i && i == 1 && a[0] is long x && a[1] is long y)
+                {
+                    return x / y;
+                }
+                return ToDouble(a[0]) / d;
+            });
+            F("tsql_right", a =>
+            {
+                if (a[0] == null || a[1] == null)
+                {
+                    return null;
+                }
+                string s = Text(a[0]);
+                int n = (int)ToLong(a[1]);
+                if (n < 0)
+                {
+                    throw new SqlErrorException("Invalid length parameter passed to the right function.", 536);
+                }
+                return n >= s.Length ? s : s.Substring(s.Length - n);
+            });
+            F("tsql_substring", a =>
+            {
+                if (a[0] == null || a[1] == null || a[2] == null)
+                {
+                    return null;
+                }
+                string s = Text(a[0]);
+                long start = ToLong(a[1]);
+                long len = ToLong(a[2]);
+                if (len < 0)
+                {
+                    throw new SqlErrorException("Invalid length parameter passed to the substring function.", 537);
+                }
+                long from = Math.Max(1, start);
+                long to = Math.Min(s.Length, start + len - 1);
+                return to < from ? "" : s.Substring((int)from - 1, (int)(to - from + 1));
+            });
+            F("tsql_upper", a => a[0] == null ? null : Text(a[0]).ToUpperInvariant());
+            F("tsql_lower", a => a[0] == null ? null : Text(a[0]).ToLowerInvariant());
+            F("tsql_replace", a =>
+            {
+                if (a[0] == null || a[1] == null || a[2] == null)
+                {
+                    return null;
+                }
+                string find = Text(a[1]);
+                return find.Length == 0 ? Text(a[0]) : Text(a[0]).Replace(find, Text(a[2]), StringComparison.OrdinalIgnoreCase);
+            });
+            F("tsql_replicate", a =>
+            {
+                if (a[0] == null || a[1] == null)
+                {
+                    return null;
+                }
+                long n = ToLong(a[1]);
+                if (n < 0)
+                {
+                    return null;
+                }
+                var sb = new StringBuilder();
+                for (long i = 0; i < n; i++)
+                {
+                    sb.Append(Text(a[0]));
+                }
+                return sb.ToString();
+            });
+            F("tsql_stuff", a =>
+            {
+                if (a[0] == null || a[1] == null || a[2] == null)
+                {
+                    return null;
+                }
+                string s = Text(a[0]);
+                int start = (int)ToLong(a[1]);
+                int len = (int)ToLong(a[2]);
+                if (start < 1 || start > s.Length || len < 0)
+                {
+                    return null;
+                }
+                int del = Math.Min(len, s.Length - start + 1);
+                return s.Substring(0, start - 1) + (a[3] == null ? "" : Text(a[3])) + s.Substring(start - 1 + del);
+            });
+            F("tsql_reverse", a =>
+            {
+                if (a[0] == null)
+                {
+                    return null;
+                }
+                char[] c = Text(a[0]).ToCharArray();
+                Array.Reverse(c);
+                return new string(c);
+            });
+            F("tsql_str", a =>
+            {
+                if (a[0] == null)
+                {
+                    return null;
+                }
+                int len = (int)ToLong(a[1]!);
+                int dec = (int)Math.Min(16, ToLong(a[2]!));
+                string s = Math.Round(ToDouble(a[0]), dec, MidpointRounding.AwayFromZero).ToString("F" + dec, Inv);
+                return s.Length > len ? new string('*', len) : s.PadLeft(len);
+            });
+            F("tsql_concat_ws", a =>
+            {
+                string sep = a[0] == null ? "" : Text(a[0]);
+                return string.Join(sep, a.Skip(1).Where(x => x != null).Select(x => Text(x)));
+            });
+            F("tsql_charindex", a =>
+            {
+                if (a[0] == null || a[1] == null)
+                {
+                    return null;
+                }
+                string find = Text(a[0]);
+                string s = Text(a[1]);
+                long start = a[2] == null ? 1 : Math.Max(1, ToLong(a[2]));
+                if (find.Length == 0 || start > s.Length)
+                {
+                    return 0L;
+                }
+                return (long)(s.IndexOf(find, (int)start - 1, StringComparison.OrdinalIgnoreCase) + 1);
+            });
+            F("tsql_patindex", a =>
+            {
+                if (a[0] == null || a[1] == null)
+                {
+                    return null;
+                }
+                string p = Text(a[0]);
+                bool anyStart = p.StartsWith("%");
+                bool anyEnd = p.EndsWith("%");
+                string core = p.Trim('%');
+                string re = (anyStart ? "" : "^") + LikeToRegex(core, null) + (anyEnd ? "" : "$");
+                Match m = Regex.Match(Text(a[1]), re, RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                return m.Success ? (long)(m.Index + 1) : 0L;
+            });
+            F("tsql_like", a =>
+            {
+                if (a[0] == null || a[1] == null)
+                {
+                    return null;
+                }
+                string pattern = Text(a[1]);
+                string? esc = a[2] == null ? null : Text(a[2]);
+                Regex r = LikeCache.GetOrAdd(pattern + "\u0001" + esc, _ =>
+                    new Regex("^" + LikeToRegex(pattern, esc) + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline));
+                return r.IsMatch(Text(a[0])) ? 1L : 0L;
+            });
+            F("tsql_datalength", a =>
+            {
+                switch (a[0])
+                {
+                    case null: return null;
+                    case byte[] b: return (long)b.Length;
+                    case string s: return (long)(a[1] is long u && u == 1 ? s.Length * 2 : Encoding.UTF8.GetByteCount(s));
+                    case long: return 4L;
+                    default: return 8L;
+                }
+            });
+            F("tsql_isnumeric", a =>
+            {
+                switch (a[0])
+                {
+                    case null: return 0L;
+                    case long:
+                    case double: return 1L;
+                    default:
+                        {
+                            string s = Text(a[0]).Trim();
+                            return s.Length > 0 && double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands | NumberStyles.AllowCurrencySymbol, Inv, out _) ? 1L : 0L;
+                        }
+                }
+            });
+            F("tsql_isdate", a => a[0] is string s && s.Trim().Length > 0 && SqlTypes.TryParseDateTime(s, out _) ? 1L : 0L);
+            F("tsql_round", a =>
+            {
+                if (a[0] == null || a[1] == null)
+                {
+                    return null;
+                }
+                int n = (int)ToLong(a[1]);
+                bool truncate = a[2] is long t && t != 0;
+                if (a[0] is long l && n >= 0)
+                {
+                    return l;
+                }
+                double x = ToDouble(a[0]);
+                double r;
+                if (Math.Abs(x) >= 1e27 || double.IsNaN(x) || double.IsInfinity(x))
+                {
+                    r = x;
+                }
+                else if (n >= 0)
+                {
+                    decimal m = (decimal)x;
+                    int digits = Math.Min(n, 28);
+                    r = (double)(truncate ? Math.Truncate(m * Pow10(digits)) / Pow10(digits) : Math.Round(m, digits, MidpointRounding.AwayFromZero));
+                }
+                else
+                {
+                    decimal f = Pow10(Math.Min(-n, 27));
+                    decimal m = (decimal)x / f;
+                    r = (double)((truncate ? Math.Truncate(m) : Math.Round(m, 0, MidpointRounding.AwayFromZero)) * f);
+                }
+                return a[0] is long ? (object)(long)r : r;
+            });
+            F("tsql_floor", a => a[0] == null ? null : a[0] is long ? a[0] : Math.Floor(ToDouble(a[0])));
+            F("tsql_ceiling", a => a[0] == null ? null : a[0] is long ? a[0] : Math.Ceiling(ToDouble(a[0])));
+            F("tsql_power", a =>
+            {
+                if (a[0] == null || a[1] == null)
+                {
+                    return null;
+                }
+                double r = Math.Pow(ToDouble(a[0]), ToDouble(a[1]));
+                return a[2] is long i && i == 1 ? (object)(long)r : r;
+            });
+            F("tsql_math", a =>
+            {
+                if (a[1] == null)
+                {
+                    return null;
+                }
+                double x = ToDouble(a[1]);
+                switch ((string)a[0]!)
+                {
+                    case "sqrt": return Math.Sqrt(x);
+                    case "exp": return Math.Exp(x);
+                    case "log": return Math.Log(x);
+                    default: return Math.Log10(x);
+                }
+            });
+            F("tsql_checksum", a => (long)string.Join("\u0001", a.Select(x => x == null ? "" : Text(x).ToUpperInvariant())).GetHashCode());
+            F("tsql_format", a =>
+            {
+                if (a[0] == null || a[1] == null)
+                {
+                    return null;
+                }
+                SqlTypeInfo t = SqlTypes.ParseDeclared((string)a[2]!);
+                string fmt = Text(a[1]);
+                if (SqlTypes.IsDateLike(t) || (a[0] is string ds && SqlTypes.TryParseDateTime(ds, out _)))
+                {
+                    SqlTypes.TryParseDateTime(Text(a[0]), out DateTime d);
+                    return d.ToString(fmt, Inv);
+                }
+                if (SqlTypes.IsExact(t))
+                {
+                    return ((decimal)ToDouble(a[0])).ToString(fmt, Inv);
+                }
+                if (a[0] is long l)
+                {
+                    return l.ToString(fmt, Inv);
+                }
+                return ToDouble(a[0]).ToString(fmt, Inv);
+            });
+            F("tsql_dateadd", a =>
+            {
+                if (a[1] == null || a[2] == null)
+                {
+                    return null;
+                }
+                DateTime d = DateArg(a[2]);
+                double n = ToDouble(a[1]);
+                int k = (int)Math.Truncate(n);
+                DateTime r;
+                switch (NormalizePart((string)a[0]!))
+                {
+                    case "year": r = d.AddYears(k); break;
+                    case "quarter": r = d.AddMonths(3 * k); break;
+                    case "month": r = d.AddMonths(k); break;
+                    case "week": r = d.AddDays(7 * k); break;
+                    case "hour": r = d.AddHours(k); break;
+                    case "minute": r = d.AddMinutes(k); break;
+                    case "second": r = d.AddSeconds(k); break;
+                    case "millisecond": r = d.AddMilliseconds(k); break;
+                    default: r = d.AddDays(k); break;
+                }
+                bool dateOnly = a[2] is string s && s.Trim().Length == 10;
+                return dateOnly ? r.ToString(SqlTypes.DateFormat, Inv) : SqlTypes.FormatDateTime(r);
+            });
+            F("tsql_datediff", a =>
+            {
+                if (a[1] == null || a[2] == null)
+                {
+                    return null;
+                }
+                DateTime x = DateArg(a[1]);
+                DateTime y = DateArg(a[2]);
+                switch (NormalizePart((string)a[0]!))
+                {
+                    case "year": return (long)(y.Year - x.Year);
+                    case "quarter": return (long)((y.Year - x.Year) * 4 + (y.Month - 1) / 3 - (x.Month - 1) / 3);
+                    case "month": return (long)((y.Year - x.Year) * 12 + y.Month - x.Month);
+                    case "week":
+                        {
+                            DateTime wx = x.Date.AddDays(-(int)x.DayOfWeek);
+                            DateTime wy = y.Date.AddDays(-(int)y.DayOfWeek);
+                            return (long)((wy - wx).TotalDays / 7);
+                        }
+                    case "hour": return (long)Math.Round((Trunc(y, TimeSpan.TicksPerHour) - Trunc(x, TimeSpan.TicksPerHour)).TotalHours);
+                    case "minute": return (long)Math.Round((Trunc(y, TimeSpan.TicksPerMinute) - Trunc(x, TimeSpan.TicksPerMinute)).TotalMinutes);
+                    case "second": return (long)Math.Round((Trunc(y, TimeSpan.TicksPerSecond) - Trunc(x, TimeSpan.TicksPerSecond)).TotalSeconds);
+                    case "millisecond": return (long)Math.Round((y - x).TotalMilliseconds);
+                    default: return (long)(y.Date - x.Date).TotalDays;
+                }
+            });
+            F("tsql_datepart", a =>
+            {
+                if (a[1] == null)
+                {
+                    return null;
+                }
+                DateTime d = DateArg(a[1]);
+                switch (NormalizePart((string)a[0]!))
+                {
+                    case "year": return (long)d.Year;
+                    case "quarter": return (long)((d.Month - 1) / 3 + 1);
+                    case "month": return (long)d.Month;
+                    case "dayofyear": return (long)d.DayOfYear;
+                    case "week": return (long)((d.DayOfYear + (int)new DateTime(d.Year, 1, 1).DayOfWeek - 1) / 7 + 1);
+                    case "weekday": return (long)((int)d.DayOfWeek + 1);
+                    case "hour": return (long)d.Hour;
+                    case "minute": return (long)d.Minute;
+                    case "second": return (long)d.Second;
+                    case "millisecond": return (long)d.Millisecond;
+                    default: return (long)d.Day;
+                }
+            });
+            F("tsql_datename", a =>
+            {
+                if (a[1] == null)
+                {
+                    return null;
+                }
+                DateTime d = DateArg(a[1]);
+                switch (NormalizePart((string)a[0]!))
+                {
+                    case "month": return d.ToString("MMMM", Inv);
+                    case "weekday": return d.ToString("dddd", Inv);
+                    case "year": return d.Year.ToString(Inv);
+                    case "quarter": return ((d.Month - 1) / 3 + 1).ToString(Inv);
+                    case "dayofyear": return d.DayOfYear.ToString(Inv);
+                    case "hour": return d.Hour.ToString(Inv);
+                    case "minute": return d.Minute.ToString(Inv);
+                    case "second": return d.Second.ToString(Inv);
+                    default: return d.Day.ToString(Inv);
+                }
+            });
+            F("tsql_eomonth", a =>
+            {
+                if (a[0] == null)
+                {
+                    return null;
+                }
+                DateTime d = DateArg(a[0]).AddMonths((int)ToLong(a[1] ?? 0L));
+                return new DateTime(d.Year, d.Month, DateTime.DaysInMonth(d.Year, d.Month)).ToString(SqlTypes.DateFormat, Inv);
+            });
+            F("tsql_object_id", a => a[0] == null ? null : session.ObjectId(Text(a[0])));
+            F("tsql_object_name", a => a[0] == null ? null : session.ObjectName(ToLong(a[0])));
+            F("tsql_nextval", a => session.NextSequenceValue((string)a[0]!));
+        }
+
+        private static decimal Pow10(int n)
+        {
+            decimal r = 1m;
+            for (int i = 0; i < n; i++)
+            {
+                r *= 10m;
+            }
+            return r;
+        }
+
+        private static DateTime Trunc(DateTime d, long ticks) => new DateTime(d.Ticks - d.Ticks % ticks);
+
+        public static string NormalizePart(string p)
+        {
+            switch (p.ToLowerInvariant())
+            {
+                case "yy":
+                case "yyyy":
+                case "year": return "year";
+                case "qq":
+                case "q":
+                case "quarter": return "quarter";
+                case "mm":
+                case "m":
+                case "month": return "month";
+                case "dy":
+                case "y":
+                case "dayofyear": return "dayofyear";
+                case "wk":
+                case "ww":
+                case "week": return "week";
+                case "dw":
+                case "w":
+                case "weekday": return "weekday";
+                case "hh":
+                case "hour": return "hour";
+                case "mi":
+                case "n":
+                case "minute": return "minute";
+                case "ss":
+                case "s":
+                case "second": return "second";
+                case "ms":
+                case "millisecond": return "millisecond";
+                default: return "day";
+            }
+        }
+
+        private static DateTime DateArg(object? v)
+        {
+            if (v is string s)
+            {
+                if (SqlTypes.TryParseDateTime(s, out DateTime d))
+                {
+                    return d;
+                }
+                throw new SqlErrorException("Conversion failed when converting date and/or time from character string.", 241);
+            }
+            return new DateTime(1900, 1, 1).AddDays(ToDouble(v));
+        }
+
+        public static string LikeToRegex(string pattern, string? escape)
+        {
+            var sb = new StringBuilder();
+            for (int i = 0; i < pattern.Length; i++)
+            {
+                char c = pattern[i];
+                if (escape != null && escape.Length > 0 && c == escape[0] && i + 1 < pattern.Length)
+                {
+                    sb.Append(Regex.Escape(pattern[++i].ToString()));
+                    continue;
+                }
+                switch (c)
+                {
+                    case '%': sb.Append(".*"); break;
+                    case '_': sb.Append('.'); break;
+                    case '[':
+                        {
+                            int end = pattern.IndexOf(']', i + 1);
+                            if (end < 0)
+                            {
+                                sb.Append("\\[");
+                                break;
+                            }
+                            string set = pattern.Substring(i + 1, end - i - 1);
+                            bool neg = set.StartsWith("^");
+                            if (neg)
+                            {
+                                set = set.Substring(1);
+                            }
+                            sb.Append('[').Append(neg ? "^" : "").Append(set.Replace("\\", "\\\\")).Append(']');
+                            i = end;
+                            break;
+                        }
+                    default: sb.Append(Regex.Escape(c.ToString())); break;
+                }
+            }
+            return sb.ToString();
+        }
+
+        private static string Text(object? v)
+        {
+            switch (v)
+            {
+                case null: return "";
+                case string s: return s;
+                case byte[] b: return Encoding.UTF8.GetString(b);
+                case double d: return SqlTypes.FormatFloat(d);
+                default: return Convert.ToString(v, Inv) ?? "";
+            }
+        }
+
+        private static double ToDouble(object? v)
+        {
+            switch (v)
+            {
+                case long l: return l;
+                case double d: return d;
+                case string s:
+                    if (double.TryParse(s.Trim(), NumberStyles.Float, Inv, out double r))
+                    {
+                        return r;
+                    }
+                    throw new SqlErrorException("Error converting data type varchar to float.", 8114);
+                default: return 0;
+            }
+        }
+
+        private static long ToLong(object? v)
+        {
+            switch (v)
+            {
+                case long l: return l;
+                case double d: return (long)d;
+                default: return (long)ToDouble(v);
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+#!/usr/bin/env bash
+# Builds everything and runs all tests, against stand-ins of its own (ports as in
+# tests/EvveNex.Tests/App.config), which it starts first and stops at the end.
+set -euo pipefail
+cd "$(dirname "$0")"
+run=$PWD/.run/test
+stubs/standins.sh stop "$run"
+trap 'stubs/standins.sh stop "$run"' EXIT
+stubs/standins.sh start "$run" 14330
+dotnet test EvveNex.sln
