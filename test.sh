@@ -11,5 +11,5 @@ exec 9>"$run.lock"
 flock 9
 stubs/standins.sh stop "$run"
 trap 'stubs/standins.sh stop "$run"' EXIT
-stubs/standins.sh start "$run" 14330
+stubs/standins.sh start "$run" 14330 14381 14382 14383 14325
 dotnet test EvveNex.sln "$@"

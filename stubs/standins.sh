@@ -1,9 +1,11 @@
 #!/usr/bin/env bash
 # Starts or stops the stand-ins of stubs/ (servers that can't be had on this machine).
-#   stubs/standins.sh start RUNDIR SQLPORT   builds them, starts them in the background, waits until
-#                                            each listens; pids and logs go to RUNDIR
-#   stubs/standins.sh stop RUNDIR            stops what start started
-# The SQL Server stand-in loads the WMS database from db/ at each start, fresh.
+#   stubs/standins.sh start RUNDIR SQL ERP NCS WCS SMTP   builds them and starts them in the
+#                          background on those ports of 127.0.0.1, waiting until each listens;
+#                          pids, logs and the stand-ins' own files go to RUNDIR
+#   stubs/standins.sh stop RUNDIR                          stops what start started
+# The SQL Server stand-in loads the WMS database from db/ and the ERP's from stubs/Erp/db at each
+# start, fresh.
 set -euo pipefail
 top=$(cd "$(dirname "$0")/.." && pwd)
 run=$2
@@ -26,18 +28,24 @@ wait_listening() {
     return 1
 }
 
+# start_one FOLDER ASSEMBLY ARGS...: builds stubs/FOLDER and runs it from RUNDIR
 start_one() {
-    local name=$1
-    shift
+    local name=$1 assembly=$2
+    shift 2
+    [ -f "$top/stubs/$name/$assembly.csproj" ] || return 0
     dotnet build "$top/stubs/$name" -c Release -v q -nologo >"$run/$name.build.log" 2>&1 || { cat "$run/$name.build.log" >&2; return 1; }
-    dotnet "$top/stubs/$name/bin/Release/net10.0/SqlServerStandIn.dll" "$@" >"$run/$name.log" 2>&1 &
+    (cd "$run" && exec dotnet "$top/stubs/$name/bin/Release/net10.0/$assembly.dll" "$@") >"$run/$name.log" 2>&1 &
     echo $! >"$run/$name.pid"
     wait_listening "$run/$name.log" "$(cat "$run/$name.pid")"
 }
 
 case "$1" in
     start)
-        start_one SqlServer --port "$3" --data "$run/sqldata" --db "WMS=$top/db"
+        start_one SqlServer SqlServerStandIn --port "$3" --data "$run/sqldata" --db "WMS=$top/db" --db "UFDATA=$top/stubs/Erp/db"
+        start_one Erp ErpStandIn --port "$4" --connection "Data Source=127.0.0.1,$3;Initial Catalog=UFDATA;User ID=sa;Password=sa;Encrypt=false"
+        start_one Ncs NcsStandIn --port "$5" --store "$run/ncs-store.jsonl" --stock "$run/ncs-stock.json"
+        start_one Wcs WcsStandIn --port "$6" --store "$run/wcs-commands.jsonl"
+        start_one Smtp SmtpStandIn --port "$7" --dir "$run/mail"
         ;;
     stop)
         for pidfile in "$run"/*.pid; do
