@@ -75,6 +75,8 @@ namespace EvveNex.ExternalService
                 //获取响应信息
                 StreamReader reader = new StreamReader(response.GetResponseStream());
                 string s = reader.ReadToEnd();
+                // Closing the response frees its connection for the next request to this host.
+                response.Close();
 
                 //对十六进制编码内容解码
                 returnStr = System.Web.HttpUtility.UrlDecode(s);
