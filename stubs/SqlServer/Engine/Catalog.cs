@@ -54,6 +54,13 @@ namespace SqlServerStandIn
             this.session = session;
         }
 
+        /// <summary>Views, procedures and functions are rows, not schema: their changes bump user_version.</summary>
+        public void ObjectsChanged()
+        {
+            session.Exec("PRAGMA main.user_version = " + (((long)(session.Scalar("PRAGMA main.user_version") ?? 0L) + 1) % 90000));
+            Invalidate();
+        }
+
         public void Invalidate()
         {
             tables.Clear();
@@ -65,11 +72,26 @@ namespace SqlServerStandIn
         {
             long v = (long)(session.Scalar("PRAGMA main.schema_version") ?? 0L);
             long t = (long)(session.Scalar("PRAGMA temp.schema_version") ?? 0L);
-            long combined = v * 100000 + t;
+            long u = (long)(session.Scalar("PRAGMA main.user_version") ?? 0L);
+            long combined = (v * 100000 + t) * 100000 + u;
             if (combined != schemaVersion)
             {
                 Invalidate();
                 schemaVersion = combined;
+                // Scalar functions may be used by DEFAULT constraints that SQLite evaluates itself.
+                var names = new List<string>();
+                using (SqliteCommand cmd = session.Command("SELECT name FROM main.__objects WHERE kind = 'FN'"))
+                using (SqliteDataReader r = cmd.ExecuteReader())
+                {
+                    while (r.Read())
+                    {
+                        names.Add(r.GetString(0));
+                    }
+                }
+                foreach (string n in names)
+                {
+                    session.EnsureUserFunction(n);
+                }
             }
         }
 

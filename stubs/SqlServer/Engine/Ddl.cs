@@ -112,10 +112,45 @@ namespace SqlServerStandIn
                         foreach (ColumnDefinition cd in s.Definition.ColumnDefinitions)
                         {
                             var pk = new List<string>();
-                            string def = ColumnSql(cd, null, pk, out _, out _);
+                            string def = ColumnSql(cd, null, pk, out long[]? identity, out _);
+                            if (identity != null)
+                            {
+                                throw new SqlErrorException("The stand-in cannot add an IDENTITY column to an existing table.", 40000);
+                            }
                             NonQuery("ALTER TABLE " + t.SqlName + " ADD COLUMN " + def, NoParameters);
                         }
+                        foreach (ConstraintDefinition c in s.Definition.TableConstraints)
+                        {
+                            AddConstraint(t.Table, c);
+                        }
                         Catalog.Invalidate();
+                        return;
+                    }
+                case AlterTableAlterColumnStatement s:
+                    {
+                        Target t = ResolveTarget(new NamedTableReference { SchemaObject = s.SchemaObjectName });
+                        string cn = s.ColumnIdentifier.Value;
+                        if (t.Table.Column(cn) == null)
+                        {
+                            throw new SqlErrorException("Invalid column name '" + cn + "'.", 207);
+                        }
+                        if (s.DataType != null)
+                        {
+                            SqlTypeInfo type = SqlTypes.FromReference(s.DataType);
+                            RebuildTable(t.Table, cols =>
+                            {
+                                RebuildColumn c = cols.First(x => x.Name.Equals(cn, StringComparison.OrdinalIgnoreCase));
+                                c.Type = SqlTypes.ToDeclared(type);
+                                if (s.AlterTableAlterColumnOption == AlterTableAlterColumnOption.NotNull)
+                                {
+                                    c.NotNull = true;
+                                }
+                                else if (s.AlterTableAlterColumnOption == AlterTableAlterColumnOption.Null)
+                                {
+                                    c.NotNull = false;
+                                }
+                            });
+                        }
                         return;
                     }
                 case AlterTableDropTableElementStatement s:
@@ -147,6 +182,123 @@ namespace SqlServerStandIn
             }
         }
 
+        private void AddConstraint(TableInfo table, ConstraintDefinition c)
+        {
+            switch (c)
+            {
+                case DefaultConstraintDefinition d when d.Column != null:
+                    {
+                        ColumnInfo col = table.Column(d.Column.Value) ?? throw new SqlErrorException("Invalid column name '" + d.Column.Value + "'.", 207);
+                        string sql = "(" + DefaultSql(d.Expression, col.Type) + ")";
+                        RebuildTable(table, cols => cols.First(x => x.Name.Equals(col.Name, StringComparison.OrdinalIgnoreCase)).Default = sql);
+                        break;
+                    }
+                case UniqueConstraintDefinition u when u.IsPrimaryKey:
+                    {
+                        var names = u.Columns.Select(x => x.Column.MultiPartIdentifier.Identifiers.Last().Value).ToList();
+                        RebuildTable(table, cols =>
+                        {
+                            foreach (RebuildColumn rc in cols)
+                            {
+                                int i = names.FindIndex(n => n.Equals(rc.Name, StringComparison.OrdinalIgnoreCase));
+                                rc.PrimaryKey = i + 1;
+                            }
+                        });
+                        break;
+                    }
+                case UniqueConstraintDefinition u:
+                    {
+                        var cols = u.Columns.Select(x => Translator.Q(x.Column.MultiPartIdentifier.Identifiers.Last().Value));
+                        string ix = table.Name + "__" + (u.ConstraintIdentifier?.Value ?? "uq" + (++tempCounter));
+                        NonQuery("CREATE UNIQUE INDEX IF NOT EXISTS " + table.Schema + "." + Translator.Q(ix) + " ON " + Translator.Q(table.Name)
+                            + " (" + string.Join(", ", cols) + ")", NoParameters);
+                        break;
+                    }
+            }
+        }
+
+        private sealed class RebuildColumn
+        {
+            public string Name = "";
+            public string Type = "";
+            public bool NotNull;
+            public string? Default;
+            public int PrimaryKey;
+        }
+
+        /// <summary>
+        /// SQLite cannot change a column's type, default or the primary key in place: the table is
+        /// made again with the change, its rows copied, and its indexes and triggers re-created.
+        /// </summary>
+        private void RebuildTable(TableInfo table, Action<List<RebuildColumn>> change)
+        {
+            string schema = table.Schema;
+            var cols = new List<RebuildColumn>();
+            using (var cmd = Command("PRAGMA " + schema + ".table_info(" + Translator.Q(table.Name) + ")"))
+            using (var r = cmd.ExecuteReader())
+            {
+                while (r.Read())
+                {
+                    cols.Add(new RebuildColumn
+                    {
+                        Name = r.GetString(1),
+                        Type = r.IsDBNull(2) ? "" : r.GetString(2),
+                        NotNull = r.GetInt64(3) != 0,
+                        Default = r.IsDBNull(4) ? null : r.GetString(4),
+                        PrimaryKey = (int)r.GetInt64(5)
+                    });
+                }
+            }
+            var oldNames = cols.Select(c => Translator.Q(c.Name)).ToList();
+            change(cols);
+            var extras = new List<string>();
+            using (var cmd = Command("SELECT sql FROM " + schema + ".sqlite_master WHERE tbl_name = $t AND type IN ('index', 'trigger') AND sql IS NOT NULL"))
+            {
+                cmd.Parameters.AddWithValue("$t", table.Name);
+                using var r = cmd.ExecuteReader();
+                while (r.Read())
+                {
+                    extras.Add(r.GetString(0));
+                }
+            }
+            var parts = new List<string>();
+            foreach (RebuildColumn c in cols)
+            {
+                SqlTypeInfo t = SqlTypes.ParseDeclared(c.Type);
+                parts.Add(Translator.Q(c.Name) + " " + c.Type + (c.NotNull ? " NOT NULL" : "")
+                    + (SqlTypes.IsString(t) || t.Type == SqlType.UniqueIdentifier ? " COLLATE SQLSRV" : "")
+                    + (c.Default != null ? " DEFAULT " + c.Default : ""));
+            }
+            var pk = cols.Where(c => c.PrimaryKey > 0).OrderBy(c => c.PrimaryKey).Select(c => Translator.Q(c.Name)).ToList();
+            if (pk.Count > 0)
+            {
+                parts.Add("PRIMARY KEY (" + string.Join(", ", pk) + ")");
+            }
+            string temp = Translator.Q("__rebuild_" + table.Name);
+            string create = schema == "temp" ? "CREATE TEMP TABLE " + temp : "CREATE TABLE " + schema + "." + temp;
+            NonQuery("SAVEPOINT __rebuild", NoParameters);
+            try
+            {
+                NonQuery(create + " (" + string.Join(", ", parts) + ")", NoParameters);
+                NonQuery("INSERT INTO " + schema + "." + temp + " (" + string.Join(", ", oldNames) + ") SELECT " + string.Join(", ", oldNames)
+                    + " FROM " + schema + "." + Translator.Q(table.Name), NoParameters);
+                NonQuery("DROP TABLE " + schema + "." + Translator.Q(table.Name), NoParameters);
+                NonQuery("ALTER TABLE " + schema + "." + temp + " RENAME TO " + Translator.Q(table.Name), NoParameters);
+                foreach (string sql in extras)
+                {
+                    NonQuery(sql, NoParameters);
+                }
+                NonQuery("RELEASE __rebuild", NoParameters);
+            }
+            catch (Exception)
+            {
+                NonQuery("ROLLBACK TO __rebuild", NoParameters);
+                NonQuery("RELEASE __rebuild", NoParameters);
+                throw;
+            }
+            Catalog.Invalidate();
+        }
+
         private static string FragmentText(TSqlFragment f)
         {
             var sb = new StringBuilder();
@@ -172,7 +324,7 @@ namespace SqlServerStandIn
             string text = FragmentText(definition);
             NonQuery("INSERT OR REPLACE INTO main.__objects (name, kind, definition) VALUES (" + Translator.Str(name) + ", "
                 + Translator.Str(kind) + ", " + Translator.Str(text) + ")", NoParameters);
-            Catalog.Invalidate();
+            Catalog.ObjectsChanged();
         }
 
         private void DropObjects(IList<SchemaObjectName> names, bool ifExists, string what)
@@ -185,7 +337,7 @@ namespace SqlServerStandIn
                     throw new SqlErrorException("Cannot drop the " + what + " '" + Translator.NameText(o) + "', because it does not exist or you do not have permission.", 3701);
                 }
             }
-            Catalog.Invalidate();
+            Catalog.ObjectsChanged();
         }
 
         private void CreateSequence(CreateSequenceStatement s)
@@ -240,7 +392,7 @@ namespace SqlServerStandIn
         }
 
         /// <summary>One column of CREATE TABLE in SQLite, with its T-SQL type as the declared type.</summary>
-        private string ColumnSql(ColumnDefinition cd, string? tableName, List<string> primaryKey, out long[]? identity, out string? defaultSql)
+        private string ColumnSql(ColumnDefinition cd, ScalarExpression? tableDefault, List<string> primaryKey, out long[]? identity, out string? defaultSql)
         {
             identity = null;
             defaultSql = null;
@@ -292,9 +444,10 @@ namespace SqlServerStandIn
             {
                 sb.Append(" COLLATE SQLSRV");
             }
-            if (cd.DefaultConstraint != null)
+            ScalarExpression? defaultExpression = cd.DefaultConstraint?.Expression ?? tableDefault;
+            if (defaultExpression != null)
             {
-                defaultSql = DefaultSql(cd.DefaultConstraint.Expression, type);
+                defaultSql = DefaultSql(defaultExpression, type);
                 sb.Append(" DEFAULT (").Append(defaultSql).Append(')');
             }
             return sb.ToString();
@@ -328,11 +481,8 @@ namespace SqlServerStandIn
             long[]? identity = null;
             foreach (ColumnDefinition cd in def.ColumnDefinitions)
             {
-                if (cd.DefaultConstraint == null && defaults.TryGetValue(cd.ColumnIdentifier.Value, out ScalarExpression? de))
-                {
-                    cd.DefaultConstraint = new DefaultConstraintDefinition { Expression = de };
-                }
-                columns.Add(ColumnSql(cd, name, primaryKey, out long[]? id, out _));
+                defaults.TryGetValue(cd.ColumnIdentifier.Value, out ScalarExpression? tableDefault);
+                columns.Add(ColumnSql(cd, tableDefault, primaryKey, out long[]? id, out _));
                 if (id != null)
                 {
                     identity = id;
@@ -384,9 +534,14 @@ namespace SqlServerStandIn
         private Variable DeclareTable(DeclareTableVariableBody body)
         {
             string varName = body.VariableName.Value;
+            if (Current.Variables.TryGetValue(varName, out Variable? existing) && existing.TableName != null)
+            {
+                // DECLARE runs once per scope even inside a loop, as in SQL Server.
+                return existing;
+            }
             string tableName = NewTempName(varName);
             CreateTable(tableName, "temp", body.Definition);
-            var v = new Variable { Name = varName, Type = SqlTypes.Int, TableName = tableName };
+            var v = new Variable { Name = varName, Type = SqlTypes.Int, TableName = tableName, TableDefinition = body.Definition };
             Current.Variables[varName] = v;
             Current.TempTables.Add(tableName);
             return v;

@@ -26,7 +26,7 @@ namespace SqlServerStandIn
 
         private void StreamQuery(TranslatedQuery q, List<Variable> parameters)
         {
-            var columns = q.Columns.Select(c => new Column { Name = c.Name, Type = c.Type, Nullable = true }).ToList();
+            var columns = q.Columns.Select(c => new Column { Name = c.Name, Type = SqlTypes.ForWire(c.Type), Nullable = true }).ToList();
             long n = 0;
             bool begun = false;
             try
@@ -156,10 +156,6 @@ namespace SqlServerStandIn
         private void ExecInsert(InsertStatement s)
         {
             InsertSpecification spec = s.InsertSpecification;
-            if (spec.OutputClause != null || spec.OutputIntoClause != null)
-            {
-                throw new SqlErrorException("OUTPUT clauses are not supported by the stand-in.", 40000);
-            }
             Target target = ResolveTarget(spec.Target);
             List<ColumnInfo> cols;
             if (spec.Columns.Count > 0)
@@ -222,20 +218,43 @@ namespace SqlServerStandIn
                     }
                 case ExecuteInsertSource es:
                     {
+                        if (HasOutput(spec.OutputClause, spec.OutputIntoClause))
+                        {
+                            throw new SqlErrorException("OUTPUT with INSERT ... EXEC is not supported by the stand-in.", 40000);
+                        }
                         InsertFromExecute(target, cols, es.Execute);
                         return;
                     }
                 default:
                     throw new SqlErrorException("This INSERT form is not supported by the stand-in.", 40000);
             }
-            int n = NonQuery(sql, t.Parameters);
-            if (target.Table.IdentityColumn != null && cols.Any(c => c.Name.Equals(target.Table.IdentityColumn, StringComparison.OrdinalIgnoreCase)))
+            int n = 0;
+            void Insert()
             {
-                string identTable = target.Table.Schema == "temp" ? "temp.__tident" : target.Table.Schema + ".__identity";
-                NonQuery("UPDATE " + identTable + " SET cur = max(ifnull(cur, seed - incr), (SELECT max(" + Translator.Q(target.Table.IdentityColumn) + ") FROM "
-                    + target.SqlName + ")) WHERE tbl = " + Translator.Str(target.Table.Name), new List<Variable>());
+                n = NonQuery(sql, t.Parameters);
+                if (target.Table.IdentityColumn != null && cols.Any(c => c.Name.Equals(target.Table.IdentityColumn, StringComparison.OrdinalIgnoreCase)))
+                {
+                    string identTable = target.Table.Schema == "temp" ? "temp.__tident" : target.Table.Schema + ".__identity";
+                    NonQuery("UPDATE " + identTable + " SET cur = max(ifnull(cur, seed - incr), (SELECT max(" + Translator.Q(target.Table.IdentityColumn) + ") FROM "
+                        + target.SqlName + ")) WHERE tbl = " + Translator.Str(target.Table.Name), new List<Variable>());
+                }
+                AfterInsert(target, n);
             }
-            AfterInsert(target, n);
+            if (HasOutput(spec.OutputClause, spec.OutputIntoClause))
+            {
+                Atomically(() =>
+                {
+                    Insert();
+                    // The rows of one INSERT get consecutive rowids ending at last_insert_rowid().
+                    long last = (long)(Scalar("SELECT last_insert_rowid()") ?? 0L);
+                    EmitOutput(spec.OutputClause, spec.OutputIntoClause, target,
+                        new OutputRows { InsertedCondition = n == 0 ? "0" : "\"inserted\".rowid BETWEEN " + (last - n + 1) + " AND " + last });
+                });
+            }
+            else
+            {
+                Insert();
+            }
             DmlDone(n);
         }
 
@@ -318,16 +337,15 @@ namespace SqlServerStandIn
         private void ExecUpdate(UpdateStatement s)
         {
             UpdateSpecification spec = s.UpdateSpecification;
-            if (spec.OutputClause != null || spec.OutputIntoClause != null)
-            {
-                throw new SqlErrorException("OUTPUT clauses are not supported by the stand-in.", 40000);
-            }
             Translator t = NewTranslator();
             var scope = new Scope(null);
             string from = "";
             Target target;
             string targetAlias;
             string extraWhere = "";
+            // Where the updated rows' rowids can be read: an alias and a FROM list.
+            string rowidAlias;
+            string rowidFrom;
             if (spec.FromClause != null)
             {
                 from = string.Join(", ", spec.FromClause.TableReferences.Select(x => t.TableRef(x, scope, null)));
@@ -336,15 +354,19 @@ namespace SqlServerStandIn
                 {
                     var nt = new NamedTableReference { SchemaObject = new SchemaObjectName() };
                     nt.SchemaObject.Identifiers.Add(new Identifier { Value = src.TableName! });
-                    target = ResolveTarget(spec.Target is NamedTableReference ntr && ntr.SchemaObject.BaseIdentifier.Value.StartsWith("@") ? spec.Target : nt);
+                    target = ResolveTarget(nt);
                     targetAlias = "__upd";
                     extraWhere = Translator.Q(targetAlias) + ".rowid = " + Translator.Q(src.Alias) + ".rowid";
+                    rowidAlias = src.Alias;
+                    rowidFrom = from;
                 }
                 else
                 {
                     target = ResolveTarget(spec.Target);
                     targetAlias = target.Table.Name;
                     scope.Sources.Insert(0, TargetScopeSource(target, targetAlias));
+                    rowidAlias = targetAlias;
+                    rowidFrom = target.SqlName + " AS " + Translator.Q(targetAlias) + ", " + from;
                 }
             }
             else
@@ -356,17 +378,27 @@ namespace SqlServerStandIn
                 {
                     scope.Sources[0].TableName = vtr.Variable.Name;
                 }
+                rowidAlias = targetAlias;
+                rowidFrom = target.SqlName + " AS " + Translator.Q(targetAlias);
             }
             var sets = new List<string>();
+            // SET @v = col = expr / SET @v = expr: read back from the updated row afterwards.
+            var assigned = new List<(Variable Variable, ScalarExpression? Value, ColumnInfo? Column)>();
             foreach (SetClause sc in spec.SetClauses)
             {
                 if (!(sc is AssignmentSetClause a))
                 {
                     throw new SqlErrorException("This SET form is not supported by the stand-in.", 40000);
                 }
+                Variable? variable = null;
+                if (a.Variable != null)
+                {
+                    variable = LookupVariable(a.Variable.Name) ?? throw new SqlErrorException("Must declare the scalar variable \"" + a.Variable.Name + "\".", 137);
+                }
                 if (a.Column == null)
                 {
-                    throw new SqlErrorException("SET @variable in UPDATE is not supported by the stand-in.", 40000);
+                    assigned.Add((variable!, a.NewValue, null));
+                    continue;
                 }
                 string cn = a.Column.MultiPartIdentifier.Identifiers.Last().Value;
                 ColumnInfo col = target.Table.Column(cn) ?? throw new SqlErrorException("Invalid column name '" + cn + "'.", 207);
@@ -377,17 +409,12 @@ namespace SqlServerStandIn
                 }
                 Expr x = t.Coerce(t.Scalar(value, scope), col.Type);
                 sets.Add(Translator.Q(col.Name) + " = " + x.Sql);
+                if (variable != null)
+                {
+                    assigned.Add((variable, null, col));
+                }
             }
             string where = spec.WhereClause != null ? t.Bool(spec.WhereClause.SearchCondition, scope) : "";
-            if (spec.TopRowFilter != null)
-            {
-                throw new SqlErrorException("UPDATE TOP is not supported by the stand-in.", 40000);
-            }
-            string sql = "UPDATE " + target.SqlName + " AS " + Translator.Q(targetAlias) + " SET " + string.Join(", ", sets);
-            if (from.Length > 0)
-            {
-                sql += " FROM " + from;
-            }
             var conds = new List<string>();
             if (extraWhere.Length > 0)
             {
@@ -397,12 +424,138 @@ namespace SqlServerStandIn
             {
                 conds.Add(where);
             }
-            if (conds.Count > 0)
+            bool output = HasOutput(spec.OutputClause, spec.OutputIntoClause);
+            bool ownTransaction = (spec.TopRowFilter != null || assigned.Count > 0 || output) && tranCount == 0;
+            if (ownTransaction)
             {
-                sql += " WHERE " + string.Join(" AND ", conds);
+                // Reading the rows, updating them and reading them back must not interleave with another session.
+                NonQuery("BEGIN IMMEDIATE", NoParameters);
             }
-            int n = NonQuery(sql, t.Parameters);
+            try
+            {
+                RunUpdate(spec, t, scope, target, targetAlias, rowidAlias, rowidFrom, from, where, sets, conds, assigned);
+                if (ownTransaction)
+                {
+                    NonQuery("COMMIT", NoParameters);
+                }
+            }
+            catch (Exception)
+            {
+                if (ownTransaction)
+                {
+                    try
+                    {
+                        Exec("ROLLBACK");
+                    }
+                    catch (SqliteException)
+                    {
+                    }
+                }
+                throw;
+            }
+        }
+
+        private void RunUpdate(UpdateSpecification spec, Translator t, Scope scope, Target target, string targetAlias, string rowidAlias, string rowidFrom,
+            string from, string where, List<string> sets, List<string> conds, List<(Variable Variable, ScalarExpression? Value, ColumnInfo? Column)> assigned)
+        {
+            List<long>? rowids = null;
+            bool output = HasOutput(spec.OutputClause, spec.OutputIntoClause);
+            if (spec.TopRowFilter != null || assigned.Count > 0 || output)
+            {
+                string q = "SELECT " + Translator.Q(rowidAlias) + ".rowid FROM " + rowidFrom + (where.Length > 0 ? " WHERE " + where : "");
+                if (spec.TopRowFilter != null)
+                {
+                    q += " LIMIT " + t.Scalar(spec.TopRowFilter.Expression, scope).Sql;
+                }
+                rowids = new List<long>();
+                try
+                {
+                    using SqliteCommand cmd = Command(q, t.Parameters);
+                    using SqliteDataReader r = cmd.ExecuteReader();
+                    while (r.Read())
+                    {
+                        rowids.Add(r.GetInt64(0));
+                    }
+                }
+                catch (Exception ex) when (!(ex is SqlErrorException))
+                {
+                    throw ConvertError(ex);
+                }
+                conds.Add(Translator.Q(targetAlias) + ".rowid IN (" + string.Join(", ", rowids) + ")");
+            }
+            int n = 0;
+            string? snapshot = output ? SnapshotRows(target, rowids!.Count == 0 ? "NULL" : string.Join(", ", rowids), NoParameters) : null;
+            try
+            {
+                n = UpdateRows(target, targetAlias, from, sets, conds, t, rowids);
+                if (output)
+                {
+                    EmitOutput(spec.OutputClause, spec.OutputIntoClause, target, new OutputRows { DeletedTable = snapshot, InsertedCondition = "1" });
+                }
+            }
+            finally
+            {
+                DropSnapshot(snapshot);
+            }
+            if (assigned.Count > 0 && rowids!.Count > 0)
+            {
+                AssignFromUpdatedRow(target, rowidAlias, rowids[rowids.Count - 1], assigned);
+            }
             DmlDone(n);
+        }
+
+        private int UpdateRows(Target target, string targetAlias, string from, List<string> sets, List<string> conds, Translator t, List<long>? rowids)
+        {
+            int n = 0;
+            if (sets.Count > 0)
+            {
+                string sql = "UPDATE " + target.SqlName + " AS " + Translator.Q(targetAlias) + " SET " + string.Join(", ", sets);
+                if (from.Length > 0)
+                {
+                    sql += " FROM " + from;
+                }
+                if (conds.Count > 0)
+                {
+                    sql += " WHERE " + string.Join(" AND ", conds);
+                }
+                n = NonQuery(sql, t.Parameters);
+            }
+            else
+            {
+                n = rowids?.Count ?? 0;
+            }
+            return n;
+        }
+
+        private void AssignFromUpdatedRow(Target target, string alias, long rowid, List<(Variable Variable, ScalarExpression? Value, ColumnInfo? Column)> assigned)
+        {
+            var t = NewTranslator();
+            var scope = new Scope(null);
+            scope.Sources.Add(TargetScopeSource(target, alias));
+            scope.Sources[0].TableName = target.Table.Name;
+            var exprs = new List<Expr>();
+            foreach (var a in assigned)
+            {
+                exprs.Add(a.Column != null ? new Expr(Translator.Q(alias) + "." + Translator.Q(a.Column.Name), a.Column.Type) : t.Scalar(a.Value!, scope));
+            }
+            string sql = "SELECT " + string.Join(", ", exprs.Select(e => e.Sql)) + " FROM " + target.SqlName + " AS " + Translator.Q(alias) + " WHERE "
+                + Translator.Q(alias) + ".rowid = " + rowid;
+            try
+            {
+                using SqliteCommand cmd = Command(sql, t.Parameters);
+                using SqliteDataReader r = cmd.ExecuteReader();
+                if (r.Read())
+                {
+                    for (int i = 0; i < assigned.Count; i++)
+                    {
+                        Assign(assigned[i].Variable, r.IsDBNull(i) ? null : r.GetValue(i), exprs[i].Type);
+                    }
+                }
+            }
+            catch (Exception ex) when (!(ex is SqlErrorException))
+            {
+                throw ConvertError(ex);
+            }
         }
 
         private static Source TargetScopeSource(Target target, string alias)
@@ -418,18 +571,15 @@ namespace SqlServerStandIn
         private void ExecDelete(DeleteStatement s)
         {
             DeleteSpecification spec = s.DeleteSpecification;
-            if (spec.OutputClause != null || spec.OutputIntoClause != null)
-            {
-                throw new SqlErrorException("OUTPUT clauses are not supported by the stand-in.", 40000);
-            }
             Translator t = NewTranslator();
             var scope = new Scope(null);
-            string sql;
+            Target target;
+            // The rowids of the rows to delete, as a query.
+            string rowidQuery;
             if (spec.FromClause != null)
             {
                 string from = string.Join(", ", spec.FromClause.TableReferences.Select(x => t.TableRef(x, scope, null)));
                 Source? src = TargetSource(scope, spec.Target);
-                Target target;
                 string rowidOf;
                 if (src != null)
                 {
@@ -452,15 +602,20 @@ namespace SqlServerStandIn
                     }
                     else
                     {
-                        throw new SqlErrorException("The DELETE target '" + target.Table.Name + "' must appear in its FROM clause for the stand-in.", 40000);
+                        // DELETE t FROM u WHERE t.x = u.x: the target joins the FROM list.
+                        string alias = target.Table.Name;
+                        scope.Sources.Insert(0, TargetScopeSource(target, alias));
+                        from = target.SqlName + " AS " + Translator.Q(alias) + ", " + from;
+                        rowidOf = Translator.Q(alias);
                     }
                 }
                 string where = spec.WhereClause != null ? " WHERE " + t.Bool(spec.WhereClause.SearchCondition, scope) : "";
-                sql = "DELETE FROM " + target.SqlName + " WHERE rowid IN (SELECT " + rowidOf + ".rowid FROM " + from + where + ")";
+                string top = spec.TopRowFilter != null ? " LIMIT " + t.Scalar(spec.TopRowFilter.Expression, scope).Sql : "";
+                rowidQuery = "SELECT " + rowidOf + ".rowid FROM " + from + where + top;
             }
             else
             {
-                Target target = ResolveTarget(spec.Target);
+                target = ResolveTarget(spec.Target);
                 string alias = target.Table.Name;
                 var src = TargetScopeSource(target, alias);
                 if (spec.Target is VariableTableReference vt)
@@ -469,14 +624,30 @@ namespace SqlServerStandIn
                 }
                 scope.Sources.Add(src);
                 string where = spec.WhereClause != null ? " WHERE " + t.Bool(spec.WhereClause.SearchCondition, scope) : "";
-                if (spec.TopRowFilter != null)
-                {
-                    where = " WHERE rowid IN (SELECT rowid FROM " + target.SqlName + " AS " + Translator.Q(alias) + where
-                        + " LIMIT " + t.Scalar(spec.TopRowFilter.Expression, scope).Sql + ")";
-                }
-                sql = "DELETE FROM " + target.SqlName + " AS " + Translator.Q(alias) + where;
+                string top = spec.TopRowFilter != null ? " LIMIT " + t.Scalar(spec.TopRowFilter.Expression, scope).Sql : "";
+                rowidQuery = "SELECT " + Translator.Q(alias) + ".rowid FROM " + target.SqlName + " AS " + Translator.Q(alias) + where + top;
             }
-            int n = NonQuery(sql, t.Parameters);
+            int n = 0;
+            if (HasOutput(spec.OutputClause, spec.OutputIntoClause))
+            {
+                Atomically(() =>
+                {
+                    string snapshot = SnapshotRows(target, rowidQuery, t.Parameters);
+                    try
+                    {
+                        n = NonQuery("DELETE FROM " + target.SqlName + " WHERE rowid IN (SELECT __rid FROM temp." + Translator.Q(snapshot) + ")", NoParameters);
+                        EmitOutput(spec.OutputClause, spec.OutputIntoClause, target, new OutputRows { DeletedTable = snapshot });
+                    }
+                    finally
+                    {
+                        DropSnapshot(snapshot);
+                    }
+                });
+            }
+            else
+            {
+                n = NonQuery("DELETE FROM " + target.SqlName + " WHERE rowid IN (" + rowidQuery + ")", t.Parameters);
+            }
             DmlDone(n);
         }
     }

@@ -28,7 +28,7 @@ namespace SqlServerStandIn
 
             void F(string name, Func<object?[], object?> body)
             {
-                conn.CreateFunction(name, (object[] args) =>
+                conn.CreateFunction(name, (object?[] args) =>
                 {
                     try
                     {
@@ -444,6 +444,8 @@ namespace SqlServerStandIn
             F("tsql_object_id", a => a[0] == null ? null : session.ObjectId(Text(a[0])));
             F("tsql_object_name", a => a[0] == null ? null : session.ObjectName(ToLong(a[0])));
             F("tsql_nextval", a => session.NextSequenceValue((string)a[0]!));
+            F("tsql_objectproperty", a => a[0] == null || a[1] == null ? null : session.ObjectProperty(ToLong(a[0]), Text(a[1])));
+            F("tsql_col_length", a => a[0] == null || a[1] == null ? null : session.ColumnLength(Text(a[0]), Text(a[1])));
         }
 
         private static decimal Pow10(int n)

@@ -21,6 +21,8 @@ namespace SqlServerStandIn
         public object? Value;
         public SqlTypeInfo? Type;
         public bool IsOutput;
+        /// <summary>EXEC p DEFAULT: the parameter takes its declared default.</summary>
+        public bool UseDefault;
         /// <summary>For EXEC in a batch: the variable receiving an OUTPUT value.</summary>
         public Variable? Target;
     }
@@ -129,12 +131,12 @@ namespace SqlServerStandIn
                 case ContinueStatement:
                     return Flow.Continue;
                 case ReturnStatement s:
-                    Current.ReturnValue = s.Expression != null ? Eval(s.Expression, out _) : null;
-                    if (s.Expression != null && Current.IsModule)
                     {
-                        Current.ReturnValue = EvalTyped(s.Expression);
+                        SqlTypeInfo? returnType = null;
+                        Current.ReturnValue = s.Expression != null ? Eval(s.Expression, out returnType) : null;
+                        Current.ReturnType = returnType;
+                        return Flow.Return;
                     }
-                    return Flow.Return;
                 case PrintStatement s:
                     {
                         object? v = Eval(s.Expression, out SqlTypeInfo? t);
@@ -165,8 +167,6 @@ namespace SqlServerStandIn
                         savepoints.Add(name);
                         return Flow.Normal;
                     }
-                case BeginDialogStatement:
-                    throw new SqlErrorException("Service Broker is not supported.", 40000);
                 case ExecuteStatement s:
                     ExecExecute(s.ExecuteSpecification);
                     return Flow.Normal;
@@ -244,11 +244,6 @@ namespace SqlServerStandIn
             Expr x = t.Scalar(e, null);
             type = x.Type;
             return EvaluateSql(x.Sql, t.Parameters);
-        }
-
-        private object? EvalTyped(ScalarExpression e)
-        {
-            return Eval(e, out _);
         }
 
         public bool EvalBool(BooleanExpression b)
@@ -590,6 +585,8 @@ namespace SqlServerStandIn
                             var a = new ProcArgument { Name = p.Variable?.Name ?? "", IsOutput = p.IsOutput };
                             if (p.ParameterValue is DefaultLiteral)
                             {
+                                a.UseDefault = true;
+                                args.Add(a);
                                 continue;
                             }
                             a.Value = Eval(p.ParameterValue, out SqlTypeInfo? t);
@@ -700,13 +697,12 @@ namespace SqlServerStandIn
             {
                 string n = p.VariableName.Value;
                 var v = new Variable { Name = n, Type = SqlTypes.FromReference(p.DataType) };
-                if (bound.TryGetValue(n, out ProcArgument? a))
+                if (bound.TryGetValue(n, out ProcArgument? a) && !a.UseDefault)
                 {
                     v.Value = SqlTypes.Convert(a.Value, a.Type, v.Type);
                 }
                 else if (p.Value != null)
                 {
-                    Frame saved = frame;
                     object? dv = Eval(p.Value, out SqlTypeInfo? dt);
                     v.Value = SqlTypes.Convert(dv, dt, v.Type);
                 }
@@ -745,8 +741,20 @@ namespace SqlServerStandIn
         }
 
         /// <summary>Runs a stored procedure; returns its RETURN status. Output values are written into args.</summary>
+        private static readonly HashSet<string> IgnoredSystemProcedures = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "sp_addextendedproperty", "sp_updateextendedproperty", "sp_dropextendedproperty", "sp_refreshview",
+            "sp_recompile", "sp_settriggerorder", "sp_bindrule", "sp_unbindrule", "sp_updatestats",
+            // Writers already take turns (a transaction holds SQLite's write lock), so locks are granted at once.
+            "sp_getapplock", "sp_releaseapplock"
+        };
+
         private int CallProcedure(string name, List<ProcArgument> args)
         {
+            if (IgnoredSystemProcedures.Contains(name))
+            {
+                return 0;
+            }
             CatalogObject? obj = Catalog.FindObject(name);
             if (obj == null || obj.Kind != "P")
             {
@@ -801,7 +809,7 @@ namespace SqlServerStandIn
             string sqlName = "udf_" + name.ToLowerInvariant();
             if (registeredFunctions.Add(sqlName))
             {
-                conn.CreateFunction(sqlName, (object[] a) =>
+                conn.CreateFunction(sqlName, (object?[] a) =>
                 {
                     try
                     {
@@ -824,6 +832,10 @@ namespace SqlServerStandIn
             var fn = (FunctionStatementBody)obj.Fragment;
             var ret = (ScalarFunctionReturnType)fn.ReturnType;
             SqlTypeInfo rt = SqlTypes.FromReference(ret.DataType);
+            if (nestLevel >= 32)
+            {
+                throw new SqlErrorException("Maximum stored procedure, function, trigger, or view nesting level exceeded (limit 32).", 217);
+            }
             Frame frame = PushFrame(obj.Name, true);
             nestLevel++;
             IResultSink savedSink = sink;
@@ -842,7 +854,7 @@ namespace SqlServerStandIn
                     };
                 }
                 RunList(fn.StatementList.Statements);
-                return SqlTypes.Convert(frame.ReturnValue, null, rt);
+                return SqlTypes.Convert(frame.ReturnValue, frame.ReturnType, rt);
             }
             finally
             {
@@ -900,6 +912,11 @@ namespace SqlServerStandIn
                 }
                 vars.Add(LookupVariable(ssv.Variable.Name) ?? throw new SqlErrorException("Must declare the scalar variable \"" + ssv.Variable.Name + "\".", 137));
             }
+            if (qs.OrderByClause != null && qs.GroupByClause == null && s.WithCtesAndXmlNamespaces == null && !HasAggregate(qs))
+            {
+                SelectAssignInOrder(qs, vars);
+                return;
+            }
             int baseIndex = liveVariables.Count;
             liveVariables.AddRange(vars);
             try
@@ -930,6 +947,114 @@ namespace SqlServerStandIn
             {
                 liveVariables.RemoveRange(baseIndex, vars.Count);
             }
+        }
+
+        private static readonly HashSet<string> AggregateNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "count", "count_big", "sum", "avg", "min", "max", "string_agg"
+        };
+
+        private static bool HasAggregate(QuerySpecification qs)
+        {
+            var finder = new AggregateFinder();
+            foreach (SelectElement el in qs.SelectElements)
+            {
+                el.Accept(finder);
+            }
+            return finder.Found;
+        }
+
+        private sealed class AggregateFinder : TSqlFragmentVisitor
+        {
+            public bool Found;
+
+            public override void ExplicitVisit(ScalarSubquery node)
+            {
+                // Aggregates inside a subquery belong to the subquery.
+            }
+
+            public override void Visit(FunctionCall node)
+            {
+                if (node.OverClause == null && AggregateNames.Contains(node.FunctionName.Value))
+                {
+                    Found = true;
+                }
+            }
+        }
+
+        /// <summary>
+        /// SELECT @s = @s + col FROM ... ORDER BY ...: the rows are read in order first, then the
+        /// assignments run row by row with the row's values bound as parameters.
+        /// </summary>
+        private void SelectAssignInOrder(QuerySpecification qs, List<Variable> vars)
+        {
+            var rowsQuery = new QuerySpecification
+            {
+                FromClause = qs.FromClause,
+                WhereClause = qs.WhereClause,
+                OrderByClause = qs.OrderByClause,
+                TopRowFilter = qs.TopRowFilter,
+                OffsetClause = qs.OffsetClause,
+                UniqueRowFilter = qs.UniqueRowFilter
+            };
+            rowsQuery.SelectElements.Add(new SelectStarExpression());
+            Translator rowsTranslator = NewTranslator();
+            TranslatedQuery rq = rowsTranslator.TranslateQuery(rowsQuery, null);
+            var rows = new List<object?[]>();
+            try
+            {
+                using SqliteCommand cmd = Command(rq.Sql, rowsTranslator.Parameters);
+                using SqliteDataReader r = cmd.ExecuteReader();
+                while (r.Read())
+                {
+                    var row = new object?[r.FieldCount];
+                    for (int i = 0; i < row.Length; i++)
+                    {
+                        row[i] = r.IsDBNull(i) ? null : r.GetValue(i);
+                    }
+                    rows.Add(row);
+                }
+            }
+            catch (Exception ex) when (!(ex is SqlErrorException))
+            {
+                throw ConvertError(ex);
+            }
+            // One parameter per column of the row; column references in the assignments use them.
+            var t = NewTranslator();
+            var rowValues = new List<Variable>();
+            t.ColumnOverrides = new Dictionary<string, Expr>();
+            foreach (OutColumn c in rq.Columns)
+            {
+                var v = new Variable { Name = "__row_" + rowValues.Count, Type = c.Type };
+                rowValues.Add(v);
+                t.ColumnOverrides[c.Sql] = t.Param(v);
+            }
+            var scope = new Scope(null);
+            if (qs.FromClause != null)
+            {
+                foreach (TableReference tr in qs.FromClause.TableReferences)
+                {
+                    t.TableRef(tr, scope, null);
+                }
+            }
+            var exprs = new List<Expr>();
+            foreach (SelectElement el in qs.SelectElements)
+            {
+                exprs.Add(t.Scalar(((SelectSetVariable)el).Expression, scope));
+            }
+            foreach (object?[] row in rows)
+            {
+                for (int i = 0; i < row.Length; i++)
+                {
+                    rowValues[i].Value = row[i];
+                }
+                for (int i = 0; i < vars.Count; i++)
+                {
+                    object? value = EvaluateSql(exprs[i].Sql, t.Parameters);
+                    Assign(vars[i], value, exprs[i].Type);
+                }
+            }
+            rowCount = rows.Count;
         }
     }
 }

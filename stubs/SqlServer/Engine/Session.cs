@@ -13,6 +13,8 @@ namespace SqlServerStandIn
         public object? Value;
         /// <summary>For a table variable: its temp table.</summary>
         public string? TableName;
+        /// <summary>For a table variable: its definition, to make it again after a ROLLBACK.</summary>
+        public TableDefinition? TableDefinition;
     }
 
     /// <summary>A batch, procedure, function or dynamic SQL scope: its variables and temp objects.</summary>
@@ -23,6 +25,7 @@ namespace SqlServerStandIn
         public string ProcedureName = "";
         public bool IsModule;
         public object? ReturnValue;
+        public SqlTypeInfo? ReturnType;
         public int Id;
     }
 
@@ -72,27 +75,27 @@ namespace SqlServerStandIn
                 Pooling = false,
                 DefaultTimeout = 60
             }.ToString());
-            conn.Open();
-            Functions.Register(conn, this);
-            conn.CreateFunction("tsql_getvar", (long i) => liveVariables[(int)i].Value, false);
-            conn.CreateFunction("tsql_setvar", (object[] a) =>
-            {
-                Variable v = liveVariables[(int)(long)a[0]];
-                object? value = a[1] is DBNull ? null : a[1];
-                try
-                {
-                    v.Value = SqlTypes.Convert(value, SqlTypes.ParseDeclared((string)a[2]), v.Type);
-                }
-                catch (SqlErrorException ex)
-                {
-                    PendingError = ex;
-                    throw;
-                }
-                return 0L;
-            }, false);
             Catalog = new Catalog(this);
             try
             {
+                conn.Open();
+                Functions.Register(conn, this);
+                conn.CreateFunction("tsql_getvar", (long i) => liveVariables[(int)i].Value, false);
+                conn.CreateFunction("tsql_setvar", (object?[] a) =>
+                {
+                    Variable v = liveVariables[(int)(long)a[0]!];
+                    object? value = a[1] is DBNull ? null : a[1];
+                    try
+                    {
+                        v.Value = SqlTypes.Convert(value, SqlTypes.ParseDeclared((string)a[2]!), v.Type);
+                    }
+                    catch (SqlErrorException ex)
+                    {
+                        PendingError = ex;
+                        throw;
+                    }
+                    return 0L;
+                }, false);
                 Exec("PRAGMA busy_timeout = 30000");
                 Exec("PRAGMA journal_mode = WAL");
                 Exec("PRAGMA synchronous = NORMAL");
@@ -100,9 +103,10 @@ namespace SqlServerStandIn
                 Exec(Catalog.Setup);
                 Exec(Catalog.TempSetup);
             }
-            catch (SqliteException ex)
+            catch (Exception ex)
             {
-                throw new SqlErrorException("Cannot open database \"" + database + "\": " + ex.Message, 4060);
+                conn.Dispose();
+                throw new SqlErrorException("Cannot open database \"" + database + "\" requested by the login: " + ex.Message, 4060, 11);
             }
         }
 
@@ -218,6 +222,10 @@ namespace SqlServerStandIn
                     return new SqlErrorException("Cannot insert the value NULL into column '" + mm.Groups[2].Value + "', table '" + Database + ".dbo."
                         + mm.Groups[1].Value + "'; column does not allow nulls. " + kind + " fails. The statement has been terminated.", 515);
                 }
+                if ((mm = Regex.Match(inner, @"ambiguous column name: (?:.*\.)?(.+)$")).Success)
+                {
+                    return new SqlErrorException("Ambiguous column name '" + mm.Groups[1].Value + "'.", 209);
+                }
                 if (inner.Contains("database is locked") || inner.Contains("busy"))
                 {
                     return new SqlErrorException("Lock request time out period exceeded.", 1222);
@@ -271,6 +279,8 @@ namespace SqlServerStandIn
                     cmd.Parameters.AddWithValue("$f", Engine.FileFor(database));
                     cmd.ExecuteNonQuery();
                 }
+                Exec("PRAGMA " + alias + ".journal_mode = WAL");
+                Exec(Catalog.Setup.Replace("CREATE TABLE IF NOT EXISTS ", "CREATE TABLE IF NOT EXISTS " + alias + "."));
                 attached.Add(alias);
             }
             return alias;
@@ -382,6 +392,59 @@ namespace SqlServerStandIn
             return null;
         }
 
+        public object? ObjectProperty(long id, string property)
+        {
+            if (!(ObjectName(id) is string name))
+            {
+                return null;
+            }
+            string kind = Catalog.FindTable(name, "main") != null ? "U" : Catalog.FindObject(name)?.Kind ?? "";
+            switch (property.ToLowerInvariant())
+            {
+                case "isusertable":
+                case "istable": return kind == "U" ? 1L : 0L;
+                case "isprocedure": return kind == "P" ? 1L : 0L;
+                case "isview": return kind == "V" ? 1L : 0L;
+                case "isscalarfunction": return kind == "FN" ? 1L : 0L;
+                case "istablefunction": return kind == "IF" || kind == "TF" ? 1L : 0L;
+                case "isinlinefunction": return kind == "IF" ? 1L : 0L;
+                default: return null;
+            }
+        }
+
+        public object? ColumnLength(string table, string column)
+        {
+            string name = StripName(table);
+            TableInfo? ti = Catalog.FindTable(name, name.StartsWith("#") ? "temp" : "main");
+            ColumnInfo? c = ti?.Column(StripName(column));
+            if (c == null)
+            {
+                return null;
+            }
+            SqlTypeInfo t = c.Type;
+            switch (t.Type)
+            {
+                case SqlType.NVarChar:
+                case SqlType.NChar: return t.Length < 0 ? -1L : t.Length * 2L;
+                case SqlType.VarChar:
+                case SqlType.Char:
+                case SqlType.VarBinary:
+                case SqlType.Binary: return (long)t.Length;
+                case SqlType.NText:
+                case SqlType.Text:
+                case SqlType.Image: return 16L;
+                case SqlType.Bit:
+                case SqlType.TinyInt: return 1L;
+                case SqlType.SmallInt: return 2L;
+                case SqlType.Int:
+                case SqlType.Real: return 4L;
+                case SqlType.Decimal: return t.Precision <= 9 ? 5L : t.Precision <= 19 ? 9L : t.Precision <= 28 ? 13L : 17L;
+                case SqlType.UniqueIdentifier: return 16L;
+                case SqlType.Date: return 3L;
+                default: return 8L;
+            }
+        }
+
         public object? NextSequenceValue(string name)
         {
             using (SqliteCommand cmd = Command("UPDATE main.__sequences SET cur = CASE WHEN cur IS NULL THEN start ELSE cur + incr END WHERE name = $n"))
@@ -415,13 +478,19 @@ namespace SqlServerStandIn
                 }
                 Catalog.CheckVersion();
                 var script = (TSqlScript)f;
-                Frame frame = PushFrame("", false);
+                PushFrame("", false);
+                int startCount = tranCount;
                 try
                 {
                     foreach (TSqlBatch batch in script.Batches)
                     {
                         RunList(batch.Statements);
                     }
+                }
+                catch (Exception)
+                {
+                    AbortTransactionsStartedHere(startCount);
+                    throw;
                 }
                 finally
                 {
@@ -462,7 +531,16 @@ namespace SqlServerStandIn
                     });
                 }
                 var result = new RpcResult();
-                result.ReturnStatus = CallProcedure(name, args);
+                int startCount = tranCount;
+                try
+                {
+                    result.ReturnStatus = CallProcedure(name, args);
+                }
+                catch (Exception)
+                {
+                    AbortTransactionsStartedHere(startCount);
+                    throw;
+                }
                 foreach (ProcArgument a in args)
                 {
                     if (a.IsOutput)
@@ -515,7 +593,16 @@ namespace SqlServerStandIn
                 Parameter p = parameters[i];
                 values.Add(new ProcArgument { Name = p.Name.Trim(), Value = SqlTypes.ToStorage(p.Value, p.Type), Type = p.Type, IsOutput = p.IsOutput });
             }
-            RunDynamic(statement, declaration, values);
+            int startCount = tranCount;
+            try
+            {
+                RunDynamic(statement, declaration, values);
+            }
+            catch (Exception)
+            {
+                AbortTransactionsStartedHere(startCount);
+                throw;
+            }
             foreach (ProcArgument a in values)
             {
                 if (a.IsOutput)
@@ -528,17 +615,29 @@ namespace SqlServerStandIn
 
         public void BeginTransaction()
         {
-            BeginTran();
+            Guarded(BeginTran);
         }
 
         public void Commit()
         {
-            CommitTran();
+            Guarded(CommitTran);
         }
 
         public void Rollback()
         {
-            RollbackTran(null);
+            Guarded(() => RollbackTran(null));
+        }
+
+        private void Guarded(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex) when (!(ex is SqlErrorException))
+            {
+                throw ConvertError(ex);
+            }
         }
 
         private void BeginTran()
@@ -596,6 +695,42 @@ namespace SqlServerStandIn
             }
             catch (SqliteException)
             {
+            }
+            Catalog.Invalidate();
+            RestoreTableVariables();
+        }
+
+        /// <summary>Table variables outlive a ROLLBACK in SQL Server: make again any that it undid (empty).</summary>
+        private void RestoreTableVariables()
+        {
+            foreach (Frame f in frames)
+            {
+                foreach (Variable v in f.Variables.Values)
+                {
+                    if (v.TableName != null && v.TableDefinition != null && Catalog.FindTable(v.TableName, "temp") == null)
+                    {
+                        CreateTable(v.TableName, "temp", v.TableDefinition);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// An error that ends a batch or RPC rolls back a transaction that the batch itself opened
+        /// (as with XACT_ABORT ON), so that no SQLite write lock is left held by an idle session.
+        /// A transaction the client opened before the call stays open for the client to end.
+        /// </summary>
+        private void AbortTransactionsStartedHere(int startCount)
+        {
+            if (tranCount > startCount)
+            {
+                try
+                {
+                    RollbackTran(null);
+                }
+                catch (Exception)
+                {
+                }
             }
         }
 

@@ -43,7 +43,6 @@ namespace SqlServerStandIn
                 }
                 catch (SqlErrorException ex)
                 {
-                    int firstLine = batch.TrimStart('\r', '\n').Split('\n')[0].Length;
                     string head = batch.Trim();
                     if (head.Length > 80)
                     {

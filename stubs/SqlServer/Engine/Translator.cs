@@ -81,6 +81,8 @@ namespace SqlServerStandIn
         private int aliasCounter;
         /// <summary>Variables assigned row by row in SELECT @v = ...: read and written through functions.</summary>
         public Dictionary<Variable, int>? LiveVariables;
+        /// <summary>Column references (by their SQL) replaced by other expressions, e.g. row values bound as parameters.</summary>
+        public Dictionary<string, Expr>? ColumnOverrides;
 
         public Translator(Session session, Dictionary<string, Expr>? substitutions = null)
         {
@@ -156,7 +158,13 @@ namespace SqlServerStandIn
                 TranslatedQuery q = TranslateQuery(body, null);
                 TranslatedQuery named = CteColumns(q, cte.Columns);
                 map[name] = named;
-                parts.Add(Q(name) + "(" + string.Join(", ", named.Columns.Select(c => Q(c.SqlAlias))) + ") AS (" + q.Sql + ")");
+                string cteSql = q.Sql;
+                if (recursive && !q.HasOrderOrLimit)
+                {
+                    // SQL Server stops a runaway recursion (MAXRECURSION); a row limit does it here.
+                    cteSql += " LIMIT 1000000";
+                }
+                parts.Add(Q(name) + "(" + string.Join(", ", named.Columns.Select(c => Q(c.SqlAlias))) + ") AS (" + cteSql + ")");
             }
             pendingCteSql = "WITH " + (recursive ? "RECURSIVE " : "") + string.Join(", ", parts) + " ";
             return 1;
@@ -356,12 +364,9 @@ namespace SqlServerStandIn
                 {
                     string n = cr.MultiPartIdentifier.Identifiers[0].Value;
                     OutColumn? o = scope.Outputs.FirstOrDefault(c => string.Equals(c.Name, n, StringComparison.OrdinalIgnoreCase));
-                    if (o != null && FindColumn(scope, null, n, false) == null)
+                    if (o != null)
                     {
-                        return new Expr(Q(o.SqlAlias), o.Type);
-                    }
-                    if (o != null && scope.Sources.Count == 1 && scope.Sources[0].Alias == "__u")
-                    {
+                        // As in SQL Server, a select-list alias wins over a column of the same name.
                         return new Expr(Q(o.SqlAlias), o.Type);
                     }
                 }
@@ -408,7 +413,9 @@ namespace SqlServerStandIn
                             {
                                 foreach (SourceColumn c in s.Columns)
                                 {
-                                    AddOutput(q, items, c.Name, new Expr(Q(s.Alias) + "." + Q(c.Name), c.Type));
+                                    string sql = Q(s.Alias) + "." + Q(c.Name);
+                                    Expr x = ColumnOverrides != null && ColumnOverrides.TryGetValue(sql, out Expr? replaced) ? replaced : new Expr(sql, c.Type);
+                                    AddOutput(q, items, c.Name, x);
                                 }
                             }
                             break;
@@ -537,7 +544,7 @@ namespace SqlServerStandIn
                         {
                             return l + " CROSS JOIN " + TableRef(uj.SecondTableReference, scope, outer);
                         }
-                        throw NotSupported(uj, "CROSS/OUTER APPLY");
+                        return l + Apply(uj, scope);
                     }
                 case JoinParenthesisTableReference jp:
                     return "(" + TableRef(jp.Join, scope, outer) + ")";
@@ -590,6 +597,54 @@ namespace SqlServerStandIn
                 default:
                     throw NotSupported(tr, tr.GetType().Name);
             }
+        }
+
+        /// <summary>
+        /// CROSS/OUTER APPLY of a derived table that gives at most one row (TOP 1, or aggregates
+        /// without GROUP BY): SQLite has no lateral join, so each of its columns becomes a correlated
+        /// scalar subquery, and CROSS APPLY keeps only the rows for which the query has a row.
+        /// </summary>
+        private string Apply(UnqualifiedJoin uj, Scope scope)
+        {
+            if (!(uj.SecondTableReference is QueryDerivedTable dt) || dt.Alias == null)
+            {
+                throw NotSupported(uj, "APPLY of anything but a derived table (SELECT ...) alias");
+            }
+            if (!(dt.QueryExpression is QuerySpecification qs) || !AtMostOneRow(qs))
+            {
+                throw NotSupported(uj, "APPLY of a query that may give more than one row (use TOP 1 or an aggregate without GROUP BY)");
+            }
+            TranslatedQuery q = Named(TranslateQuery(dt.QueryExpression, scope), dt.Columns);
+            string alias = dt.Alias.Value;
+            var src = new Source { Alias = alias };
+            ColumnOverrides ??= new Dictionary<string, Expr>();
+            foreach (OutColumn c in q.Columns)
+            {
+                src.Columns.Add(new SourceColumn(c.SqlAlias, c.Type));
+                ColumnOverrides[Q(alias) + "." + Q(c.SqlAlias)] = new Expr("(SELECT " + Q(c.SqlAlias) + " FROM (" + q.Sql + "))", c.Type);
+            }
+            scope.Sources.Add(src);
+            if (uj.UnqualifiedJoinType == UnqualifiedJoinType.CrossApply)
+            {
+                return " JOIN (SELECT 1) AS " + Q(alias) + " ON EXISTS (" + q.Sql + ")";
+            }
+            return " LEFT JOIN (SELECT 1) AS " + Q(alias) + " ON 1";
+        }
+
+        private static bool AtMostOneRow(QuerySpecification qs)
+        {
+            if (qs.TopRowFilter != null && qs.TopRowFilter.Expression is IntegerLiteral il && il.Value == "1" && !qs.TopRowFilter.Percent)
+            {
+                return true;
+            }
+            if (qs.GroupByClause == null && qs.SelectElements.Count > 0)
+            {
+                return qs.SelectElements.All(e => e is SelectScalarExpression sse && sse.Expression is FunctionCall fc && fc.OverClause == null
+                    && (fc.FunctionName.Value.Equals("count", StringComparison.OrdinalIgnoreCase) || fc.FunctionName.Value.Equals("sum", StringComparison.OrdinalIgnoreCase)
+                        || fc.FunctionName.Value.Equals("min", StringComparison.OrdinalIgnoreCase) || fc.FunctionName.Value.Equals("max", StringComparison.OrdinalIgnoreCase)
+                        || fc.FunctionName.Value.Equals("avg", StringComparison.OrdinalIgnoreCase) || fc.FunctionName.Value.Equals("count_big", StringComparison.OrdinalIgnoreCase)));
+            }
+            return false;
         }
 
         private static Source SourceOf(TableInfo ti, string alias)
@@ -661,6 +716,17 @@ namespace SqlServerStandIn
                     return src;
                 }
             }
+            if (baseName.Equals("sysobjects", StringComparison.OrdinalIgnoreCase) || baseName.Equals("syscolumns", StringComparison.OrdinalIgnoreCase))
+            {
+                TranslatedQuery sq = SystemView("sys", baseName);
+                var src = new Source { Alias = alias, TableName = baseName };
+                foreach (OutColumn c in sq.Columns)
+                {
+                    src.Columns.Add(new SourceColumn(c.SqlAlias, c.Type));
+                }
+                sql = "(" + sq.Sql + ") AS " + Q(alias);
+                return src;
+            }
             throw new SqlErrorException("Invalid object name '" + NameText(name) + "'.", 208);
         }
 
@@ -689,6 +755,26 @@ namespace SqlServerStandIn
                         q.Columns.Add(new OutColumn { Name = "object_id", SqlAlias = "object_id", Type = SqlTypes.Int });
                         q.Columns.Add(new OutColumn { Name = "type", SqlAlias = "type", Type = new SqlTypeInfo(SqlType.Char, 2) });
                         q.Columns.Add(new OutColumn { Name = "schema_id", SqlAlias = "schema_id", Type = SqlTypes.Int });
+                        return q;
+                    }
+                case "columns":
+                case "syscolumns":
+                    q.Sql = "SELECT tsql_object_id(m.name) AS object_id, tsql_object_id(m.name) AS id, p.name AS name, p.cid + 1 AS column_id, p.cid + 1 AS colid "
+                        + "FROM main.sqlite_master m, pragma_table_info(m.name, 'main') p WHERE m.type = 'table'";
+                    q.Columns.Add(new OutColumn { Name = "object_id", SqlAlias = "object_id", Type = SqlTypes.Int });
+                    q.Columns.Add(new OutColumn { Name = "id", SqlAlias = "id", Type = SqlTypes.Int });
+                    q.Columns.Add(new OutColumn { Name = "name", SqlAlias = "name", Type = SqlTypes.NVarChar(128) });
+                    q.Columns.Add(new OutColumn { Name = "column_id", SqlAlias = "column_id", Type = SqlTypes.Int });
+                    q.Columns.Add(new OutColumn { Name = "colid", SqlAlias = "colid", Type = new SqlTypeInfo(SqlType.SmallInt) });
+                    return q;
+                case "sysobjects":
+                    {
+                        string all = "SELECT name, 'U' AS type FROM (" + tables + " AND type = 'table') UNION ALL SELECT name, kind FROM main.__objects";
+                        q.Sql = "SELECT name AS name, tsql_object_id(name) AS id, type AS xtype, type AS type FROM (" + all + ")";
+                        q.Columns.Add(new OutColumn { Name = "name", SqlAlias = "name", Type = SqlTypes.NVarChar(128) });
+                        q.Columns.Add(new OutColumn { Name = "id", SqlAlias = "id", Type = SqlTypes.Int });
+                        q.Columns.Add(new OutColumn { Name = "xtype", SqlAlias = "xtype", Type = new SqlTypeInfo(SqlType.Char, 2) });
+                        q.Columns.Add(new OutColumn { Name = "type", SqlAlias = "type", Type = new SqlTypeInfo(SqlType.Char, 2) });
                         return q;
                     }
                 case "databases":
@@ -824,6 +910,7 @@ namespace SqlServerStandIn
         {
             for (Scope? s = scope; s != null; s = searchParents ? s.Parent : null)
             {
+                Found? found = null;
                 foreach (Source src in s.Sources)
                 {
                     if (qualifier != null && !string.Equals(src.Alias, qualifier, StringComparison.OrdinalIgnoreCase)
@@ -835,9 +922,22 @@ namespace SqlServerStandIn
                     {
                         if (string.Equals(c.Name, column, StringComparison.OrdinalIgnoreCase))
                         {
-                            return new Found { Source = src, Column = c };
+                            if (found != null && qualifier == null && found.Source != src)
+                            {
+                                throw new SqlErrorException("Ambiguous column name '" + column + "'.", 209);
+                            }
+                            found ??= new Found { Source = src, Column = c };
+                            break;
                         }
                     }
+                    if (found != null && qualifier != null)
+                    {
+                        return found;
+                    }
+                }
+                if (found != null)
+                {
+                    return found;
                 }
                 if (!searchParents)
                 {
@@ -873,7 +973,12 @@ namespace SqlServerStandIn
                 }
                 throw new SqlErrorException("Invalid column name '" + col + "'.", 207);
             }
-            return new Expr(Q(f.Source.Alias) + "." + Q(f.Column.Name), f.Column.Type);
+            string sql = Q(f.Source.Alias) + "." + Q(f.Column.Name);
+            if (ColumnOverrides != null && ColumnOverrides.TryGetValue(sql, out Expr? replaced))
+            {
+                return replaced;
+            }
+            return new Expr(sql, f.Column.Type);
         }
 
         private static bool AnySource(Scope scope, string qual)
@@ -1436,6 +1541,16 @@ namespace SqlServerStandIn
             }
         }
 
+        /// <summary>What a string compared with a number is converted to ('true' works for bit).</summary>
+        private static SqlTypeInfo NumericTarget(SqlTypeInfo numeric)
+        {
+            if (numeric.Type == SqlType.Bit)
+            {
+                return SqlTypes.Bit;
+            }
+            return SqlTypes.IsInteger(numeric) ? SqlTypes.Float : numeric;
+        }
+
         private static bool SameFamily(SqlTypeInfo a, SqlTypeInfo b)
         {
             return (SqlTypes.IsNumeric(a) && SqlTypes.IsNumeric(b)) || (SqlTypes.IsString(a) && SqlTypes.IsString(b)) || a.Type == b.Type;
@@ -1471,11 +1586,11 @@ namespace SqlServerStandIn
                 }
                 else if (SqlTypes.IsNumeric(l.Type) && !SqlTypes.IsNumeric(r.Type))
                 {
-                    rs = Cast(r, SqlTypes.IsInteger(l.Type) ? SqlTypes.Float : l.Type, -1, false).Sql;
+                    rs = Cast(r, NumericTarget(l.Type), -1, false).Sql;
                 }
                 else if (SqlTypes.IsNumeric(r.Type) && !SqlTypes.IsNumeric(l.Type))
                 {
-                    ls = Cast(l, SqlTypes.IsInteger(r.Type) ? SqlTypes.Float : r.Type, -1, false).Sql;
+                    ls = Cast(l, NumericTarget(r.Type), -1, false).Sql;
                 }
                 else if (!SqlTypes.IsNumeric(l.Type) && !SqlTypes.IsBinary(l.Type))
                 {

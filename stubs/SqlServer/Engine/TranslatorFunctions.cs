@@ -39,7 +39,6 @@ namespace SqlServerStandIn
             }
 
             Expr P(int i) => Scalar(ps[i], scope);
-            string Args(params Expr[] xs) => string.Join(", ", xs.Select(x => x.Sql));
             void Need(int min, int max)
             {
                 if (ps.Count < min || ps.Count > max)
@@ -321,6 +320,10 @@ namespace SqlServerStandIn
                     return new Expr("5", SqlTypes.Int);
                 case "object_id":
                     return new Expr("tsql_object_id(" + P(0).Sql + ")", SqlTypes.Int);
+                case "objectproperty":
+                    return new Expr("tsql_objectproperty(" + P(0).Sql + ", " + P(1).Sql + ")", SqlTypes.Int);
+                case "col_length":
+                    return new Expr("tsql_col_length(" + P(0).Sql + ", " + P(1).Sql + ")", new SqlTypeInfo(SqlType.SmallInt));
                 case "object_name":
                     return new Expr("tsql_object_name(" + P(0).Sql + ")", SqlTypes.NVarChar(128));
                 case "user_name":
@@ -387,7 +390,6 @@ namespace SqlServerStandIn
             }
             if (oc.OrderByClause != null)
             {
-                var noOutputs = new Scope(null);
                 if (oc.Partitions != null && oc.Partitions.Count > 0)
                 {
                     over.Append(' ');

@@ -96,6 +96,60 @@ namespace SqlServerStandIn
 
         public static SqlTypeInfo Copy(SqlTypeInfo t) => new SqlTypeInfo(t.Type, t.Length, t.Precision, t.Scale);
 
+        /// <summary>Facets that SQL Server can send: lengths within 4000/8000 or max, precision 1-38.</summary>
+        public static SqlTypeInfo ForWire(SqlTypeInfo t)
+        {
+            SqlTypeInfo r = Copy(t);
+            switch (r.Type)
+            {
+                case SqlType.NVarChar:
+                case SqlType.NChar:
+                    if (r.Length == 0)
+                    {
+                        r.Length = 1;
+                    }
+                    if (r.Length > 4000)
+                    {
+                        r.Type = SqlType.NVarChar;
+                        r.Length = -1;
+                    }
+                    break;
+                case SqlType.VarChar:
+                case SqlType.Char:
+                case SqlType.VarBinary:
+                case SqlType.Binary:
+                    if (r.Length == 0)
+                    {
+                        r.Length = 1;
+                    }
+                    if (r.Length > 8000)
+                    {
+                        r.Type = r.Type == SqlType.Binary || r.Type == SqlType.VarBinary ? SqlType.VarBinary : SqlType.VarChar;
+                        r.Length = -1;
+                    }
+                    break;
+                case SqlType.Decimal:
+                    if (r.Precision == 0)
+                    {
+                        r.Precision = 18;
+                    }
+                    if (r.Precision > 38)
+                    {
+                        r.Precision = 38;
+                    }
+                    if (r.Scale > r.Precision)
+                    {
+                        r.Scale = r.Precision;
+                    }
+                    break;
+                case SqlType.Money:
+                    r.Precision = 19;
+                    r.Scale = 4;
+                    break;
+            }
+            return r;
+        }
+
         /// <summary>Type name as written in DDL, e.g. nvarchar(50), decimal(18,4), nvarchar(max).</summary>
         public static string ToDeclared(SqlTypeInfo t)
         {
@@ -137,7 +191,7 @@ namespace SqlServerStandIn
             switch (baseName)
             {
                 case "int": return Int;
-                case "integer": return BigInt;
+                case "integer": return Int;
                 case "bigint": return BigInt;
                 case "smallint": return new SqlTypeInfo(SqlType.SmallInt);
                 case "tinyint": return new SqlTypeInfo(SqlType.TinyInt);
@@ -593,7 +647,7 @@ namespace SqlServerStandIn
                 case 121: return d.ToString("yyyy-MM-dd HH:mm:ss.fff", Inv);
                 case 23: return d.ToString("yyyy-MM-dd", Inv);
                 case 126:
-                case 127: return d.ToString("yyyy-MM-ddTHH:mm:ss.fff", Inv);
+                case 127: return d.ToString(d.Millisecond == 0 ? "yyyy-MM-ddTHH:mm:ss" : "yyyy-MM-ddTHH:mm:ss.fff", Inv);
                 default: return d.ToString("yyyy-MM-dd HH:mm:ss.fff", Inv);
             }
         }

@@ -33,7 +33,6 @@ namespace SqlServerStandIn.Tds
         private ISession? session;
         private string loginDatabase = "master";
         private string userName = "";
-        private int packetSize = TdsConstants.DefaultPacketSize;
 
         /// <summary>What the client has been told: its open transaction and current database.</summary>
         private byte[]? transactionDescriptor;
@@ -240,8 +239,7 @@ namespace SqlServerStandIn.Tds
             TdsTokens.WriteDone(writer, TdsToken.Done, TdsDoneStatus.Final, TdsCurCmd.None, 0);
             output.EndMessage();
 
-            packetSize = newPacketSize;
-            output.SetPacketSize(packetSize);
+            output.SetPacketSize(newPacketSize);
             return true;
         }
 
