@@ -378,7 +378,7 @@ CREATE TABLE dbo.INASN (
     cstatus nvarchar(10) NULL,
     cpo nvarchar(50) NULL,
     ccreateownercode nvarchar(50) NULL,
-    dcreatetime datetime NULL,
+    dcreatetime datetime NOT NULL DEFAULT (getdate()),
     cauditpersoncode nvarchar(50) NULL,
     dauditdate datetime NULL,
     cvendercode nvarchar(50) NULL,
@@ -456,6 +456,7 @@ CREATE TABLE dbo.INBILL (
     creatertype nvarchar(50) NULL,
     worktype nvarchar(10) NULL,
     operationtype int NULL,
+    inassit_id nvarchar(50) NULL,
     cmemo nvarchar(500) NULL,
     cdefine1 nvarchar(200) NULL,
     cdefine2 nvarchar(200) NULL,
@@ -479,6 +480,7 @@ CREATE TABLE dbo.INBILL_D (
     cinvbarcode nvarchar(100) NULL,
     cerpcodeline nvarchar(50) NULL,
     iasnline decimal(18,4) NULL,
+    cdatecode nvarchar(50) NULL,
     cpositioncode nvarchar(50) NULL,
     cposition nvarchar(200) NULL,
     cstoppositioncode nvarchar(50) NULL,
@@ -536,6 +538,75 @@ CREATE TABLE dbo.TEMP_INBILL_D (
 )
 GO
 
+-- Receiving tasks: a notice split into lines to receive (received = INBILL_D of its bills).
+-- cstatus '0' new, '1' bill made, '2' received in full.
+CREATE TABLE dbo.INASSIT (
+    id nvarchar(50) NOT NULL PRIMARY KEY,
+    cticketcode nvarchar(50) NULL,
+    casnid nvarchar(50) NULL,
+    cstatus nvarchar(10) NULL,
+    ccreateownercode nvarchar(50) NULL,
+    dcreatetime datetime NULL
+)
+GO
+
+CREATE TABLE dbo.INASSIT_D (
+    ids nvarchar(50) NOT NULL PRIMARY KEY,
+    id nvarchar(50) NULL,
+    asn_d_ids nvarchar(50) NULL,
+    lineid int NULL,
+    cinvcode nvarchar(50) NULL,
+    cinvname nvarchar(200) NULL,
+    iquantity decimal(18,4) NULL
+)
+GO
+
+-- Notice change orders (in and out); cstatus '0' new, '1' approved, '2' done.
+-- A line holds the notice line's quantity before (iquantity) and after (ichangeqty).
+CREATE TABLE dbo.INASN_CHANGE (
+    id nvarchar(50) NOT NULL PRIMARY KEY,
+    casnid nvarchar(50) NULL,
+    cstatus nvarchar(10) NULL,
+    cmemo nvarchar(500) NULL,
+    ccreateownercode nvarchar(50) NULL,
+    dcreatetime datetime NULL,
+    cauditperson nvarchar(50) NULL,
+    daudittime datetime NULL
+)
+GO
+
+CREATE TABLE dbo.INASN_CHANGE_D (
+    ids nvarchar(50) NOT NULL PRIMARY KEY,
+    id nvarchar(50) NULL,
+    asn_d_ids nvarchar(50) NULL,
+    cinvcode nvarchar(50) NULL,
+    iquantity decimal(18,4) NULL,
+    ichangeqty decimal(18,4) NULL
+)
+GO
+
+CREATE TABLE dbo.OUTASN_CHANGE (
+    id nvarchar(50) NOT NULL PRIMARY KEY,
+    coutasnid nvarchar(50) NULL,
+    cstatus nvarchar(10) NULL,
+    cmemo nvarchar(500) NULL,
+    ccreateownercode nvarchar(50) NULL,
+    dcreatetime datetime NULL,
+    cauditperson nvarchar(50) NULL,
+    daudittime datetime NULL
+)
+GO
+
+CREATE TABLE dbo.OUTASN_CHANGE_D (
+    ids nvarchar(50) NOT NULL PRIMARY KEY,
+    id nvarchar(50) NULL,
+    asn_d_ids nvarchar(50) NULL,
+    cinvcode nvarchar(50) NULL,
+    iquantity decimal(18,4) NULL,
+    ichangeqty decimal(18,4) NULL
+)
+GO
+
 -- Purchase-order inspection documents (mail body IQCO).
 CREATE TABLE dbo.INASN_IA (
     id nvarchar(50) NOT NULL PRIMARY KEY,
@@ -590,10 +661,10 @@ CREATE TABLE dbo.OUTASN (
     id nvarchar(50) NOT NULL PRIMARY KEY,
     cticketcode nvarchar(50) NULL,
     cerpcode nvarchar(50) NULL,
-    itype decimal(18,0) NULL,
+    itype decimal(18,0) NOT NULL DEFAULT (0),
     cstatus nvarchar(10) NULL,
     ccreateownercode nvarchar(50) NULL,
-    dcreatetime datetime NULL,
+    dcreatetime datetime NOT NULL DEFAULT (getdate()),
     cauditpersoncode nvarchar(50) NULL,
     dauditdate datetime NULL,
     cso nvarchar(50) NULL,
@@ -634,7 +705,7 @@ CREATE TABLE dbo.OUTASN_D (
     cstatus nvarchar(10) NULL,
     cinvcode nvarchar(50) NULL,
     cinvname nvarchar(200) NULL,
-    iquantity decimal(18,4) NULL,
+    iquantity decimal(18,4) NOT NULL DEFAULT (0),
     cinvbarcode nvarchar(100) NULL,
     cbatch nvarchar(50) NULL,
     cerpcodeline nvarchar(50) NULL,
@@ -902,6 +973,7 @@ GO
 -- Transfer (stock transfer orders)
 -- ===================================================================================
 
+-- cstatus '0' new, '1' occupation locked, '2' finished; allotype '0' by hand, '1' automatic.
 CREATE TABLE dbo.ALLOCATE (
     id nvarchar(50) NOT NULL PRIMARY KEY,
     cticketcode nvarchar(50) NULL,
@@ -923,6 +995,7 @@ CREATE TABLE dbo.ALLOCATE (
 )
 GO
 
+-- cstatus '0' open, '1' moved; the stock row moved is the one of (cpositioncode, cinvcode, cdatecode).
 CREATE TABLE dbo.ALLOCATE_D (
     ids nvarchar(50) NOT NULL PRIMARY KEY,
     id nvarchar(50) NULL,
@@ -935,6 +1008,7 @@ CREATE TABLE dbo.ALLOCATE_D (
     ctopositioncode nvarchar(50) NULL,
     ctoposition nvarchar(200) NULL,
     palletcode nvarchar(50) NULL,
+    cdatecode nvarchar(50) NULL,
     asrs_status decimal(18,0) NULL,
     wmstskid decimal(18,0) NULL,
     asrs_num decimal(18,4) NULL,
@@ -955,10 +1029,11 @@ CREATE TABLE dbo.ALLOCATE_D_SN (
 )
 GO
 
--- Transfer scans; allo_ids is the transfer (ALLOCATE.id).
+-- Transfer scans; allo_ids is the transfer (ALLOCATE.id), allo_d_ids its line.
 CREATE TABLE dbo.STOCK_ALLO_SCAN_D (
     ids nvarchar(50) NOT NULL PRIMARY KEY,
     allo_ids nvarchar(50) NULL,
+    allo_d_ids nvarchar(50) NULL,
     cinvcode nvarchar(50) NULL,
     sncode nvarchar(100) NULL,
     qty decimal(18,4) NULL,
@@ -1095,7 +1170,8 @@ CREATE TABLE dbo.CMD_MST_Error (
 GO
 
 -- PLC execution record of each command, written by the WCS (read through V_PLC_CMD_MST).
--- The PLC counters and times are text, as the WCS sends them.
+-- The PLC counters and times are text, as the WCS sends them. runTime is when the command ran,
+-- 'yyyy-MM-dd HH:mm:ss' (ReportRepository filters its date range on it and sorts by it).
 CREATE TABLE dbo.PLC_CMD_MST (
     ID nvarchar(50) NOT NULL PRIMARY KEY,
     lineID nvarchar(50) NULL,
@@ -1512,7 +1588,7 @@ GO
 -- Rights and users
 -- ===================================================================================
 
--- Users copied from the rights system.
+-- Users copied from the rights system; FLAG '0' = disabled there (Proc_SyncAccessFmOracle).
 CREATE TABLE dbo.ZSICT1_USER (
     USERNO nvarchar(50) NOT NULL PRIMARY KEY,
     USERNAME nvarchar(200) NULL,

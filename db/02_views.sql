@@ -40,8 +40,7 @@ GO
 -- Inbound
 -- ===================================================================================
 
--- Inbound notices (RD/INQuery.InAsnQuery). cp is the PO number under the name the
--- query filters on.
+-- Inbound notices (RD/INQuery.InAsnQuery).
 CREATE VIEW dbo.V_INASN
 AS
 SELECT a.id,
@@ -51,7 +50,6 @@ SELECT a.id,
        t.FLAG_NAME AS itypename,
        a.cstatus,
        a.cpo,
-       a.cpo AS cp,
        a.WORKTYPE AS worktype,
        w.FLAG_NAME AS worktypename,
        a.reasoncode,

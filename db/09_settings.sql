@@ -68,6 +68,15 @@ GO
 INSERT INTO dbo.BASE_DOCUREASON (id, reasoncode, reasoncontent, isfromerp, cstatus) VALUES ('RSN-209', '209', N'其他出库', '1', '0')
 GO
 
+-- The area new ERP parts are linked to (DataSync.WS_MATERIAL_U8: setting AREA = area_name)
+-- and the WMS warehouse of ERP warehouse 01, whose worktype ERP notices take
+-- (CommonHelp.GetWorkTypeByWareHouse).
+INSERT INTO dbo.BASE_AREA (id, area_name, createtime, createowner) VALUES ('AREA-LK', N'立库区', '2024-01-01', 'WMS')
+GO
+INSERT INTO dbo.BASE_WAREHOUSE (id, cwareid, cwarename, cerpcode, worktype, cdefine2, cstatus, bonded, createtime, createowner)
+VALUES ('WH-XL', 'XL', N'立库仓', '01', '0', '0', '0', 'N', '2024-01-01', 'WMS')
+GO
+
 -- ===================================================================================
 -- SYS_PARAMETER: the code lists the code joins (V_SYS_PARAMETER, LANGUAGEID zh-CN).
 -- FLAG_GUID is the key of translations in BASE_RESOURCES.

@@ -200,8 +200,7 @@ namespace WcsStandIn
             byte[] bytes = Encoding.UTF8.GetBytes(text);
             response.StatusCode = reply.Status;
             response.ContentType = "application/json; charset=utf-8";
-            // No Content-Length: chunked. HttpRequestHelper never closes the response, and Mono frees
-            // the connection only at the end chunk; with a length, every post after the second timed out.
+            response.ContentLength64 = bytes.Length;
             response.OutputStream.Write(bytes, 0, bytes.Length);
             response.Close();
         }

@@ -128,9 +128,8 @@ namespace EvveNex.ASRS.Business.Base
             string resultInfo = string.Empty;
             try
             {
-                // Mode 4 checks the part alone with no position. Unlike the other overload, this
-                // call has no dbo schema prefix.
-                string strSql = @"select Fun_CheckTax_SameBond(@p0,'',4,'','') ";
+                // Mode 4 checks the part alone with no position.
+                string strSql = @"select dbo.Fun_CheckTax_SameBond(@p0,'',4,'','') ";
                 resultInfo = context.Database.SqlQuery<string>(strSql, cinvcode).SingleOrDefault();
                 if (resultInfo == "OK")
                 {
@@ -224,7 +223,7 @@ namespace EvveNex.ASRS.Business.Base
             bool result = false;
             string sqlCWV = @" select isnull(bpt.icw,0) icw,isnull(bpt.cvolume,0) volume from base_part bpt where bpt.cpartnumber=@p0  ";
             decimal placeNum = 0;
-            DataTable wvDt = context.Database.SqlQuery<DataTable>(sqlCWV, partNumber).SingleOrDefault();
+            DataTable wvDt = QueryTable(sqlCWV, partNumber);
             if (wvDt != null && wvDt.Rows.Count > 0)
             {
                 // Type "1" measures by weight per unit and "2" by volume per unit. Any other type
@@ -255,6 +254,21 @@ namespace EvveNex.ASRS.Business.Base
             return result;
         }
         /// <summary>
+        /// 查询结果填入DataTable（参数依次为@p0、@p1…）
+        /// </summary>
+        private DataTable QueryTable(string sql, params object[] values)
+        {
+            System.Data.SqlClient.SqlCommand cmd = (System.Data.SqlClient.SqlCommand)context.Database.Connection.CreateCommand();
+            cmd.CommandText = sql;
+            for (int i = 0; i < values.Length; i++)
+            {
+                cmd.Parameters.AddWithValue("@p" + i, values[i] ?? (object)DBNull.Value);
+            }
+            DataTable dt = new DataTable();
+            new System.Data.SqlClient.SqlDataAdapter(cmd).Fill(dt);
+            return dt;
+        }
+        /// <summary>
         /// 获取可用重量、体积、数量
         /// </summary>
         /// <param name="positonCode"></param>
@@ -274,7 +288,7 @@ namespace EvveNex.ASRS.Business.Base
                                             left join base_part     bpt on bpt.cpartnumber = sc.cinvcode 
                                             where bc.cpositioncode = @p0
                                             group by  bc.cpositioncode,bc.ioccupyqty,bc.occupyweight,bc.occupyvolume,bc.imaxcapacity,bc.weight,bc.volume ";
-            DataTable avaNumDt = context.Database.SqlQuery<DataTable>(sqlAva, positonCode).SingleOrDefault();
+            DataTable avaNumDt = QueryTable(sqlAva, positonCode);
             // With no matching row the available amount stays 0, so any positive demand counts as
             // over capacity.
             if (avaNumDt != null && avaNumDt.Rows.Count > 0)
@@ -921,9 +935,8 @@ namespace EvveNex.ASRS.Business.Base
         public bool ExistPart(string CPARTNUMBER)
         {
             string sql = @" select count(1) from base_part t where t.CPARTNUMBER=@p0 ";
-            // The count is read as text, so only the exact text "0" means absent.
-            string count = context.Database.SqlQuery<string>(sql, CPARTNUMBER).SingleOrDefault();
-            return count == "0" ? false : true;
+            int count = context.Database.SqlQuery<int>(sql, CPARTNUMBER).SingleOrDefault();
+            return count == 0 ? false : true;
         }
         /// <summary>
         /// 储位是否存在
@@ -933,8 +946,8 @@ namespace EvveNex.ASRS.Business.Base
         public bool ExistCargospace(string CPOSITIONCODE)
         {
             string sql = @" select count(1) from base_cargospace t where t.CPOSITIONCODE=@p0 ";
-            string count = context.Database.SqlQuery<string>(sql, CPOSITIONCODE).SingleOrDefault();
-            return count == "0" ? false : true;
+            int count = context.Database.SqlQuery<int>(sql, CPOSITIONCODE).SingleOrDefault();
+            return count == 0 ? false : true;
         }
         /// <summary>
         /// 获取配置值
@@ -1097,11 +1110,13 @@ namespace EvveNex.ASRS.Business.Base
                 {
                     DateTime.TryParse(DESDecrypt(strCode), out exTime);
                 }
-                // If the value does not parse, TryParse sets intDay to 0, so the starting value of
-                // 7 never survives a failed parse.
+                // Without a usable setting the warning window is 7 days.
                 string strDay = CommFunction.GetConFig("999997");
-                int intDay = 7;
-                int.TryParse(strDay, out intDay);
+                int intDay;
+                if (!int.TryParse(strDay, out intDay))
+                {
+                    intDay = 7;
+                }
                 string dbTimeStr = CommFunction.GetDBDateTime("yyyy-MM-dd");
                 DateTime dbTime = System.DateTime.Parse(dbTimeStr);
                 // Days counts whole days and drops the rest. Example: expiry 3 days after the

@@ -53,7 +53,7 @@ namespace EvveNex.ASRS.Business.Base
                 SqlDBHelp.ExecuteNonQuery(strSql);
                 strSql = @"DELETE d FROM base_deliver_department d
                        JOIN dbo.BASE_OPERATOR o ON d.operatorno=o.caccountid
-                       WHERE o.id='" + accountID.EscapeSql() + "'";
+                       WHERE o.caccountid='" + accountID.EscapeSql() + "'";
                 SqlDBHelp.ExecuteNonQuery(strSql);
             }
             catch (Exception e)

@@ -169,6 +169,11 @@ namespace EvveNex.ASRS.Business.RD
                 parameters.Add(PositionCode);
                 parameters.Add(cPosition);
             }
+            // Nothing to set: no row is updated.
+            if (strSql.EndsWith("set "))
+            {
+                return false;
+            }
             // Removes the trailing comma left by the last SET item.
             strSql = strSql.Substring(0, strSql.Length - 1);
             // The where index equals the count of values already added: 0 without a location, 2
@@ -199,12 +204,11 @@ namespace EvveNex.ASRS.Business.RD
                     P_ID = pInChangeId,
                     Message = string.Empty
                 };
-                // Execute logs and swallows database errors, so a failure shows up only through
+                // Execute logs and swallows database errors, so a refusal shows up only through
                 // ErrorMessage, not through the catch below.
                 _proc.Execute();
-                // Only an exact "0" counts as success. Null or any other text is returned as the
-                // error.
-                if (_proc.ErrorMessage != null && _proc.ErrorMessage == "0")
+                // The "0" comes back in ReturnValue; any text is returned as the error.
+                if (_proc.ErrorMessage == null && _proc.ReturnValue == 0)
                 {
                     return true;
                 }
@@ -285,7 +289,7 @@ namespace EvveNex.ASRS.Business.RD
 
             if (!string.IsNullOrEmpty(cpo))
             {
-                strWhere += " and v.cp like '%' + @cpo + '%' ";
+                strWhere += " and v.cpo like '%' + @cpo + '%' ";
                 parameters.Add("@cpo", cpo);
             }
 

@@ -34,9 +34,7 @@ namespace EvveNex.WMS.Repository.Report
                 sql += " AND v.cmdSno LIKE @cmdSno";
                 totalSql += " AND v.cmdSno LIKE @cmdSno";
             }
-            // Both sides of the condition test positionCode, so a value in topositionCode alone
-            // never adds the filter.
-            if (!string.IsNullOrEmpty(whereObject.positionCode) || !string.IsNullOrEmpty(whereObject.positionCode))
+            if (!string.IsNullOrEmpty(whereObject.positionCode) || !string.IsNullOrEmpty(whereObject.topositionCode))
             {
                 sql += " AND (v.positionCode=@positionCode OR v.topositionCode=@topositionCode)";
                 totalSql += " AND (v.positionCode=@positionCode OR v.topositionCode=@topositionCode)";

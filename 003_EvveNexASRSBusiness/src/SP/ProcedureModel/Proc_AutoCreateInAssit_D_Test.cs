@@ -40,10 +40,9 @@ namespace EvveNex.ASRS.Business.SP.ProcedureModel
         }
 
         /// <summary>
-        /// The output is declared VarChar(200) but the property is an int, so the text returned
-        /// must parse as a number.
+        /// The output is an Int, copied back to the int property.
         /// </summary>
-        [SqlType(Size = 200, SqlType = SqlDbType.VarChar, ParamName = "P_ReturnValue", ParamDirection = ParameterDirection.Output)]
+        [SqlType(Size = 200, SqlType = SqlDbType.Int, ParamName = "P_ReturnValue", ParamDirection = ParameterDirection.Output)]
         public int P_ReturnValue
         {
             get;
