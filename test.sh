@@ -6,8 +6,8 @@ set -euo pipefail
 cd "$(dirname "$0")"
 run=$PWD/.run/test
 mkdir -p "$run"
-# one run at a time: the stand-ins' ports are fixed
-exec 9>"$run.lock"
+# one run at a time on this machine: the stand-ins' ports are fixed
+exec 9>/tmp/evvenex-test.lock
 flock 9
 stubs/standins.sh stop "$run"
 trap 'stubs/standins.sh stop "$run"' EXIT
