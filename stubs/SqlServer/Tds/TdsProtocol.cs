@@ -120,8 +120,8 @@ namespace SqlServerStandIn.Tds
         /// <summary>Reported server version 13.0.4001 (major, minor, build high, build low).</summary>
         public static readonly byte[] ServerVersion = { 13, 0, 0x0F, 0xA1 };
 
-        /// <summary>Latin1_General_CI_AS: LCID 1033 with ignore case, kana and width; sort id 0.</summary>
-        public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x00 };
+        /// <summary>Chinese_PRC_CI_AS: LCID 2052 with ignore case, kana and width; sort id 0.</summary>
+        public static readonly byte[] Collation = { 0x04, 0x08, 0xD0, 0x00, 0x00 };
 
         public const int DefaultPacketSize = 4096;
         public const int MinPacketSize = 512;

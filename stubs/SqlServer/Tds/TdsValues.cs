@@ -28,10 +28,10 @@ namespace SqlServerStandIn.Tds
         static TdsValues()
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            Ansi = Encoding.GetEncoding(1252);
+            Ansi = Encoding.GetEncoding(936);
         }
 
-        /// <summary>Code page 1252, the one of Latin1_General collations, for varchar/char/text.</summary>
+        /// <summary>Code page 936, the one of Chinese_PRC collations, for varchar/char/text.</summary>
         public static Encoding Ansi { get; }
 
         public static long ToInt64(object value, string typeName)
