@@ -262,9 +262,8 @@ namespace EvveNex.ExternalService
                     str = "<sql value=\"SELECT COUNT(1) AS count from inventory where dModifyDate >= '" + ddate + "' \"></sql>";
                     break;
                 case "WS_STOCK_U8":
-                    // Counts raw CurrentStock rows, not grouped warehouse and item pairs, so it
-                    // may exceed the rows the stock query returns.
-                    str = "<sql value=\"SELECT COUNT(1) AS count from CurrentStock where cWhCode = '" + cWhCode + "' \"></sql>";
+                    // Counts warehouse and item pairs, the rows the grouped stock query returns.
+                    str = "<sql value=\"SELECT COUNT(1) AS count from (select cInvCode from CurrentStock where cWhCode = '" + cWhCode + "' GROUP BY cWhCode,cInvCode) t \"></sql>";
                     break;
                 default:
                     str = "<sql value=\" \"></sql>";

@@ -157,7 +157,7 @@ namespace EvveNex.ExternalService.NCS
                 detail.Itemcode = item.cinvcode;
                 detail.Itemname = item.cinvname;
                 detail.Quantity = Convert.ToDouble(item.iquantity);
-                // Shipped quantity sums matching item and ERP line across all bills of the notice;
+                // Shipped quantity sums matching item and ERP line across the unsynced bills;
                 // no match gives 0.
                 decimal amount_inbound = outbillDetails.Where(x => x.cinvcode == item.cinvcode && x.cerpcodeline == item.cerpcodeline).Sum(x => x.iquantity);
                 detail.Quantity_InBound = Convert.ToDouble(amount_inbound);
@@ -196,7 +196,7 @@ namespace EvveNex.ExternalService.NCS
             }
             catch (Exception ex)
             {
-                outmsg = "抛转入库信息出现异常:" + ex.ToString();
+                outmsg = "抛转出库信息出现异常:" + ex.ToString();
                 LogHelper.Log("调用ERP接口WS_OUTASN_COMPLETE出现异常,错误信息是：" + ex.ToString());
                 return false;
             }
