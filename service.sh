@@ -10,8 +10,8 @@ bin=$PWD/001_EvveNex/bin/Debug/net48
 mkdir -p "$run"
 case "${1:-}" in
     start)
-        dotnet build EvveNex.sln -v q -nologo
-        stubs/standins.sh start "$run" 1433 18081 18082 18083 2525
+        # the builds wait for a test run (test.sh) to finish
+        flock -o /tmp/evvenex-test.lock sh -c 'dotnet build EvveNex.sln -v q -nologo && stubs/standins.sh start "$0" 1433 18081 18082 18083 2525' "$run"
         # the trailing slash matters: the service builds its log path from its base directory
         mono-service -l:"$run/service.lock" -d:"$bin/" -m:EvveNex "$bin/EvveNex.WinService.exe"
         echo "service started; log in $bin/Log"

@@ -892,6 +892,8 @@ CREATE TABLE dbo.STOCK_CURRENT_SN (
     palletcode nvarchar(50) NULL,
     stocktype nvarchar(10) NULL,
     islock nvarchar(10) NULL,
+    lockdate datetime NULL,
+    unlockdate datetime NULL,
     createtime datetime NULL,
     createowner nvarchar(50) NULL
 )
@@ -1113,6 +1115,25 @@ CREATE TABLE dbo.OUTMIXED_D (
     CPOSITIONCODE nvarchar(50) NULL,
     CREATERUSER nvarchar(50) NULL,
     CREATERTIME datetime NULL
+)
+GO
+
+-- Cartons (SNs) scanned off their pallet, one pallet-split document per guid (Proc_Del_PalletCarton_D).
+CREATE TABLE dbo.PALLETCARTON_D (
+    ids nvarchar(50) NOT NULL PRIMARY KEY,
+    guid nvarchar(50) NULL,
+    palletcode nvarchar(50) NULL,
+    sncode nvarchar(100) NULL,
+    createowner nvarchar(50) NULL,
+    createtime datetime NULL
+)
+GO
+
+-- SNs chosen for a lock reset, one batch per guid (Proc_SNReSet_LockorUnLock).
+CREATE TABLE dbo.TEMP_SN_LOCK (
+    guid nvarchar(50) NOT NULL,
+    sncode nvarchar(100) NOT NULL,
+    PRIMARY KEY (guid, sncode)
 )
 GO
 

@@ -499,6 +499,7 @@ namespace EvveNex.ASRS.Business.Others
                                     entity.asrs_status = 0;
                                     entity.asrs_num = 0;
                                     repository.Update(entity);
+                                    repository.Save();
                                     DBConnClose();
                                 }
                                 else
@@ -510,6 +511,7 @@ namespace EvveNex.ASRS.Business.Others
                             else
                             {
                                 repository.Update(entity);
+                                repository.Save();
                                 DBConnClose();
                                 errmsg = "该明细状态是[执行中]，不能取消";
                                 return false;
@@ -523,6 +525,7 @@ namespace EvveNex.ASRS.Business.Others
                                 entity.asrs_status = 0;
                                 entity.asrs_num = 0;
                                 repository.Update(entity);
+                                repository.Save();
                                 DBConnClose();
                             }
                             else
@@ -536,6 +539,7 @@ namespace EvveNex.ASRS.Business.Others
                     {
                         entity.asrs_status = Convert.ToInt32(cmdsts);
                         repository.Update(entity);
+                        repository.Save();
                         errmsg = "该明细状态是[执行中]，不能取消";
                         return false;
                     }
@@ -596,6 +600,7 @@ namespace EvveNex.ASRS.Business.Others
                                     {
                                         entity.asrs_status = Convert.ToInt32(cmdsts2);
                                         repository.Update(entity);
+                                        repository.Save();
                                         DBConnClose();
                                         return true;
                                     }
@@ -603,6 +608,7 @@ namespace EvveNex.ASRS.Business.Others
                                     {
                                         entity.asrs_status = Convert.ToInt32(1);
                                         repository.Update(entity);
+                                        repository.Save();
                                         DBConnClose();
                                         return true;
                                     }
@@ -611,6 +617,7 @@ namespace EvveNex.ASRS.Business.Others
                                 {
                                     entity.asrs_status = Convert.ToInt32(cmdsts2);
                                     repository.Update(entity);
+                                    repository.Save();
                                     DBConnClose();
                                     return true;
                                 }
