@@ -971,6 +971,23 @@ CREATE TABLE dbo.WARN_TEMP_STOCK_INFO (
 )
 GO
 
+-- In/out bill lines of a date range, kept per requesting user (GET_INANDOUTBILLINFO).
+CREATE TABLE dbo.RPT_INANDOUTBILLINFO (
+    userno nvarchar(50) NOT NULL,
+    billtype nvarchar(10) NULL,
+    cticketcode nvarchar(50) NULL,
+    cerpcode nvarchar(50) NULL,
+    itype decimal(18,0) NULL,
+    cstatus nvarchar(10) NULL,
+    dcreatetime datetime NULL,
+    dindate datetime NULL,
+    cinvcode nvarchar(50) NULL,
+    cinvname nvarchar(200) NULL,
+    iquantity decimal(18,4) NULL,
+    cpositioncode nvarchar(50) NULL
+)
+GO
+
 -- ===================================================================================
 -- Transfer (stock transfer orders)
 -- ===================================================================================

@@ -57,10 +57,10 @@ namespace EvveNex.ASRS.Business.OUT
             // In count mode the same filters apply but only the number of rows is selected.
             if (isGetRowCount)
             {
-                outassitSql = @" select count(*)
+                outassitSql = @" select count(*) from ( select id, cticketcode, inum, (inum - Qty)Qty
                             from
                             (
-                            select oa.id,(oa.cticketcode),sum(oad.inum)inum,
+                            select oa.id,(oa.cticketcode) cticketcode,sum(oad.inum)inum,
                                     isnull((select sum(temp.iquantity) from temp_outbill_d temp 
                                         where temp.OUTASSITCTICKETCODE=oa.cticketcode
                                         and temp.cinvcode='" + EscapeSql(cinvcode.Trim()) + @"' 
@@ -100,9 +100,8 @@ namespace EvveNex.ASRS.Business.OUT
                 outassitSql += @" group by oa.id,oa.cticketcode,oa.COUTASNID )newTable 
                     where (inum - Qty)>0 union " + allocatSql + @" ";
 
-                // No OrderBySql is set here, so the order of the rows depends on how PageSpliter
-                // handles that case.
                 SP.PageSpliter pageSp = new SP.PageSpliter(outassitSql);
+                pageSp.OrderBySql = " order by cticketcode ";
                 pageSp.PageIndex = pageIndex;
                 pageSp.PageSize = pageSize;
                 string tempSql = pageSp.GetPageSQL();
@@ -110,18 +109,11 @@ namespace EvveNex.ASRS.Business.OUT
             }
             else
             {
-                // In count mode the UNION sits inside the derived table, so the > 0 filter covers
-                // both sources. For example, an allocation row with quantity 5 has inum - Qty = 5
-                // - 5 = 0, so it is dropped.
-                outassitSql += @" group by oa.id,oa.cticketcode,oa.COUTASNID  union " + allocatGroupSql + @")newTable 
-                    where (inum - Qty)>0";
-                // The count query also goes through PageSpliter with the same page settings, so
-                // the count it returns depends on how GetPageSQL wraps a count query.
-                SP.PageSpliter pageSp = new SP.PageSpliter(outassitSql);
-                pageSp.PageIndex = pageIndex;
-                pageSp.PageSize = pageSize;
-                string tempSql = pageSp.GetPageSQL();
-                outassitList = EvveNex.ASRS.DAL.SqlDBHelp.ExecuteToDataTable(tempSql);
+                // As in list mode the > 0 filter covers only the Outassit rows; the count comes
+                // back as the one cell of the table, unpaged.
+                outassitSql += @" group by oa.id,oa.cticketcode,oa.COUTASNID )newTable 
+                    where (inum - Qty)>0 union " + allocatGroupSql + @")countTable";
+                outassitList = EvveNex.ASRS.DAL.SqlDBHelp.ExecuteToDataTable(outassitSql);
             }
 
             #endregion

@@ -152,7 +152,7 @@ namespace EvveNex.ASRS.Business.RD
             // A qty of zero or below leaves iquantity unchanged.
             if (qty > 0)
             {
-                strSql += @" iquantity = " + qty.ToString() + ",";
+                strSql += @" iquantity = " + qty.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
             }
             // Null skips the location columns. An empty string is still written.
             if (PositionCode != null)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Linq;
 using EvveNex.ASRS.Business.Base;
 using EvveNex.ASRS.Business.SP.ProcedureModel;
@@ -109,7 +110,7 @@ namespace EvveNex.ASRS.Business.RD
             string strSql = @"update InBill_D set ";
             if (qty > 0)
             {
-                strSql += @" iquantity = " + qty.ToString() + ",";
+                strSql += @" iquantity = " + qty.ToString(CultureInfo.InvariantCulture) + ",";
             }
             if (PositionCode != null)
             {
@@ -147,16 +148,17 @@ namespace EvveNex.ASRS.Business.RD
             string strSql = @"update  obd set";
             if (qty > 0)
             {
-                strSql += @" obd.iquantity = " + qty.ToString() + ",";
+                strSql += @" obd.iquantity = " + qty.ToString(CultureInfo.InvariantCulture) + ",";
             }
             // "" sets LINE_QTY to NULL. A value of zero or below leaves it unchanged. Non-numeric
             // text throws FormatException. Null converts to 0 and so leaves it unchanged.
+            // Quantities go into the SQL text in invariant form (the user's culture may write 1,5).
             if (Line_Qty != "")
             {
                 decimal dline_qty = Convert.ToDecimal(Line_Qty);
                 if (dline_qty > 0)
                 {
-                    strSql += @" obd.LINE_QTY = " + Line_Qty + ",";
+                    strSql += @" obd.LINE_QTY = " + dline_qty.ToString(CultureInfo.InvariantCulture) + ",";
                 }
             }
             else

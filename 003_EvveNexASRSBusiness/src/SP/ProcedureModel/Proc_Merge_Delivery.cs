@@ -43,7 +43,7 @@ namespace EvveNex.ASRS.Business.SP.ProcedureModel
         /// <summary>
         /// P_QTY 
         /// </summary>
-        [SqlType(Size = 200, SqlType = SqlDbType.Decimal, ParamName = "P_QTY ", ParamDirection = ParameterDirection.Input)]
+        [SqlType(Size = 200, SqlType = SqlDbType.Decimal, ParamName = "P_QTY", ParamDirection = ParameterDirection.Input)]
         public decimal P_QTY { get; set; }
         /// <summary>
         /// P_UserNo
