@@ -1097,6 +1097,7 @@ CREATE TABLE dbo.STOCK_CHECKBILL_D (
     cstatus nvarchar(10) NULL,
     asrs_status decimal(18,0) NULL,
     wmstskid decimal(18,0) NULL,
+    cmemo nvarchar(500) NULL,
     createowner nvarchar(50) NULL,
     createtime datetime NULL
 )

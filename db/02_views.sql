@@ -104,7 +104,8 @@ AS
 SELECT d.ids,
        b.id,
        a.cticketcode AS inasncticketcode,
-       b.cticketcode AS inassicticketcode,
+       s.cticketcode AS inassicticketcode,
+       b.cticketcode,
        ISNULL(b.cerpcode, a.cerpcode) AS cerpcode,
        CONVERT(nvarchar(30), b.itype) AS intype,
        t.FLAG_NAME AS intypename,
@@ -124,6 +125,7 @@ SELECT d.ids,
 FROM dbo.INBILL b
 INNER JOIN dbo.INBILL_D d ON d.id = b.id
 LEFT JOIN dbo.INASN a ON a.id = b.casnid
+LEFT JOIN dbo.INASSIT s ON s.id = b.inassit_id
 LEFT JOIN dbo.BASE_CARGOSPACE bc ON bc.cpositioncode = d.cpositioncode
 LEFT JOIN dbo.BASE_WAREHOUSE w ON w.id = bc.warehouseid
 LEFT JOIN dbo.BASE_PART p ON p.cpartnumber = d.cinvcode

@@ -208,7 +208,7 @@ namespace EvveNex.ASRS.Business
             try
             {
                 //创建发件人
-                System.Net.Mail.MailAddress from = new System.Net.Mail.MailAddress(strfrom, strfrom);
+                System.Net.Mail.MailAddress from = new System.Net.Mail.MailAddress(userName, strfrom);
                 //创建邮件
                 System.Net.Mail.MailMessage message = new System.Net.Mail.MailMessage();
 

@@ -9,8 +9,7 @@ namespace EvveNex.ASRS.Business.SP.ProcedureModel
 
         public GET_INANDOUTBILLINFO()
         {
-            // This model declares no output parameters, so any result has to come from what the
-            // procedure returns as data.
+            // No output parameters: the procedure keeps its rows in RPT_INANDOUTBILLINFO under P_UserNo.
             this.ProcedureName = "GET_INANDOUTBILLINFO";
         }
   

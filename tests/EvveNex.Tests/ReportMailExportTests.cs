@@ -1,0 +1,149 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using EvveNex.ASRS.Business;
+using EvveNex.ASRS.Business.Import;
+using EvveNex.ASRS.Business.Report;
+using EvveNex.ASRS.Business.SP.ProcedureModel;
+using EvveNex.ASRS.DAL;
+using Xunit;
+
+namespace EvveNex.Tests
+{
+    /// <summary>Reports, notification mail and the Excel export button (J23, J24, J26).</summary>
+    public class ReportMailExportTests
+    {
+        private readonly string k = "R" + Guid.NewGuid().ToString("N").Substring(0, 9);
+
+        [Fact]
+        public void ReportsShowTheBillsOfTheirDayLineAndUser()
+        {
+            SqlDBHelp.ExecuteNonQuery(string.Format(@"
+                insert into BASE_LINE_LIST (id, lineid, linename) values ('{0}', '{0}L', 'Line{0}');
+                insert into BASE_LINE_INFO (id, cpositioncode, lineid) values ('{0}', '{0}P', '{0}L');
+                insert into INASSIT (id, cticketcode) values ('{0}A', '{0}TA');
+                insert into INBILL (id, cticketcode, itype, inassit_id, dcreatetime) values ('{0}I', '{0}IB', 46, '{0}A', '2031-03-04');
+                insert into INBILL_D (ids, id, cinvcode, iquantity, cpositioncode, dindate)
+                    values ('{0}I1', '{0}I', '{0}C', 5, '{0}P', '2031-03-04 10:00'), ('{0}I2', '{0}I', '{0}C', 3, '{0}P', '2031-03-05');
+                insert into OUTBILL (id, cticketcode, otype, dcreatetime) values ('{0}O', '{0}OB', 202, '2031-03-04 22:00'), ('{0}X', '{0}XB', 202, '2031-03-06');
+                insert into OUTBILL_D (ids, id, cinvcode, iquantity, cpositioncode, doutdate)
+                    values ('{0}O1', '{0}O', '{0}C', 2, '{0}P', '2031-03-04 11:00'), ('{0}X1', '{0}X', '{0}C', 7, '{0}P', '2031-03-06');
+                insert into WARN_TEMP_STOCK_INFO (id, createuser, createdate) values ('{0}', 'WMS', GETDATE());", k));
+            var q = new ReportQuery();
+            int count;
+            DataTable dt = q.GetInassitReportList(null, k + "TA", null, "46", "2031-03-04", "2031-03-04", null, null, k + "C", null, 1, 10, out count);
+            Assert.Equal(1, count);
+            Assert.Equal(k + "IB", dt.Rows[0]["cticketcode"]);
+            Assert.Equal(5m, dt.Rows[0]["iquantity"]);
+
+            dt = q.GetLineWorkReportList("2031-03-04", "Line" + k, 1, 10, out count);
+            Assert.Equal(1, count);
+            Assert.Equal("1 5 1 2", string.Join(" ", new[] { "InLines", "InQty", "OutLines", "OutQty" }.Select(c => Convert.ToDecimal(dt.Rows[0][c]).ToString("0"))));
+
+            new GET_INANDOUTBILLINFO { P_BeginDate = new DateTime(2031, 3, 3), P_EndDate = new DateTime(2031, 3, 5), P_UserNo = k }.Execute();
+            dt = SqlDBHelp.ExecuteToDataTable("select billtype, cticketcode, iquantity from RPT_INANDOUTBILLINFO where userno = '" + k + "' and cinvcode = '" + k + "C' order by billtype, iquantity");
+            Assert.Equal("IN IB 3;IN IB 5;OUT OB 2", string.Join(";", dt.Rows.Cast<DataRow>().Select(r => r[0] + " " + r[1].ToString().Substring(k.Length) + " " + Convert.ToDecimal(r[2]).ToString("0"))));
+
+            Assert.True(new ReportDataSource().StockWareCount());
+        }
+
+        [Fact]
+        public void MailOfInboundAndOutboundBillTypesReachesItsRecipients()
+        {
+            SqlDBHelp.ExecuteNonQuery(string.Format(@"
+                delete from BASE_SENDEMAIL where billtype in ('IQCI', 'IQCO');
+                delete from BASE_SENDEMAILPELON;
+                insert into BASE_SENDEMAILPELON (email, host, prot, password, enablessl) values ('{0}@wms.local', '127.0.0.1', 14325, 'pw', 1);
+                insert into BASE_SENDEMAIL (billtype, isuser, sendpeople) values ('IQCI', 1, 'a{0}@x.local'), ('IQCO', 1, N'张三<b{0}@x.local>;c{0}@x.local');
+                insert into INASN_IA (id, CTICKETCODE, PONO) values ('{0}', '{0}IA', '{0}PO');
+                insert into INASN_IA_D (ids, id, POLINE, CINVCODE, CINVNAME, QTYTOTAL) values ('{0}', '{0}', '10', '{0}C', N'螺丝', 5);", k));
+            string err = "";
+            using (var db = new DBContext())
+            {
+                Assert.True(SendEmail.IntoMail(db, "IQCI", "入库" + k, k + "IN", ref err), err);
+                Assert.True(SendEmail.IntoMail(db, "IQCO", "出库" + k, k + "IA", ref err), err);
+            }
+            string i = Mail("a" + k), o = Mail("b" + k);
+            Assert.Contains("From: \"WMS系统发送\" <" + k + "@wms.local>", i);
+            Assert.Contains("Subject: 入库" + k, i);
+            Assert.Contains(k + "IN已质检", i);
+            Assert.Contains("To: \"张三\" <b" + k + "@x.local>, c" + k + "@x.local", o);
+            Assert.Contains("Subject: 出库" + k, o);
+            Assert.Contains(k + "PO已抛转成功", o);
+            Assert.Contains("<td>" + k + "IA</td><td>" + k + "PO</td><td>10</td><td>" + k + "C</td><td>螺丝</td>", o);
+
+            // the overload without ErrorMsg sends from the account, showing strfrom as the name
+            Assert.True(SendEmail.IntoMail("127.0.0.1", k + "@wms.local", "pw", "WMS", "d" + k + "@x.local", "s", "b", 14325, false));
+            Assert.Contains("From: \"WMS\" <" + k + "@wms.local>", Mail("d" + k));
+        }
+
+        /// <summary>The mail the sink kept for recipient to: headers with encoded words decoded, then the body.</summary>
+        private static string Mail(string to)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "EvveNex.sln")))
+            {
+                dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
+            }
+            string eml = Directory.GetFiles(Path.Combine(dir, ".run", "test", "mail"), "*.eml").Select(File.ReadAllText).Single(t => t.Contains(to + "@"));
+            int split = eml.IndexOf("\r\n\r\n");
+            string head = Regex.Replace(eml.Substring(0, split), @"=\?utf-8\?Q\?(.*?)\?=", m => Encoding.UTF8.GetString(Regex.Matches(m.Groups[1].Value.Replace('_', ' '), "=([0-9A-F]{2})|.")
+                .Cast<Match>().Select(c => c.Groups[1].Success ? Convert.ToByte(c.Groups[1].Value, 16) : (byte)c.Value[0]).ToArray()), RegexOptions.IgnoreCase);
+            return head + Encoding.UTF8.GetString(Convert.FromBase64String(eml.Substring(split + 4)));
+        }
+
+        private class ExportPage : Page
+        {
+            public ExcelButton Button;
+
+            protected override void OnLoad(EventArgs e)
+            {
+                base.OnLoad(e);
+                RaisePostBackEvent(Button, "");
+            }
+
+            public override void VerifyRenderingInServerForm(Control control)
+            {
+            }
+        }
+
+        [Fact]
+        public void ExcelButtonStreamsTheVisibleColumnsWithTheRowsOfItsEvent()
+        {
+            var grid = new GridView { ID = "grid", AutoGenerateColumns = false };
+            grid.Columns.Add(new BoundField { DataField = "code", HeaderText = "编码" });
+            grid.Columns.Add(new BoundField { DataField = "hidden", HeaderText = "Hidden", Visible = false });
+            grid.Columns.Add(new TemplateField { HeaderText = "T" });
+            var button = new ExcelButton { ID = "export", GridID = "grid", ExcelName = "报表" };
+            button.BlockList.Add(new Block { Key = "数量", value = "qty", seq = "2" });
+            button.GetExportToExcelSource += () =>
+            {
+                var t = new DataTable();
+                t.Columns.Add("code");
+                t.Columns.Add("hidden");
+                t.Columns.Add("qty");
+                t.Rows.Add(k + "A", "h1", "5");
+                t.Rows.Add(k + "B", "h2", "7");
+                return t;
+            };
+            var page = new ExportPage { Button = button };
+            page.Controls.Add(grid);
+            page.Controls.Add(button);
+            var writer = new StringWriter();
+            var context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(writer));
+            page.ProcessRequest(context);
+
+            // Mono's Response.End outside a hosted application does not abort, so the page renders after the workbook
+            string text = writer.ToString();
+            string book = Regex.Replace(text.Substring(0, text.IndexOf("</table>")), @"\s+", "");
+            Assert.Equal("application/vnd.ms-excel", context.Response.ContentType);
+            Assert.EndsWith("<tr><thscope=\"col\">编码</th><thscope=\"col\">数量</th></tr><tr><td>" + k + "A</td><td>5</td></tr><tr><td>" + k + "B</td><td>7</td></tr>", book);
+        }
+    }
+}
