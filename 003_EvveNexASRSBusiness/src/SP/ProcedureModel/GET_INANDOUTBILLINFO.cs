@@ -9,7 +9,8 @@ namespace EvveNex.ASRS.Business.SP.ProcedureModel
 
         public GET_INANDOUTBILLINFO()
         {
-            // No output parameters: the procedure keeps its rows in RPT_INANDOUTBILLINFO under P_UserNo.
+            // This model declares no output parameters, so any result has to come from what the
+            // procedure returns as data.
             this.ProcedureName = "GET_INANDOUTBILLINFO";
         }
   
