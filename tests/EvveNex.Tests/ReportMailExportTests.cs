@@ -113,36 +113,58 @@ namespace EvveNex.Tests
             }
         }
 
+        /// <summary>
+        /// Runs the page in an application domain of its own: once a page has run, System.Web answers
+        /// ConfigurationManager's calls, and the other tests would no longer find their settings.
+        /// </summary>
+        private class PageRunner : MarshalByRefObject
+        {
+            public string[] Run(string k)
+            {
+                var grid = new GridView { ID = "grid", AutoGenerateColumns = false };
+                grid.Columns.Add(new BoundField { DataField = "code", HeaderText = "编码" });
+                grid.Columns.Add(new BoundField { DataField = "hidden", HeaderText = "Hidden", Visible = false });
+                grid.Columns.Add(new TemplateField { HeaderText = "T" });
+                var button = new ExcelButton { ID = "export", GridID = "grid", ExcelName = "报表" };
+                button.BlockList.Add(new Block { Key = "数量", value = "qty", seq = "2" });
+                button.GetExportToExcelSource += () =>
+                {
+                    var t = new DataTable();
+                    t.Columns.Add("code");
+                    t.Columns.Add("hidden");
+                    t.Columns.Add("qty");
+                    t.Rows.Add(k + "A", "h1", "5");
+                    t.Rows.Add(k + "B", "h2", "7");
+                    return t;
+                };
+                var page = new ExportPage { Button = button };
+                page.Controls.Add(grid);
+                page.Controls.Add(button);
+                var writer = new StringWriter();
+                var context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(writer));
+                page.ProcessRequest(context);
+                return new[] { context.Response.ContentType, writer.ToString() };
+            }
+        }
+
         [Fact]
         public void ExcelButtonStreamsTheVisibleColumnsWithTheRowsOfItsEvent()
         {
-            var grid = new GridView { ID = "grid", AutoGenerateColumns = false };
-            grid.Columns.Add(new BoundField { DataField = "code", HeaderText = "编码" });
-            grid.Columns.Add(new BoundField { DataField = "hidden", HeaderText = "Hidden", Visible = false });
-            grid.Columns.Add(new TemplateField { HeaderText = "T" });
-            var button = new ExcelButton { ID = "export", GridID = "grid", ExcelName = "报表" };
-            button.BlockList.Add(new Block { Key = "数量", value = "qty", seq = "2" });
-            button.GetExportToExcelSource += () =>
+            AppDomain domain = AppDomain.CreateDomain("page", null, AppDomain.CurrentDomain.SetupInformation);
+            string[] result;
+            try
             {
-                var t = new DataTable();
-                t.Columns.Add("code");
-                t.Columns.Add("hidden");
-                t.Columns.Add("qty");
-                t.Rows.Add(k + "A", "h1", "5");
-                t.Rows.Add(k + "B", "h2", "7");
-                return t;
-            };
-            var page = new ExportPage { Button = button };
-            page.Controls.Add(grid);
-            page.Controls.Add(button);
-            var writer = new StringWriter();
-            var context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(writer));
-            page.ProcessRequest(context);
+                result = ((PageRunner)domain.CreateInstanceAndUnwrap(typeof(PageRunner).Assembly.FullName, typeof(PageRunner).FullName)).Run(k);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
 
             // Mono's Response.End outside a hosted application does not abort, so the page renders after the workbook
-            string text = writer.ToString();
+            string text = result[1];
             string book = Regex.Replace(text.Substring(0, text.IndexOf("</table>")), @"\s+", "");
-            Assert.Equal("application/vnd.ms-excel", context.Response.ContentType);
+            Assert.Equal("application/vnd.ms-excel", result[0]);
             Assert.EndsWith("<tr><thscope=\"col\">编码</th><thscope=\"col\">数量</th></tr><tr><td>" + k + "A</td><td>5</td></tr><tr><td>" + k + "B</td><td>7</td></tr>", book);
         }
     }

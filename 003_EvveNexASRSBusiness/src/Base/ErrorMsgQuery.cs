@@ -25,7 +25,7 @@ namespace EvveNex.ASRS.Business.Base
             }
 
             //删除数据
-            string strDeletSql = string.Format(@" delete from CHECKERRORMSG m where m.guid='{0}' ",guid.EscapeSql());
+            string strDeletSql = string.Format(@" delete m from CHECKERRORMSG m where m.guid='{0}' ",guid.EscapeSql());
             db.Database.ExecuteSqlCommand(strDeletSql);
 
             string retErrorMessage = sbErrorMsg.ToString() ;

@@ -183,10 +183,10 @@ namespace EvveNex.ASRS.Business.Import
                     if (!(dr[0] is System.DBNull))
                     {
                         // The format names nine columns. The argument list maps: sheet column 0 to
-                        // both the warehouse code and name, column 1 to the position code, column
-                        // 2 to both the part code and part name, column 3 to the quantity, and the
-                        // user number to CMEMO. Only the part code, part name and quantity are
-                        // upper-cased.
+                        // both the warehouse code and name, column 1 to both the position code and
+                        // name, column 2 to both the part code and part name, column 3 to the
+                        // quantity, and the user number to CMEMO. Only the part code, part name and
+                        // quantity are upper-cased.
                         string sql2 = FormatSql(@"insert into temp_stock_current(GUID_ID,CWAREHOUSECODE,Cwarehouse,CPOSITIONCODE,Cposition,cinvcode,Cinvname,iqty,CMEMO)
                                        values
                                               ('{0}',
@@ -200,6 +200,7 @@ namespace EvveNex.ASRS.Business.Import
                                                '{8}')", Guid.NewGuid().ToString(),
                                                 dr[0].ToString().Trim(),
                                                 dr[0].ToString().Trim(),
+                                                dr[1].ToString().Trim(),
                                                 dr[1].ToString().Trim(),
                                                 dr[2].ToString().Trim().ToUpper(),
                                                 dr[2].ToString().Trim().ToUpper(),

@@ -8,8 +8,8 @@ using System.Data;
 namespace EvveNex.ASRS.Business.SP
 {
     /// <summary>
-    /// For import procedures. Outputs are routed by SQL type: text goes to ErrorMessage, Int to
-    /// SuccessCnt, Float to NGCnt.
+    /// For import procedures. Outputs are routed by SQL type: text goes to ErrorMessage and to the
+    /// model's property of the same name (INFOTEXT), Int to SuccessCnt, Float to NGCnt.
     /// </summary>
     public class ImPortProcedureBase
     {
@@ -87,6 +87,7 @@ namespace EvveNex.ASRS.Business.SP
                                     if (sqlp.Value != null && !string.IsNullOrEmpty(sqlp.Value.ToString()))
                                     {
                                         ErrorMessage = sqlp.Value.ToString();
+                                        proctype.GetProperty(sqlp.ParameterName)?.SetValue(this, ErrorMessage, null);
                                     }
                                 }
                                 else if (sqlp.SqlDbType == System.Data.SqlDbType.Int)

@@ -3,14 +3,13 @@ using EvveNex.ASRS.Repository;
 namespace EvveNex.ASRS.Business.SP.ProcedureModel
 {
     /// <summary>
-    /// This class has the same parameters as Proc_CheckImportAsnDetail.
+    /// This class has the same parameters as Proc_CheckImportAsnDetail, plus the message INFOTEXT.
     /// </summary>
     public class Proc_ImportStock_Current : ProcedureBase
     {
         public Proc_ImportStock_Current()
         {
-            // This binds to Proc_CheckImportAsnDetail, so calling this class runs that procedure.
-            this.ProcedureName = "Proc_CheckImportAsnDetail";
+            this.ProcedureName = "Proc_ImportStock_Current";
         }
 
         [SqlType(Size = 50, SqlType = System.Data.SqlDbType.NVarChar, ParamName = "P_AsnId", ParamDirection = System.Data.ParameterDirection.Input)]
@@ -31,5 +30,11 @@ namespace EvveNex.ASRS.Business.SP.ProcedureModel
         /// </summary>
         [SqlType(Size = 10, SqlType = System.Data.SqlDbType.Int, ParamName = "P_ReturnValue", ParamDirection = System.Data.ParameterDirection.Output)]
         public string P_ReturnValue { get; set; }
+
+        /// <summary>
+        /// 导入提示语 (read back as ErrorMessage)
+        /// </summary>
+        [SqlType(Size = 200, SqlType = System.Data.SqlDbType.NVarChar, ParamName = "INFOTEXT", ParamDirection = System.Data.ParameterDirection.Output)]
+        public string INFOTEXT { get; set; }
     }
 }
