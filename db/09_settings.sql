@@ -117,6 +117,13 @@ GO
 INSERT INTO dbo.SYS_PARAMETER (ID, FLAG_TYPE, FLAG_ID, FLAG_NAME, SORTID, MEMO, FLAG_GUID) VALUES ('MixedStatus.1', 'MixedStatus', '1', N'已完成', 2, NULL, 'MixedStatus.1')
 GO
 
+-- Answers of FUN_SN_ITEM_CONTROL (BaseCommQuery.IsCinSNPossible: 'NO' = the part is scanned by SN).
+INSERT INTO dbo.PROC_FUN_RETURN_INFO (id, fun_proc_name, info_code, info_result, info_msg) VALUES
+('FUN_SN_ITEM_CONTROL.0', 'FUN_SN_ITEM_CONTROL', '0', 'NO', N'料号按SN管控，需扫描SN'),
+('FUN_SN_ITEM_CONTROL.1', 'FUN_SN_ITEM_CONTROL', '1', 'YES', N'料号不按SN管控'),
+('FUN_SN_ITEM_CONTROL.2', 'FUN_SN_ITEM_CONTROL', '2', 'YES', N'料号不存在')
+GO
+
 -- Crane command modes (CMD_MST.CmdMode, V_PLC_CMD_MST.cmdMode; ReportRepository).
 INSERT INTO dbo.SYS_PARAMETER (ID, FLAG_TYPE, FLAG_ID, FLAG_NAME, SORTID, MEMO, FLAG_GUID) VALUES ('CommandType_PLC.1', 'CommandType_PLC', '1', N'入库', 1, NULL, 'CommandType_PLC.1')
 GO

@@ -140,24 +140,24 @@ BEGIN
 END
 GO
 
--- '1' when location @code is on an unreviewed stock adjustment line other than line @id of @adjustId, else '0'.
+-- '1' when location @code is on a new (unreviewed) stock adjustment line other than line @id of @adjustId, else '0'.
 CREATE FUNCTION dbo.CheckPositonCode (@code nvarchar(50), @x nvarchar(50), @id nvarchar(50), @adjustId nvarchar(50))
 RETURNS nvarchar(10)
 AS
 BEGIN
     RETURN CASE WHEN EXISTS (SELECT 1 FROM dbo.STOCK_CURRENT_ADJUST_D d JOIN dbo.STOCK_CURRENT_ADJUST a ON a.id = d.id
-                             WHERE d.cpositioncode = @code AND a.reviewtime IS NULL AND NOT (d.id = @adjustId AND d.ids = @id))
+                             WHERE d.cpositioncode = @code AND ISNULL(a.cstatus, '0') = '0' AND NOT (d.id = @adjustId AND d.ids = @id))
                 THEN '1' ELSE '0' END
 END
 GO
 
--- '1' when SN @sn is on an unreviewed stock adjustment line other than line @id of @adjustId, else '0'.
+-- '1' when SN @sn is on a new (unreviewed) stock adjustment line other than line @id of @adjustId, else '0'.
 CREATE FUNCTION dbo.CheckSn_Code (@sn nvarchar(100), @id nvarchar(50), @adjustId nvarchar(50))
 RETURNS nvarchar(10)
 AS
 BEGIN
     RETURN CASE WHEN EXISTS (SELECT 1 FROM dbo.STOCK_CURRENT_ADJUST_D d JOIN dbo.STOCK_CURRENT_ADJUST a ON a.id = d.id
-                             WHERE d.sncode = @sn AND a.reviewtime IS NULL AND NOT (d.id = @adjustId AND d.ids = @id))
+                             WHERE d.sncode = @sn AND ISNULL(a.cstatus, '0') = '0' AND NOT (d.id = @adjustId AND d.ids = @id))
                 THEN '1' ELSE '0' END
 END
 GO

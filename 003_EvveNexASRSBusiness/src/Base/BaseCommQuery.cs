@@ -408,12 +408,11 @@ namespace EvveNex.ASRS.Business.Base
             string sql = @" select sn.qty from stock_current st
                                   left join stock_current_sn sn on st.id = sn.stock_id
                                   where st.cpositioncode=@p0 and sn.sncode=@p1  ";
-            decimal snQty = context.Database.SqlQuery<decimal>(sql, positionCode, sn).SingleOrDefault();
-            // A decimal never formats as an empty string, so this branch is taken whenever the
-            // query returns, including when it returns the default of 0.
+            // A missing SN gives null, which formats as an empty string.
+            decimal? snQty = context.Database.SqlQuery<decimal?>(sql, positionCode, sn).SingleOrDefault();
             if (!string.IsNullOrEmpty(snQty.ToString()))                                  //1.判断输入的sn是否在储位中存在
             {
-                decimal qtyDb = snQty;
+                decimal qtyDb = snQty.Value;
                 // A mismatch returns true together with a message. A matching quantity returns
                 // false with no message.
                 if (qtyDb != qty)                                                    //2.判断输入的sn数量是否与储位中所对应的数量符合

@@ -47,7 +47,7 @@ namespace EvveNex.ASRS.Business.Mixed
             }
             if (!string.IsNullOrEmpty(createruser))
             {
-                strWhereSql += string.Format(" and v.CREATERUSERName like '%{0}%' ", SqlSafe(createruser));
+                strWhereSql += string.Format(" and dbo.Fun_GetOperatorInfo(v.CREATERUSER,'1') like '%{0}%' ", SqlSafe(createruser));
             }
             if (!string.IsNullOrEmpty(otype))
             {

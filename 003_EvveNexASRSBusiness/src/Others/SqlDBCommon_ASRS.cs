@@ -71,6 +71,7 @@ namespace EvveNex.ASRS.Business.Others
                         }
                     }
 
+                    DBConnClose();
                     return true;
                 }
                 else
@@ -80,6 +81,7 @@ namespace EvveNex.ASRS.Business.Others
             }
             catch (Exception ee)
             {
+                DBConnClose();
                 errmsg = ee.Message;
                 return false;
             }
@@ -156,7 +158,10 @@ namespace EvveNex.ASRS.Business.Others
                              {
                             CmdSno = GetSEQ("ASRS_SNO_SEQ", 5);
                             wmstskid = GetWmsTskID();
-                            InsertCmd_Mst(wmstskid, CmdSno, Loc, "", LocSize, 1, str_Space, LineId, CmdNO, pscode, "盘点入库", checkCode, out errmsg);
+                            if (!InsertCmd_Mst(wmstskid, CmdSno, Loc, "", LocSize, 1, str_Space, LineId, CmdNO, pscode, "盘点入库", checkCode, out errmsg))
+                            {
+                                return false;
+                            }
                             // state 0 to 1
                             Update_Cy_Status(checkCode, stockbilldentity.cpositioncode, wmstskid.ToString(),1);
                         }
@@ -184,6 +189,8 @@ namespace EvveNex.ASRS.Business.Others
                         }
                         if (cmdsts.Equals("0"))
                         {
+                            // the waiting take-out command of the same pair goes with the put-back one
+                            context.Database.ExecuteSqlCommand("DELETE FROM CMD_MST WHERE CmdSts = '0' AND CmdMode = '2' AND cmdno = (SELECT cmdno FROM CMD_MST WHERE WmsTskId = {0})", wmstskid);
                             if (DeleteCmd_Mst(wmstskid, out errmsg))
                             {
                                 Update_Cy_Status(checkCode, entity1.cpositioncode,"NULL",0);
@@ -253,9 +260,7 @@ namespace EvveNex.ASRS.Business.Others
                 string sqlStr = "Update CMD_MST set CmdSts=0  where WmsTskId=" 
                     + wmstskid.ToString() + " ";
               
-                DBCmd = new SqlCommand(sqlStr, DBConn);
-
-                int i = DBCmd.ExecuteNonQuery();
+                int i = SqlDBHelp.ExecuteToInt(sqlStr);
                 if (i > 0)
                 {
                     return true;
@@ -308,7 +313,7 @@ namespace EvveNex.ASRS.Business.Others
                                                 wmstskid = {1}
                                         WHERE   EXISTS ( SELECT 1
                                                          FROM   STOCK_CHECKBILL sb
-                                                         WHERE  sb.id = id
+                                                         WHERE  sb.id = STOCK_CHECKBILL_D.id
                                                                 AND sb.cticketcode = '{2}' )
                                                 AND cpositioncode = '{3}'", asrs_status, wmstskid, SqlSafe(checkCode), SqlSafe(cpositioncode));
             SqlDBHelp.ExecuteToInt(strSql);

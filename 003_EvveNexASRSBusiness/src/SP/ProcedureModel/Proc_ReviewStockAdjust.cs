@@ -10,8 +10,6 @@ namespace EvveNex.ASRS.Business.SP.ProcedureModel
         {
             // This name must match the database procedure exactly.
             this.ProcedureName = "Proc_ReviewStockAdjust";
-            // P_Return_Value is declared Float but held as a string, so the number comes back as
-            // text.
             this.P_Return_Value = string.Empty;
             this.P_Error_Value = string.Empty;
         }
@@ -38,7 +36,7 @@ namespace EvveNex.ASRS.Business.SP.ProcedureModel
         /// <summary>
         /// P_Return_Value
         /// </summary>
-        [SqlType(Size = 50, SqlType = SqlDbType.Float, ParamName = "P_Return_Value", ParamDirection = ParameterDirection.Output)]
+        [SqlType(Size = 50, SqlType = SqlDbType.NVarChar, ParamName = "P_Return_Value", ParamDirection = ParameterDirection.Output)]
         public string P_Return_Value { get; set; }
 
 

@@ -7,7 +7,7 @@ namespace EvveNex.ASRS.Business.SP.ProcedureModel
     /// Parameter set for Proc_TVShow. Two inputs select the station and the line, and four text
     /// outputs return the display values.
     /// </summary>
-    public class Proc_TVShow : ProcedureBase
+    public class Proc_TVShow : ProcedureBaseNew
     {
         public Proc_TVShow()
         {
