@@ -186,3 +186,8 @@ GO
 INSERT INTO dbo.SYS_Job (id, jobname, dllname, classname, functionname, dayfretype, oncedayfre, splittime, description, beginruntime, lastendtime, cstatus)
 VALUES ('J10-SendASRSCommand', N'下发AS/RS命令', 'EvveNex.ExternalService.dll', 'EvveNex.ExternalService.PellaVel.SendASRSCommand', 'Send', 2, NULL, 10, N'CMD_MST -> WCSAPI', NULL, NULL, 1)
 GO
+
+-- The mail account SendEmail sends through (enablessl 1 selects it): the mail stand-in on this
+-- machine; a site puts its own SMTP server here.
+INSERT INTO dbo.BASE_SENDEMAILPELON (email, host, prot, password, enablessl) VALUES ('wms@wms.local', '127.0.0.1', 2525, '', 1)
+GO
