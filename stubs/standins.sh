@@ -41,6 +41,8 @@ start_one() {
 
 case "$1" in
     start)
+        # the stand-ins' own files start empty, as the database does
+        rm -rf "$run/mail" "$run"/*.jsonl
         start_one SqlServer SqlServerStandIn --port "$3" --data "$run/sqldata" --db "WMS=$top/db" --db "UFDATA=$top/stubs/Erp/db"
         start_one Erp ErpStandIn --port "$4" --connection "Data Source=127.0.0.1,$3;Initial Catalog=UFDATA;User ID=sa;Password=sa;Encrypt=false"
         start_one Ncs NcsStandIn --port "$5" --store "$run/ncs-store.jsonl" --stock "$run/ncs-stock.json"
