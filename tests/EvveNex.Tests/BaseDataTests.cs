@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using EvveNex.ASRS.Business;
 using EvveNex.ASRS.Business.Base;
 using EvveNex.ASRS.Business.Others;
@@ -190,6 +191,7 @@ namespace EvveNex.Tests
             Assert.Equal("4", Comm_Function.GetConFig("000003"));
             Assert.Equal("4", new BaseCommQuery().GetConFig("000003"));
             Assert.Equal("单据流水号长度", CommFunction.GetConFigDesc("000003"));
+            Assert.Contains(Comm_Sys.GetSysType("WorkType").Rows.Cast<DataRow>(), r => (string)r["flag_id"] == "0");
             Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), CommFunction.GetDBDateTime("yyyy-MM-dd"));
             Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), Comm_Function.GetDBDateTime("yyyy-MM-dd"));
         }
