@@ -53,7 +53,7 @@ namespace SqlServerStandIn
                 }, false);
             }
 
-            F("tsql_now", a => SqlTypes.FormatDateTime(DateTime.Now));
+            F("tsql_now", a => SqlTypes.FormatDateTime(session.StatementTime()));
             F("tsql_utcnow", a => SqlTypes.FormatDateTime(DateTime.UtcNow));
             F("tsql_newid", a => Guid.NewGuid().ToString("D").ToUpperInvariant());
             F("tsql_convert", a =>

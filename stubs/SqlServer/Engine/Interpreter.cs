@@ -55,6 +55,10 @@ namespace SqlServerStandIn
 
         private Flow RunStatement(TSqlStatement st)
         {
+            if (functionDepth == 0)
+            {
+                statementTime = null;
+            }
             try
             {
                 Flow f = Dispatch(st);
@@ -811,6 +815,7 @@ namespace SqlServerStandIn
             {
                 conn.CreateFunction(sqlName, (object?[] a) =>
                 {
+                    functionDepth++;
                     try
                     {
                         return CallScalarFunction(name, a.Select(x => x is DBNull ? null : x).ToArray());
@@ -820,6 +825,10 @@ namespace SqlServerStandIn
                         SqlErrorException e = ConvertError(ex);
                         PendingError = e;
                         throw e;
+                    }
+                    finally
+                    {
+                        functionDepth--;
                     }
                 }, false);
             }

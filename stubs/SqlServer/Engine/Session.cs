@@ -56,6 +56,15 @@ namespace SqlServerStandIn
         private int frameCounter;
         private int tempCounter;
         private int nestLevel;
+        // GETDATE() is read once per statement, as in SQL Server; a function body called from a
+        // query keeps its caller's time.
+        private DateTime? statementTime;
+        private int functionDepth;
+
+        public DateTime StatementTime()
+        {
+            return statementTime ??= DateTime.Now;
+        }
         /// <summary>An error raised inside a SQLite function callback, rethrown as is.</summary>
         public SqlErrorException? PendingError;
 
