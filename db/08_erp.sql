@@ -13,9 +13,11 @@ BEGIN
     IF @tableName = 'INASN'
         SELECT @last = ISNULL(MAX(CAST(SUBSTRING(cticketcode, LEN(@prefix) + 1, 20) AS int)), 0)
         FROM dbo.INASN WHERE cticketcode LIKE @prefix + '%' AND LEN(cticketcode) = LEN(@prefix) + @len
+          AND SUBSTRING(cticketcode, LEN(@prefix) + 1, 20) NOT LIKE '%[^0-9]%'
     ELSE IF @tableName = 'OUTASN'
         SELECT @last = ISNULL(MAX(CAST(SUBSTRING(cticketcode, LEN(@prefix) + 1, 20) AS int)), 0)
         FROM dbo.OUTASN WHERE cticketcode LIKE @prefix + '%' AND LEN(cticketcode) = LEN(@prefix) + @len
+          AND SUBSTRING(cticketcode, LEN(@prefix) + 1, 20) NOT LIKE '%[^0-9]%'
     RETURN @prefix + RIGHT(REPLICATE('0', @len) + CAST(@last + 1 AS varchar(20)), @len)
 END
 GO

@@ -43,6 +43,7 @@ CREATE PROCEDURE dbo.Proc_InAsn_DSplit
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @st nvarchar(10) = NULL, @id nvarchar(50) = CONVERT(nvarchar(50), NEWID()), @pre nvarchar(20), @rc int, @m nvarchar(500)
     SELECT @P_ReturnValue = 1, @P_Info = N''
     SELECT @st = ISNULL(cstatus, '0') FROM dbo.INASN WHERE id = @P_ASN_ID
@@ -61,7 +62,7 @@ BEGIN
     INSERT INTO dbo.INASSIT (id, cticketcode, casnid, cstatus, ccreateownercode, dcreatetime)
     SELECT @id, @pre + RIGHT('0000' + CAST(ISNULL(MAX(CAST(RIGHT(cticketcode, 4) AS int)), 0) + 1 AS varchar(10)), 4),
            @P_ASN_ID, '0', @P_UserNO, GETDATE()
-    FROM dbo.INASSIT WHERE cticketcode LIKE @pre + '%'
+    FROM dbo.INASSIT WHERE cticketcode LIKE @pre + '%' AND RIGHT(cticketcode, 4) NOT LIKE '%[^0-9]%'
     EXEC dbo.Proc_AutoCreateInAssit_D_Test @id, @P_UserNO, '', @rc OUTPUT, @m OUTPUT
     IF @rc <> 0
     BEGIN
@@ -82,6 +83,7 @@ CREATE PROCEDURE dbo.Proc_DeleteInAssit
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @asn nvarchar(50)
     SELECT @P_ReturnValue = 1, @INFOTEXT = ''
     SELECT @asn = casnid FROM dbo.INASSIT WHERE id = @P_InAssit_Id
@@ -111,11 +113,12 @@ CREATE PROCEDURE dbo.PROC_CreateInbillHead
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @pre nvarchar(20) = 'INBILL' + CONVERT(varchar(8), GETDATE(), 112), @no nvarchar(100) = NULLIF(@P_CTICKETCODE, '')
     SELECT @P_return_Value = 1, @errText = N''
     IF @no IS NULL
         SELECT @no = @pre + RIGHT('0000' + CAST(ISNULL(MAX(CAST(RIGHT(cticketcode, 4) AS int)), 0) + 1 AS varchar(10)), 4)
-        FROM dbo.INBILL WHERE cticketcode LIKE @pre + '%'
+        FROM dbo.INBILL WHERE cticketcode LIKE @pre + '%' AND RIGHT(cticketcode, 4) NOT LIKE '%[^0-9]%'
     IF NOT EXISTS (SELECT 1 FROM dbo.INASN WHERE id = @P_Inasn_id)
         SET @errText = N'入库通知单不存在！'
     ELSE IF NOT EXISTS (SELECT 1 FROM dbo.INASSIT WHERE id = @P_Inassit_ids AND casnid = @P_Inasn_id)
@@ -150,6 +153,7 @@ CREATE PROCEDURE dbo.Proc_Save_InBill_D
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @asn nvarchar(50), @ia nvarchar(50), @bill nvarchar(50), @line nvarchar(50), @adids nvarchar(50), @lid int,
             @plan decimal(18,4), @got decimal(18,4), @pos nvarchar(200), @posok int, @need int = 0, @ids nvarchar(50)
     SELECT @P_return_Value = 1, @errText = N''
@@ -246,6 +250,7 @@ CREATE PROCEDURE dbo.Proc_DelInBill_D
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @st nvarchar(10)
     SELECT @P_Return_value = 1, @P_INFO = N''
     SELECT @st = ISNULL(cstatus, '0') FROM dbo.INBILL WHERE id = @P_InBillID AND (ISNULL(@P_ASN_ID, '') = '' OR casnid = @P_ASN_ID)
@@ -318,6 +323,7 @@ CREATE PROCEDURE dbo.Proc_InBillTOSTOCK_CURRENT
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @g nvarchar(50) = CONVERT(nvarchar(50), NEWID()), @r float, @asn nvarchar(50), @ia nvarchar(50)
     SELECT @P_ReturnValue = 1, @INFOTEXT = N''
     EXEC dbo.Proc_CheckInBillTOCURRENT @P_InBillId, @P_UserNo, @g, @r OUTPUT
@@ -345,11 +351,14 @@ BEGIN
     FROM dbo.STOCK_CURRENT s
     WHERE EXISTS (SELECT 1 FROM dbo.INBILL_D d WHERE d.id = @P_InBillId AND d.cpositioncode = s.cpositioncode
                   AND d.cinvcode = s.cinvcode AND ISNULL(d.cdatecode, '') = ISNULL(s.cdatecode, ''))
+      AND s.id = (SELECT MIN(k.id) FROM dbo.STOCK_CURRENT k WHERE k.cpositioncode = s.cpositioncode AND k.cinvcode = s.cinvcode
+                  AND ISNULL(k.cdatecode, '') = ISNULL(s.cdatecode, ''))
     INSERT INTO dbo.STOCK_CURRENT_SN (ids, stock_id, sncode, qty, datecode, palletcode, stocktype, islock, createtime, createowner)
     SELECT CONVERT(nvarchar(50), NEWID()), s.id, n.sn_code, n.qty, n.datecode, n.palletcode, '1', '0', GETDATE(), @P_UserNo
     FROM dbo.INBILL_D_SN n
     JOIN dbo.INBILL_D d ON d.ids = n.inbill_d_ids
-    JOIN dbo.STOCK_CURRENT s ON s.cpositioncode = d.cpositioncode AND s.cinvcode = d.cinvcode AND ISNULL(s.cdatecode, '') = ISNULL(d.cdatecode, '')
+    JOIN dbo.STOCK_CURRENT s ON s.id = (SELECT MIN(k.id) FROM dbo.STOCK_CURRENT k WHERE k.cpositioncode = d.cpositioncode
+                                        AND k.cinvcode = d.cinvcode AND ISNULL(k.cdatecode, '') = ISNULL(d.cdatecode, ''))
     WHERE d.id = @P_InBillId
     UPDATE dbo.INBILL_D SET cstatus = '1', dindate = GETDATE() WHERE id = @P_InBillId
     UPDATE dbo.INBILL SET cstatus = '1', dindate = GETDATE(), debittime = GETDATE(), debitowner = @P_UserNo WHERE id = @P_InBillId
@@ -449,6 +458,7 @@ CREATE PROCEDURE dbo.proc_save_inchangeByAsn
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @asn nvarchar(50), @st nvarchar(10), @cst nvarchar(10), @casn nvarchar(50)
     SELECT @pRetCode = 1, @pRetMsg = N''
     SELECT @asn = id, @st = ISNULL(cstatus, '0') FROM dbo.INASN WHERE cticketcode = @pInAsnCticketCode
@@ -495,6 +505,7 @@ BEGIN
         FROM dbo.INASN_CHANGE_D d JOIN dbo.INASN_CHANGE c ON c.id = d.id WHERE d.ids = @pIds
     ELSE IF @pReserveField1 = 'OUT'
         SELECT @st = c.cstatus, @done = ISNULL((SELECT SUM(b.iquantity) FROM dbo.OUTBILL_D b WHERE b.asn_d_ids = d.asn_d_ids), 0)
+               + ISNULL((SELECT a.MERGEQTY FROM dbo.OUTASN_D a WHERE a.ids = d.asn_d_ids), 0)
         FROM dbo.OUTASN_CHANGE_D d JOIN dbo.OUTASN_CHANGE c ON c.id = d.id WHERE d.ids = @pIds
     ELSE
     BEGIN
@@ -542,6 +553,7 @@ CREATE PROCEDURE dbo.Proc_Deal_InasnChangeByAsn
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @asn nvarchar(50)
     SELECT @pRetCode = 1, @pRetMsg = dbo.Fun_Change_InAsn(@pID)
     IF @pRetMsg = '0' AND EXISTS (SELECT 1 FROM dbo.INASN_CHANGE WHERE id = @pID AND cstatus <> '1')
@@ -566,6 +578,7 @@ CREATE PROCEDURE dbo.proc_del_InChangeByAsn
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @st nvarchar(10)
     SELECT @pRetCode = 1, @pRetMsg = N''
     SELECT @st = cstatus FROM dbo.INASN_CHANGE WHERE id = @pID

@@ -61,6 +61,7 @@ CREATE PROCEDURE dbo.Proc_OutAsn_DSplit
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @code nvarchar(50), @st nvarchar(10), @aid nvarchar(50) = CONVERT(nvarchar(50), NEWID()), @dids nvarchar(50) = '',
             @inv nvarchar(50), @name nvarchar(200), @need decimal(18,4), @pos nvarchar(50), @free decimal(18,4)
     SELECT @code = cticketcode, @st = cstatus FROM dbo.OUTASN WHERE id = @P_OUTASN_ID
@@ -131,6 +132,7 @@ CREATE PROCEDURE dbo.Proc_Save_OutBill_D
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @asn nvarchar(50), @dids nvarchar(50), @line int, @rc int, @sid nvarchar(50), @bill nvarchar(50),
             @ids nvarchar(50) = CONVERT(nvarchar(50), NEWID()), @q float = @P_Qty, @sn nvarchar(200) = NULLIF(@P_SN, '')
     SET @P_return_Value = '1'
@@ -184,6 +186,7 @@ CREATE PROCEDURE dbo.Proc_Delete_Outbill_D
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     SELECT d.ids, d.id, d.cdefine1, d.iquantity INTO #d FROM dbo.OUTBILL_D d
     JOIN dbo.OUTBILL b ON b.id = d.id LEFT JOIN dbo.OUTASN a ON a.id = b.coutasnid
     WHERE b.cstatus = '0' AND CHARINDEX(',' + d.ids + ',', ',' + ISNULL(@P_ids, '') + ',') > 0
@@ -212,6 +215,7 @@ CREATE PROCEDURE dbo.Proc_OutBill_Del
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     SELECT @P_ReturnValue = 1, @P_ReturnMsg = N''
     IF NOT EXISTS (SELECT 1 FROM dbo.OUTBILL WHERE id = @P_OutBill_Id AND cstatus = '0')
     BEGIN
@@ -231,13 +235,14 @@ BEGIN
 END
 GO
 
--- Ships an open bill: deducts stock and occupation, drops its SNs and empty rows, marks bill/notice/task; errors to CHECKERRORMSG.
+-- Ships an open bill: deducts stock and occupation and its SNs' quantities, drops emptied SNs and rows, marks bill/notice/task; errors to CHECKERRORMSG.
 CREATE PROCEDURE dbo.Proc_DeliverAndOUTStockCurrent
     @P_OutBill_Id nvarchar(50) = NULL, @P_UserNo nvarchar(50) = NULL, @P_Guid nvarchar(50) = NULL,
     @P_ReturnValue float = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @asn nvarchar(50), @msg nvarchar(2000)
     SELECT @asn = coutasnid FROM dbo.OUTBILL WHERE id = @P_OutBill_Id AND cstatus = '0'
     IF @asn IS NULL SET @msg = N'出库单不存在或已扣账'
@@ -255,7 +260,9 @@ BEGIN
     UPDATE s SET iqty = s.iqty - x.q, ioccupyqty = CASE WHEN s.ioccupyqty > x.q THEN s.ioccupyqty - x.q ELSE 0 END, lastupdatetime = GETDATE()
     FROM dbo.STOCK_CURRENT s
     JOIN (SELECT cdefine1, SUM(iquantity) q FROM dbo.OUTBILL_D WHERE id = @P_OutBill_Id GROUP BY cdefine1) x ON x.cdefine1 = s.id
-    DELETE FROM dbo.STOCK_CURRENT_SN WHERE sncode IN (SELECT sn_code FROM dbo.OUTBILL_D_SN WHERE outbill_id = @P_OutBill_Id)
+    UPDATE n SET qty = ISNULL(n.qty, 0) - x.q FROM dbo.STOCK_CURRENT_SN n
+    JOIN (SELECT sn_code, SUM(qty) q FROM dbo.OUTBILL_D_SN WHERE outbill_id = @P_OutBill_Id GROUP BY sn_code) x ON x.sn_code = n.sncode
+    DELETE FROM dbo.STOCK_CURRENT_SN WHERE qty <= 0 AND sncode IN (SELECT sn_code FROM dbo.OUTBILL_D_SN WHERE outbill_id = @P_OutBill_Id)
     DELETE FROM dbo.STOCK_CURRENT WHERE iqty <= 0 AND id IN (SELECT cdefine1 FROM dbo.OUTBILL_D WHERE id = @P_OutBill_Id)
     UPDATE dbo.OUTBILL_D SET cstatus = '2', doutdate = GETDATE(), coutpersoncode = @P_UserNo WHERE id = @P_OutBill_Id
     UPDATE dbo.OUTBILL SET cstatus = '2', cauditperson = @P_UserNo, daudittime = GETDATE(), dindate = GETDATE() WHERE id = @P_OutBill_Id
@@ -276,6 +283,7 @@ CREATE PROCEDURE dbo.PROC_RELEASE_STOCK_OCCUPANCY
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @rest decimal(18,4) = @pReleaseQty, @ids nvarchar(50), @sid nvarchar(50), @q decimal(18,4), @sn nvarchar(200) = NULLIF(@pStorage, '')
     SELECT @pRetCode = 2, @pRetMsg = CASE
         WHEN NOT EXISTS (SELECT 1 FROM dbo.OUTBILL WHERE id = @pId AND cstatus = '0') THEN N'出库任务单不存在或已扣账'
@@ -339,6 +347,7 @@ CREATE PROCEDURE dbo.Proc_Merge_Delivery
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @free decimal(18,4), @grp nvarchar(50), @rest decimal(18,4) = @P_QTY, @ids nvarchar(50), @q decimal(18,4)
     SELECT @grp = ISNULL(merge_id, @P_Merge_ID) FROM dbo.OUTASN WHERE id = @P_BZ AND cstatus = '0' AND ISNULL(is_merge, 0) = 0
     SELECT @free = SUM(iquantity - ISNULL(MERGEQTY, 0)) FROM dbo.OUTASN_D WHERE id = @P_BZ AND cinvcode = @P_CinvCode
@@ -379,6 +388,7 @@ CREATE PROCEDURE dbo.PRC_Cancel_MergeAsn
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     SELECT @P_ReturnValue = 1, @P_INFOTEXT = CASE
         WHEN NOT EXISTS (SELECT 1 FROM dbo.OUTASN WHERE id = @P_ASNOUT_ID AND is_merge = 1) THEN N'不是合并出库通知单'
         WHEN EXISTS (SELECT 1 FROM dbo.OUTASN WHERE id = @P_ASNOUT_ID AND cstatus <> '0') THEN N'合并单已拆分，不能取消' END
@@ -406,6 +416,7 @@ BEGIN
     SET @pRetCode = 1
     IF EXISTS (SELECT 1 FROM dbo.OUTASN_CHANGE WHERE id = @pID)
     BEGIN
+        IF NOT EXISTS (SELECT 1 FROM dbo.OUTASN_CHANGE WHERE id = @pID AND coutasnid = @asn) BEGIN SET @pRetMsg = N'变更单与出库通知单不符' RETURN END
         UPDATE dbo.OUTASN_CHANGE SET cmemo = @pMemo WHERE id = @pID AND cstatus = '0'
         IF @@ROWCOUNT = 0 BEGIN SET @pRetMsg = N'变更单已执行' RETURN END
     END
@@ -425,13 +436,15 @@ BEGIN
 END
 GO
 
--- Carries out change order @pID on the notice lines, none below what is picked or merged.
+-- Carries out change order @pID on the notice lines, none below what is picked or merged; a shipping notice is then
+-- shipped in part ('2') or in full ('3').
 CREATE PROCEDURE dbo.proc_deal_outasnchangeByAsn
     @pID nvarchar(50) = NULL, @pUserNo nvarchar(50) = NULL, @pReserveField1 nvarchar(50) = NULL, @pReserveField2 nvarchar(50) = NULL,
     @pRetCode int = NULL OUTPUT, @pRetMsg nvarchar(1500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     SET @pRetCode = 1
     IF NOT EXISTS (SELECT 1 FROM dbo.OUTASN_CHANGE WHERE id = @pID AND cstatus IN ('0', '1')) BEGIN SET @pRetMsg = N'变更单不存在或已执行' RETURN END
     SELECT TOP 1 @pRetMsg = N'物料' + c.cinvcode + N'变更数量小于已拣货数量' FROM dbo.OUTASN_CHANGE_D c JOIN dbo.OUTASN_D d ON d.ids = c.asn_d_ids
@@ -440,6 +453,10 @@ BEGIN
     BEGIN TRAN
     UPDATE d SET iquantity = c.ichangeqty FROM dbo.OUTASN_D d JOIN dbo.OUTASN_CHANGE_D c ON c.asn_d_ids = d.ids WHERE c.id = @pID
     UPDATE dbo.OUTASN_CHANGE SET cstatus = '2', cauditperson = @pUserNo, daudittime = GETDATE() WHERE id = @pID
+    UPDATE a SET cstatus = CASE WHEN EXISTS (SELECT 1 FROM dbo.OUTASN_D d WHERE d.id = a.id
+        AND d.iquantity - ISNULL(d.MERGEQTY, 0) > (SELECT ISNULL(SUM(b.iquantity), 0) FROM dbo.OUTBILL_D b WHERE b.asn_d_ids = d.ids AND b.cstatus = '2'))
+        THEN '2' ELSE '3' END
+    FROM dbo.OUTASN a JOIN dbo.OUTASN_CHANGE c ON c.coutasnid = a.id WHERE c.id = @pID AND a.cstatus IN ('2', '3')
     COMMIT
     SET @pRetCode = 0
 END

@@ -43,6 +43,7 @@ CREATE PROCEDURE dbo.PRC_CreateAllocateDetails
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @st nvarchar(10), @topos nvarchar(200)
     SELECT @P_ReturnValue = 1, @INFOTEXT = N''
     SELECT @st = cstatus FROM dbo.ALLOCATE WHERE id = @P_AllocateID
@@ -82,6 +83,7 @@ CREATE PROCEDURE dbo.PRC_CreateAllocateDetails_Add
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @id nvarchar(50) = CONVERT(nvarchar(50), NEWID()), @rv int
     BEGIN TRAN
     INSERT INTO dbo.ALLOCATE (id, cticketcode, allotype, cstatus, ccreateownercode, dcreatetime)
@@ -136,6 +138,7 @@ CREATE PROCEDURE dbo.Proc_Save_Allo_SN_Add
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @sid nvarchar(50), @snq decimal(18,4), @lock nvarchar(10), @dc nvarchar(50), @st nvarchar(10), @ids nvarchar(50)
     SELECT @P_return_Value = '1', @errText = N''
     SELECT @sid = s.id, @snq = n.qty, @lock = n.islock, @dc = s.cdatecode
@@ -187,6 +190,7 @@ CREATE PROCEDURE dbo.Proc_Save_Allo_StockScan
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @id nvarchar(50), @st nvarchar(10), @ids nvarchar(50), @to nvarchar(50), @dc nvarchar(50), @open decimal(18,4),
             @free decimal(18,4), @snq decimal(18,4), @sn nvarchar(100) = NULLIF(@P_SN, '')
     SELECT @P_return_Value = '1', @errText = N''
@@ -231,6 +235,7 @@ CREATE PROCEDURE dbo.Proc_Delete_Allo_StockScan
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @st nvarchar(10), @ids nvarchar(50), @inv nvarchar(50), @dc nvarchar(50), @sn nvarchar(100), @q decimal(18,4),
             @from nvarchar(50), @to nvarchar(50), @free decimal(18,4)
     SELECT @P_return_Value = '1', @errText = N''
@@ -263,6 +268,7 @@ CREATE PROCEDURE dbo.Proc_SpecialAllo_Update
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @id nvarchar(50), @st nvarchar(10), @old decimal(18,4), @done decimal(18,4), @free decimal(18,4), @sid nvarchar(50),
             @from nvarchar(50), @q decimal(18,4) = @P_Qty, @pos nvarchar(50) = NULLIF(@P_Position, '')
     SELECT @P_return_Value = 1, @errText = N''
@@ -301,6 +307,7 @@ CREATE PROCEDURE dbo.Proc_ReleaseStockIoccupyqty
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @st nvarchar(10), @sign int = CASE @P_Cstatus WHEN '1' THEN 1 WHEN '2' THEN -1 END
     SELECT @P_return_Value = '2', @P_ReturnMsg = N''
     SELECT @st = cstatus FROM dbo.ALLOCATE WHERE id = @P_Allocate_id

@@ -209,6 +209,7 @@ CREATE PROCEDURE dbo.Proc_Inventory_TurnOver
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @st nvarchar(10)
     SELECT @pRetCode = 1, @pRetMsg = N''
     SELECT @st = ISNULL(cstatus, '0') FROM dbo.STOCK_CHECKBILL WHERE id = @pPlanId

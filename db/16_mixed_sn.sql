@@ -91,6 +91,7 @@ CREATE PROCEDURE dbo.Proc_SaveMixed
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @code nvarchar(50) = ISNULL(NULLIF(@P_MixedCode, ''), @P_PackageNo), @id nvarchar(50)
     EXEC dbo.Proc_CheckPackageNo @P_ErpCode, @P_PackageNo, @P_ReturnValue OUTPUT, @P_INFOTEXT OUTPUT
     IF @P_ReturnValue = 0 EXEC dbo.Proc_CheckMixedQty @P_CinvCode, @P_ErpCode, @P_Qty, @P_ReturnValue OUTPUT, @P_INFOTEXT OUTPUT
@@ -161,9 +162,9 @@ BEGIN
     SELECT @wms = NEXT VALUE FOR dbo.ASRS_SEQ
     SELECT @sno = NEXT VALUE FOR dbo.ASRS_SNO_SEQ
     SELECT @no = NEXT VALUE FOR dbo.ASRS_cmdno_SEQ
-    INSERT INTO dbo.CMD_MST (WmsTskId, CmdSno, CmdSts, PRT, StnNo, CmdMode, Loc, NewLoc, LocSize, Trace, TrnDate, LineId, cmdno, CreateUser, PACKAGENO, REMARK)
-    VALUES (@wms, RIGHT('0000' + CAST(@sno AS varchar(20)), 5), '0', '5', @stn, '2', @loc, '', @size, '0', CONVERT(varchar(19), GETDATE(), 120),
-            @line, CAST(@no AS varchar(20)), @P_UserNo, @P_PalletCode, N'快速混箱叫车')
+    INSERT INTO dbo.CMD_MST (WmsTskId, CmdSno, CmdSts, PRT, StnNo, CmdMode, Loc, NewLoc, LocSize, Trace, TrnDate, LineId, cmdno, CreateUser, PACKAGENO, REMARK, JHSite)
+    VALUES (@wms, RIGHT('0000' + CAST(@sno AS varchar(20)), 5), '0', '5', @stn, '2', @loc, '', @size, '0', REPLACE(CONVERT(varchar(19), GETDATE(), 120), '-', '/'),
+            @line, CAST(@no AS varchar(20)), @P_UserNo, @P_PalletCode, N'快速混箱叫车', @stn)
     SELECT @P_ReturnValue = 0, @P_INFOTEXT = CAST(@wms AS nvarchar(20))
 END
 GO
@@ -175,6 +176,7 @@ CREATE PROCEDURE dbo.PROC_CreateUnionPallet
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @pos nvarchar(50), @pal nvarchar(50)
     SELECT @P_ReturnValue = 1, @P_INFOTEXT = N''
     SELECT TOP 1 @pos = d.cpositioncode, @pal = ISNULL(d.pallet_code, b.palletcode) FROM dbo.INBILL b JOIN dbo.INBILL_D d ON d.id = b.id
@@ -233,7 +235,7 @@ BEGIN
     SELECT @sno = NEXT VALUE FOR dbo.ASRS_SNO_SEQ
     SELECT @no = NEXT VALUE FOR dbo.ASRS_cmdno_SEQ
     INSERT INTO dbo.CMD_MST (WmsTskId, CmdSno, CmdSts, PRT, StnNo, CmdMode, Loc, NewLoc, LocSize, Trace, TrnDate, LineId, cmdno, CreateUser, PACKAGENO, REMARK)
-    VALUES (@wms, RIGHT('0000' + CAST(@sno AS varchar(20)), 5), '0', '5', @stn, '1', @loc, '', @size, '0', CONVERT(varchar(19), GETDATE(), 120),
+    VALUES (@wms, RIGHT('0000' + CAST(@sno AS varchar(20)), 5), '0', '5', @stn, '1', @loc, '', @size, '0', REPLACE(CONVERT(varchar(19), GETDATE(), 120), '-', '/'),
             @line, CAST(@no AS varchar(20)), @P_UserNo, @pal, N'合盘回库')
     SELECT @P_Return_Value = '0', @P_ErrText = CAST(@wms AS nvarchar(20))
 END
@@ -246,6 +248,7 @@ CREATE PROCEDURE dbo.Proc_Del_PalletCarton_D
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     SELECT @P_ReturnValue = 1, @P_INFOTEXT = NULL
     IF NOT EXISTS (SELECT 1 FROM dbo.PALLETCARTON_D WHERE guid = @P_GUID)
     BEGIN
@@ -324,6 +327,7 @@ CREATE PROCEDURE dbo.Proc_ProcessSNSplit
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @sn nvarchar(100), @qty decimal(18,4), @lock nvarchar(10)
     SELECT @P_Return_Value = '1', @P_Error_Value = N''
     SELECT @sn = sncode, @qty = qty, @lock = islock FROM dbo.STOCK_CURRENT_SN WHERE ids = @P_ID

@@ -76,6 +76,7 @@ CREATE PROCEDURE dbo.Proc_ASRS_Lines @kind nvarchar(10), @bill int, @only int, @
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @t TABLE (ids nvarchar(50), sts int, tsk int, pos nvarchar(50), npos nvarchar(50), pal nvarchar(50), tk nvarchar(50))
     DECLARE @ids nvarchar(50), @sts int, @tsk int, @pos nvarchar(50), @npos nvarchar(50), @pal nvarchar(50), @tk nvarchar(50), @src int, @rv int,
             @mode nvarchar(10) = CASE @kind WHEN 'IN' THEN '1' WHEN 'OUT' THEN '2' ELSE '5' END
@@ -178,6 +179,7 @@ CREATE PROCEDURE dbo.PROC_ASRS_InChangeStatus_Out_I @Ids nvarchar(50) = NULL, @L
 AS
 BEGIN
     SET NOCOUNT ON
+    SET XACT_ABORT ON
     DECLARE @ids nvarchar(50), @out int, @tsk int, @pos nvarchar(50), @stn nvarchar(50), @pal nvarchar(50), @tk nvarchar(50)
     SELECT @errText = N'', @returnValue = 1
     DECLARE c CURSOR LOCAL FOR

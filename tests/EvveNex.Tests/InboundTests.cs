@@ -83,11 +83,13 @@ namespace EvveNex.Tests
             var check = new Proc_CheckInBillTOCURRENT { P_InBillId = Bill(), P_UserNo = "u1", P_Guid = p };
             check.Execute();
             Assert.Equal(0, check.ReturnValue);
+            // Two stock rows of one key (as imports can make): the bill goes to one of them only.
+            Sql($"insert into STOCK_CURRENT (id, cpositioncode, cinvcode, iqty, cdatecode) values ('{p}K1', '{p}L', '{p}S', 0, 'D1'), ('{p}K2', '{p}L', '{p}S', 0, 'D1')");
             var post = new Proc_InBillTOSTOCK_CURRENT { P_InBillId = Bill(), P_UserNo = "u1" };
             post.Execute();
             Assert.Equal((0, (string)null), (post.ReturnValue, post.ErrorMessage));
 
-            Assert.Equal("2", Val($"select cast(iqty as int) from STOCK_CURRENT where cpositioncode = '{p}L' and cinvcode = '{p}S'"));
+            Assert.Equal("2", Val($"select cast(sum(iqty) as int) from STOCK_CURRENT where cpositioncode = '{p}L' and cinvcode = '{p}S'"));
             Assert.Equal("5", Val($"select cast(iqty as int) from STOCK_CURRENT where cpositioncode = '{p}L' and cinvcode = '{p}N'"));
             Assert.Equal("2", Val($"select count(1) from STOCK_CURRENT_SN n join STOCK_CURRENT s on s.id = n.stock_id where s.cinvcode = '{p}S' and n.palletcode = '{p}PL' and n.stocktype = '1'"));
             Assert.False(query.CheckStatus("IN", Line("N")));

@@ -42,9 +42,9 @@ namespace EvveNex.Tests
             return new Outcome(proc.ReturnValue, proc.ErrorMessage);
         }
 
-        Outcome Pick(string n, int loc, decimal qty)
+        Outcome Pick(string n, int loc, decimal qty, string sn = null)
         {
-            var proc = new Proc_Save_OutBill_D { P_Outasn_Code = p + n, P_Outassit_Code = p + n, P_Cpositioncode = p + "L" + loc, P_Cinvcode = p + "P", P_Qty = qty, P_UserNo = "u1" };
+            var proc = new Proc_Save_OutBill_D { P_Outasn_Code = p + n, P_Outassit_Code = p + n, P_Cpositioncode = p + "L" + loc, P_SN = sn, P_Cinvcode = p + "P", P_Qty = qty, P_UserNo = "u1" };
             proc.Execute();
             return new Outcome(proc.ReturnValue, proc.ErrorMessage);
         }
@@ -77,7 +77,8 @@ namespace EvveNex.Tests
             Assert.Equal(2, Convert.ToInt32(assist.GetOutAssitListByPositionCodeAndCinvcode(p + "L1", p + "P", true, 1, 10).Rows[0][0]));
 
             Assert.Equal(new Outcome(0, null), Pick("A", 1, 3));
-            Assert.Equal(new Outcome(0, null), Pick("A", 2, 2));
+            Sql($"insert into STOCK_CURRENT_SN (ids, stock_id, sncode, qty) values ('{p}N', '{p}S2', '{p}SN', 4)");
+            Assert.Equal(new Outcome(0, null), Pick("A", 2, 2, p + "SN"));
             Assert.Equal(3m, assist.GetStock_CurrentById(p + "S1").Rows[0]["ioccupyqty"]);
             Assert.Equal("4/2", Stock(2));
             Assert.Equal(1, assist.GetOutAssitListByPositionCodeAndCinvcode(p + "L1", p + "P", false, 1, 10).Rows.Count);
@@ -86,7 +87,7 @@ namespace EvveNex.Tests
             Assert.True(line.CheckOutBillQty_Ajax(LineIds(2), "2"));
             Assert.False(line.CheckOutBillQty_Ajax(LineIds(2), "3"));
             Assert.Equal(p + "L2", line.GetPositioncodeByOutBillIds(LineIds(2)));
-            Assert.False(line.ExistSN(LineIds(2)));
+            Assert.True(line.ExistSN(LineIds(2)));
             Assert.Equal("0", line.CheckOverCollar("SOA", p + "P", 0, "u1", LineIds(2)));
             Assert.StartsWith("超领", line.CheckOverCollar("SOA", p + "P", 1, "u1", ""));
 
@@ -100,6 +101,7 @@ namespace EvveNex.Tests
             Assert.Equal(0, ship.ReturnValue);
             Assert.Null(Stock(1));
             Assert.Equal("2/0", Stock(2));
+            Assert.Equal("2", Val($"select cast(qty as int) from STOCK_CURRENT_SN where ids = '{p}N'"));
             Assert.Equal("3", Val($"select cstatus from OUTASN where id = '{p}A'"));
             int count;
             var bills = assist.GetOutAsn_DList(null, null, p + "P", null, "2", null, null, null, null, null, null, null, null, null, null, p + "A", null, null, "202", 1, 10, out count);
