@@ -10,6 +10,7 @@ bin=$PWD/001_EvveNex/bin/Debug/net48
 mkdir -p "$run"
 case "${1:-}" in
     start)
+        "$0" stop >/dev/null
         # the builds wait for a test run (test.sh) to finish
         flock -o /tmp/evvenex-test.lock sh -c 'dotnet build EvveNex.sln -v q -nologo && stubs/standins.sh start "$0" 1433 18081 18082 18083 2525' "$run"
         # the trailing slash matters: the service builds its log path from its base directory

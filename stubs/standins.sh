@@ -34,7 +34,8 @@ start_one() {
     shift 2
     [ -f "$top/stubs/$name/$assembly.csproj" ] || return 0
     dotnet build "$top/stubs/$name" -c Release -v q -nologo >"$run/$name.build.log" 2>&1 || { cat "$run/$name.build.log" >&2; return 1; }
-    (cd "$run" && exec dotnet "$top/stubs/$name/bin/Release/net10.0/$assembly.dll" "$@") >"$run/$name.log" 2>&1 &
+    # 9>&-: a stand-in does not hold test.sh's lock
+    (cd "$run" && exec dotnet "$top/stubs/$name/bin/Release/net10.0/$assembly.dll" "$@") >"$run/$name.log" 2>&1 9>&- &
     echo $! >"$run/$name.pid"
     wait_listening "$run/$name.log" "$(cat "$run/$name.pid")"
 }
@@ -42,7 +43,7 @@ start_one() {
 case "$1" in
     start)
         # the stand-ins' own files start empty, as the database does
-        rm -rf "$run/mail" "$run"/*.jsonl
+        rm -rf "$run/mail" "$run"/*.jsonl "$run/ncs-stock.json"
         start_one SqlServer SqlServerStandIn --port "$3" --data "$run/sqldata" --db "WMS=$top/db" --db "UFDATA=$top/stubs/Erp/db"
         start_one Erp ErpStandIn --port "$4" --connection "Data Source=127.0.0.1,$3;Initial Catalog=UFDATA;User ID=sa;Password=sa;Encrypt=false"
         start_one Ncs NcsStandIn --port "$5" --store "$run/ncs-store.jsonl" --stock "$run/ncs-stock.json"
@@ -52,7 +53,13 @@ case "$1" in
     stop)
         for pidfile in "$run"/*.pid; do
             [ -f "$pidfile" ] || continue
-            kill "$(cat "$pidfile")" 2>/dev/null || true
+            pid=$(cat "$pidfile")
+            kill "$pid" 2>/dev/null || true
+            # wait until it is gone, so that its port is free again
+            for _ in $(seq 1 100); do
+                kill -0 "$pid" 2>/dev/null || break
+                sleep 0.1
+            done
             rm -f "$pidfile"
         done
         ;;

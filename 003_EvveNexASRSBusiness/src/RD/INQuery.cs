@@ -204,7 +204,7 @@ namespace EvveNex.ASRS.Business.RD
                     P_ID = pInChangeId,
                     Message = string.Empty
                 };
-                // Execute logs and swallows database errors, so a refusal shows up only through
+                // Execute logs and swallows database errors, so a failure shows up only through
                 // ErrorMessage, not through the catch below.
                 _proc.Execute();
                 // The "0" comes back in ReturnValue; any text is returned as the error.

@@ -125,6 +125,11 @@ namespace EvveNex.ASRS.Business.RD
                 parameters.Add(PositionCode);
                 parameters.Add(cPosition);
             }
+            // Nothing to set: no row is updated.
+            if (strSql.EndsWith("set "))
+            {
+                return false;
+            }
             strSql = strSql.Substring(0, strSql.Length - 1);
             strSql += @" where ids={" + parameters.Count + "}";
             parameters.Add(ids);

@@ -161,7 +161,7 @@ namespace EvveNex.ExternalService.NCS
                 detail.Itemname = item.cinvname;
                 detail.Quantity = Convert.ToDouble(item.iquantity.Value);
                 // Received quantity sums every bill line of this notice with the same item and ERP
-                // line number, across the bills not yet synced.
+                // line number, across all bills, not only the unsynced ones.
                 var amount_inbound = inbillDetails.Where(x => x.cinvcode == item.cinvcode && x.cerpcodeline == item.cerpcodeline).Sum(x => x.iquantity);
                 detail.Quantity_InBound = amount_inbound.HasValue ? Convert.ToDouble(amount_inbound.Value) : 0;
                 detail.Whscode = "101";

@@ -157,7 +157,7 @@ namespace EvveNex.ExternalService.NCS
                 detail.Itemcode = item.cinvcode;
                 detail.Itemname = item.cinvname;
                 detail.Quantity = Convert.ToDouble(item.iquantity);
-                // Shipped quantity sums matching item and ERP line across the unsynced bills;
+                // Shipped quantity sums matching item and ERP line across all bills of the notice;
                 // no match gives 0.
                 decimal amount_inbound = outbillDetails.Where(x => x.cinvcode == item.cinvcode && x.cerpcodeline == item.cerpcodeline).Sum(x => x.iquantity);
                 detail.Quantity_InBound = Convert.ToDouble(amount_inbound);
