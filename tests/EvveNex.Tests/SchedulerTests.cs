@@ -3,6 +3,9 @@ using EvveNex.WinService;
 using EvveNex.WMS.DAL.Model.Base;
 using Xunit;
 
+// The tests share one database, and the service and the jobs write the same log files: one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace EvveNex.Tests
 {
     public class SchedulerTests
