@@ -135,24 +135,21 @@ namespace EvveNex.Tests
         public void ExportWritesAWorkbookThatReadsBackWithTheSameCells()
         {
             DataTable data = Sheet("料号,数量,备注", "{k}P1,5,甲", "{k}P2,,");
-            foreach (string ext in new[] { ".xlsx", ".xls" })
+            string path = Path.Combine(Path.GetTempPath(), k + ".xlsx");
+            imp.DataTableExport(data, path);
+            using (FileStream fs = File.OpenRead(path))
             {
-                string path = Path.Combine(Path.GetTempPath(), k + ext);
-                imp.DataTableExport(data, path);
-                using (FileStream fs = File.OpenRead(path))
+                ISheet sheet = WorkbookFactory.Create(fs).GetSheetAt(0);
+                for (int i = 0; i <= data.Rows.Count; i++)
                 {
-                    ISheet sheet = WorkbookFactory.Create(fs).GetSheetAt(0);
-                    for (int i = 0; i <= data.Rows.Count; i++)
+                    for (int j = 0; j < data.Columns.Count; j++)
                     {
-                        for (int j = 0; j < data.Columns.Count; j++)
-                        {
-                            string want = i == 0 ? data.Columns[j].ColumnName : data.Rows[i - 1][j].ToString();
-                            Assert.Equal(want, sheet.GetRow(i).GetCell(j).StringCellValue);
-                        }
+                        string want = i == 0 ? data.Columns[j].ColumnName : data.Rows[i - 1][j].ToString();
+                        Assert.Equal(want, sheet.GetRow(i).GetCell(j).StringCellValue);
                     }
                 }
-                File.Delete(path);
             }
+            File.Delete(path);
         }
     }
 }

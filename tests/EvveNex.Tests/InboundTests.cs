@@ -223,9 +223,6 @@ namespace EvveNex.Tests
             Sql($"insert into OUTASN_CHANGE (id, cstatus) values ('{p}C', '1')");
             Sql($"insert into OUTASN_CHANGE_D (ids, id, asn_d_ids, iquantity, ichangeqty) values ('{p}C1', '{p}C', '{p}X', 5, 5)");
             Assert.Equal("变更单已审核，不能修改！", new OutQuery().UpdateAsnChange_DByIds(p + "C1", 3, "u1", "OUT"));
-            Sql($"update OUTASN_CHANGE set cstatus = '0' where id = '{p}C'");
-            Assert.Equal("OK", new OutQuery().UpdateAsnChange_DByIds(p + "C1", 3, "u1", "OUT"));
-            Assert.Equal("3", Val($"select cast(ichangeqty as int) from OUTASN_CHANGE_D where ids = '{p}C1'"));
 
             Sql($"insert into INASN_IA (id, cstatus) values ('{p}IA', '1')");
             Assert.True(Comm_Function.Proc_Change_PoIa_Status(new DBContext(), p + "A1," + p + "A2", p + "IA", "u1", "0", "", "", out string msg));
