@@ -19,7 +19,13 @@ case "${1:-}" in
         ;;
     stop)
         if [ -f "$run/service.lock" ]; then
-            kill "$(cat "$run/service.lock")" || true
+            pid=$(cat "$run/service.lock")
+            kill "$pid" || true
+            # mono-service refuses to start while the old one still holds its lock file
+            for _ in $(seq 1 100); do
+                kill -0 "$pid" 2>/dev/null || break
+                sleep 0.1
+            done
             rm -f "$run/service.lock"
         fi
         stubs/standins.sh stop "$run"
