@@ -164,8 +164,37 @@ namespace EvveNex.ExternalService
         public static int InsertInterFaceLog(Base_InterFaceLog bo)
         {
 
-            // The SQL stands in the repository; SaveInterFaceLog calls it directly.
-            return new Base_ResourcesRepository().InsertInterFaceLog(bo);
+            // TICKETCODE and REMARK are bound from the entity as well; SaveInterFaceLog leaves
+            // them unset.
+            string strSQL = string.Format(@" insert into dbo.BASE_INTERFACELOG (
+                                                      ID,
+                                                      TICKETCODE,
+                                                      ERPCODE,
+                                                      TYPEID,
+                                                      METHODNAME,
+                                                      ERRORMSG,
+                                                      CREATEDATE,
+                                                      CREATEOWNER,
+                                                      REMARK,
+                                                      BO,
+                                                      TYPENAME
+                                                  ) 
+                                                  values (
+                                                      @ID,
+                                                      @TICKETCODE,
+                                                      @ERPCODE,
+                                                      @TYPEID,
+                                                      @METHODNAME,
+                                                      @ERRORMSG,
+                                                      @CREATEDATE,
+                                                      @CREATEOWNER,
+                                                      @REMARK,
+                                                      @BO,
+                                                      @TYPENAME
+                                                  )  ");
+
+
+            return EvveNex.WMS.DAL.Common.DapperHelper.Execute(strSQL, bo);
         }
 
         /// <summary>

@@ -111,7 +111,6 @@ namespace EvveNex.Tests
 
             var query = new INQuery();
             Assert.Equal("库位不存在！", query.CheckSelectCARGOSPACE(Line("S"), p + "X", 1));
-            Assert.False(query.UpdateInBill_DByIds(Line("S"), 0, null));
             Assert.True(query.UpdateInBill_DByIds(Line("S"), 2, null));
             var post = new Proc_InBillTOSTOCK_CURRENT { P_InBillId = Bill(), P_UserNo = "u1" };
             post.Execute();

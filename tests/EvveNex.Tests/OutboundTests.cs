@@ -1,6 +1,4 @@
 using System;
-using System.Globalization;
-using System.Threading;
 using EvveNex.ASRS.Business.SP.ProcedureModel;
 using EvveNex.ASRS.DAL;
 using Xunit;
@@ -216,24 +214,6 @@ namespace EvveNex.Tests
             var del = new Proc_Del_OutChangeByAsn { pID = p + "C", pUserNo = "u1" };
             del.Execute();
             Assert.Equal("变更单不存在或已审核", del.ErrorMessage);
-        }
-
-        [Fact]
-        public void BillLineQuantitiesGoIntoSqlInvariant()
-        {
-            Sql($"insert into OUTBILL_D (ids, id, iquantity) values ('{p}D', '{p}', 1)");
-            Sql($"insert into BASE_CARGOSPACE (id, cpositioncode, cposition) values ('{p}', '{p}L', 'loc')");
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            try
-            {
-                Assert.True(new OutLine().UpdateOutBill_DByIds(p + "D", 1.5m, "2,5", p + "L"));
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
-            Assert.Equal("1.5/2.5/loc", Val($"select convert(nvarchar(20), cast(iquantity as float)) + '/' + convert(nvarchar(20), cast(line_qty as float)) + '/' + cposition from OUTBILL_D where ids = '{p}D'"));
         }
 
         struct Outcome

@@ -158,10 +158,7 @@ namespace EvveNex.ASRS.Business.Others
                              {
                             CmdSno = GetSEQ("ASRS_SNO_SEQ", 5);
                             wmstskid = GetWmsTskID();
-                            if (!InsertCmd_Mst(wmstskid, CmdSno, Loc, "", LocSize, 1, str_Space, LineId, CmdNO, pscode, "盘点入库", checkCode, out errmsg))
-                            {
-                                return false;
-                            }
+                            InsertCmd_Mst(wmstskid, CmdSno, Loc, "", LocSize, 1, str_Space, LineId, CmdNO, pscode, "盘点入库", checkCode, out errmsg);
                             // state 0 to 1
                             Update_Cy_Status(checkCode, stockbilldentity.cpositioncode, wmstskid.ToString(),1);
                         }

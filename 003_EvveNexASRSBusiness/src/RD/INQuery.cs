@@ -152,7 +152,7 @@ namespace EvveNex.ASRS.Business.RD
             // A qty of zero or below leaves iquantity unchanged.
             if (qty > 0)
             {
-                strSql += @" iquantity = " + qty.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
+                strSql += @" iquantity = " + qty.ToString() + ",";
             }
             // Null skips the location columns. An empty string is still written.
             if (PositionCode != null)
@@ -168,11 +168,6 @@ namespace EvveNex.ASRS.Business.RD
                 strSql += @" cpositioncode = {0}, cposition = {1},";
                 parameters.Add(PositionCode);
                 parameters.Add(cPosition);
-            }
-            // Nothing to set: no row is updated.
-            if (strSql.EndsWith("set "))
-            {
-                return false;
             }
             // Removes the trailing comma left by the last SET item.
             strSql = strSql.Substring(0, strSql.Length - 1);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.Globalization;
 using System.Linq;
 using EvveNex.ASRS.Business.Base;
 using EvveNex.ASRS.Business.SP.ProcedureModel;
@@ -110,7 +109,7 @@ namespace EvveNex.ASRS.Business.RD
             string strSql = @"update InBill_D set ";
             if (qty > 0)
             {
-                strSql += @" iquantity = " + qty.ToString(CultureInfo.InvariantCulture) + ",";
+                strSql += @" iquantity = " + qty.ToString() + ",";
             }
             if (PositionCode != null)
             {
@@ -124,11 +123,6 @@ namespace EvveNex.ASRS.Business.RD
                 strSql += @" cpositioncode = {0}, cposition = {1},";
                 parameters.Add(PositionCode);
                 parameters.Add(cPosition);
-            }
-            // Nothing to set: no row is updated.
-            if (strSql.EndsWith("set "))
-            {
-                return false;
             }
             strSql = strSql.Substring(0, strSql.Length - 1);
             strSql += @" where ids={" + parameters.Count + "}";
@@ -153,17 +147,16 @@ namespace EvveNex.ASRS.Business.RD
             string strSql = @"update  obd set";
             if (qty > 0)
             {
-                strSql += @" obd.iquantity = " + qty.ToString(CultureInfo.InvariantCulture) + ",";
+                strSql += @" obd.iquantity = " + qty.ToString() + ",";
             }
             // "" sets LINE_QTY to NULL. A value of zero or below leaves it unchanged. Non-numeric
             // text throws FormatException. Null converts to 0 and so leaves it unchanged.
-            // Quantities go into the SQL text in invariant form (the user's culture may write 1,5).
             if (Line_Qty != "")
             {
                 decimal dline_qty = Convert.ToDecimal(Line_Qty);
                 if (dline_qty > 0)
                 {
-                    strSql += @" obd.LINE_QTY = " + dline_qty.ToString(CultureInfo.InvariantCulture) + ",";
+                    strSql += @" obd.LINE_QTY = " + Line_Qty + ",";
                 }
             }
             else
