@@ -140,7 +140,7 @@ BEGIN
     SELECT TOP 1 @dids = ids, @line = lineid FROM dbo.OUTASN_D
     WHERE id = @asn AND cinvcode = @P_Cinvcode
       AND (ids = @P_Outasn_D_IDS OR ISNULL(@P_Outasn_D_IDS, '') = '' AND (lineid = @P_iASNLine OR @P_iASNLine = 0))
-    ORDER BY lineid
+    ORDER BY CASE WHEN iquantity - ISNULL(MERGEQTY, 0) > ISNULL((SELECT SUM(b.iquantity) FROM dbo.OUTBILL_D b WHERE b.asn_d_ids = OUTASN_D.ids), 0) THEN 0 ELSE 1 END, lineid
     IF @dids IS NULL BEGIN SET @errText = N'出库通知单明细不存在' RETURN END
     EXEC dbo.Proc_Check_OutBill_DQty @dids, @P_UserNo, @q, NULL, @rc OUTPUT, @errText OUTPUT
     IF @rc <> 0 RETURN
@@ -161,7 +161,7 @@ BEGIN
     END
     INSERT INTO dbo.OUTBILL_D (ids, id, lineid, outasndlineid, asn_d_ids, cstatus, cinvcode, cinvname, iquantity, line_qty, cinvbarcode,
                                cpositioncode, cposition, pallet_code, sourcecode, coutpersoncode, cdefine1, cdefine2)
-    SELECT @ids, @bill, (SELECT COUNT(1) + 1 FROM dbo.OUTBILL_D WHERE id = @bill), @line, @dids, '0', s.cinvcode, s.cinvname, @P_Qty,
+    SELECT @ids, @bill, (SELECT ISNULL(MAX(lineid), 0) + 1 FROM dbo.OUTBILL_D WHERE id = @bill), @line, @dids, '0', s.cinvcode, s.cinvname, @P_Qty,
            NULLIF(@P_Line_Qty, 0), @sn, s.cpositioncode, s.cposition, s.palletcode, @P_Outassit_Code, @P_UserNo, s.id, @P_DateCode
     FROM dbo.STOCK_CURRENT s WHERE s.id = @sid
     IF @sn IS NOT NULL

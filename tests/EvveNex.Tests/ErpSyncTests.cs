@@ -20,16 +20,7 @@ namespace EvveNex.Tests
         /// <summary>Runs SQL on the ERP's database, values as @p0, @p1, ...</summary>
         static void Erp(string sql, params object[] values)
         {
-            using (var conn = new SqlConnection(erpConn))
-            {
-                conn.Open();
-                var cmd = new SqlCommand(sql, conn);
-                for (int i = 0; i < values.Length; i++)
-                {
-                    cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
-                }
-                cmd.ExecuteNonQuery();
-            }
+            Db.Run(erpConn, sql, false, values);
         }
 
         static string[] Wms(string sql, object param)

@@ -1,5 +1,6 @@
 using System;
 using EvveNex.ASRS.Business.SP.ProcedureModel;
+using EvveNex.WMS.DAL.Common;
 using Xunit;
 using static EvveNex.Tests.Db;
 using OutAssit = EvveNex.ASRS.Business.OUT.OutQuery;
@@ -149,6 +150,27 @@ namespace EvveNex.Tests
             Assert.Equal("4/0", Stock(2));
             del.Execute();
             Assert.Equal("出库单不存在或已扣账", del.P_ReturnMsg);
+        }
+
+        [Fact]
+        public void PicksFillTheNextOpenLineAndBillLinesKeepOwnNumbers()
+        {
+            Notice("A", 2, 9);
+            Sql("insert into OUTASN_D (ids, id, lineid, cinvcode, cinvname, iquantity) values (@p0, @p1, 2, @p2, 'part', 3)", p + "A2", p + "A", p + "P");
+            Split("A");
+            Pick("A", 1, 2);
+            Assert.Equal(new Outcome(0, null), Pick("A", 1, 1));
+            Assert.Equal(p + "A2", Val("select asn_d_ids from OUTBILL_D where cpositioncode = @p0 and lineid = 2", p + "L1"));
+
+            Pick("A", 1, 1);
+            var delete = new Proc_Delete_Outbill_D { P_AsnCode = p + "A", P_ids = Val("select ids from OUTBILL_D where cpositioncode = @p0 and lineid = 2", p + "L1"), P_UserNo = "u1" };
+            delete.Execute();
+            Pick("A", 1, 1);
+            Func<string> lines = () => string.Join(",", DapperHelper.Query<string>("select concat(lineid, ':', cast(iquantity as int)) from OUTBILL_D where cpositioncode = @p order by lineid", new { p = p + "L1" }));
+            Assert.Equal("1:2,3:1,4:1", lines());
+            var release = new PROC_RELEASE_STOCK_OCCUPANCY { pId = Val("select id from OUTBILL where coutasnid = @p0", p + "A"), pReleaseQty = 1, pItemId = p + "P", pUserNo = "u1" };
+            release.Execute();
+            Assert.Equal("1:2,3:1", lines());
         }
 
         [Fact]
