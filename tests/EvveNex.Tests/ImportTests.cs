@@ -2,9 +2,9 @@ using System;
 using System.Data;
 using System.IO;
 using EvveNex.ASRS.Business.Import;
-using EvveNex.ASRS.DAL;
 using NPOI.SS.UserModel;
 using Xunit;
+using static EvveNex.Tests.Db;
 
 namespace EvveNex.Tests
 {
@@ -13,11 +13,6 @@ namespace EvveNex.Tests
     {
         readonly string k = "M" + Guid.NewGuid().ToString("N").Substring(0, 7).ToUpper();
         readonly ImportDate imp = new ImportDate();
-
-        static string Val(string sql)
-        {
-            return SqlDBHelp.ExecuteScalar(sql);
-        }
 
         // A sheet with the comma-separated header; each row string gives the first cells, {k} stands for the prefix.
         DataTable Sheet(string header, params string[] rows)
@@ -54,7 +49,7 @@ namespace EvveNex.Tests
         public void EachImportMovesItsGoodRowsAndReportsTheBadOne()
         {
             decimal ok = 0, ng = 0;
-            SqlDBHelp.ExecuteNonQuery($"insert into BASE_DEPARTMENT (id, departmentno) values ('{k}D0', '{k}D0'); insert into BASE_LINE_LIST (id, lineid) values ('{k}X0', '{k}X0')");
+            Sql("insert into BASE_DEPARTMENT (id, departmentno) values (@p0, @p0); insert into BASE_LINE_LIST (id, lineid) values (@p1, @p1)", k + "D0", k + "X0");
             string s = imp.ImportAllBASE_WAREHOUSE(Sheet("仓库编码,仓库名称,是否保税仓,是否良品仓,仓库类型,供应商编码,供应商名称,备注,电话,状态",
                 "{k}W1,仓1,Y", "{k}W2,仓2,否", "{k}W3,仓3,X"), "u", ref ok, ref ng);
             Reported(s, ok, ng, "仓库{k}W3是否保税仓不正确");
@@ -85,26 +80,26 @@ namespace EvveNex.Tests
                 "{k}O1,10,2024-01-05,2024-01-06,{k}X1,{k}D1", "{k}O2,5,2024-01-05,2024-01-06", "{k}O3,5,2024-01-05,2024-01-06,{k}X9"), "u", out sc, out nc);
             Reported(s, sc, nc, "工单{k}O3线体{k}X9不存在");
 
-            Assert.Equal("2,2,2,2,2,1,4,2,2,3,3,2", Val($@"select concat_ws(',', (select count(*) from BASE_WAREHOUSE where cwareid like '{k}%'),
-                (select count(*) from BASE_CARGOSPACE where cpositioncode like '{k}%'), (select count(*) from BASE_PART where cpartnumber like '{k}%'),
-                (select count(*) from BASE_AREA where area_name like N'区{k}%'), (select count(*) from BASE_PART_AREA where partnumber like '{k}%'),
-                (select count(*) from BASE_PART_CARGOSPACE where cpartnumber like '{k}%'), (select count(*) from STOCK_CURRENT where cinvcode like '{k}%'),
-                (select count(*) from BASE_CLIENT where cclientid like '{k}%'), (select count(*) from BASE_VENDOR where cvendorid like '{k}%'),
-                (select count(*) from BASE_DEPARTMENT where departmentno like '{k}%'), (select count(*) from BASE_LINE_LIST where lineid like '{k}%'),
-                (select count(*) from IN_MO_INFO where WO like '{k}%'))"));
-            Assert.Equal("Y 1 1 2030-01-02 W1 5.0000", Val($@"select concat_ws(' ', w.bonded, cast(p.bonded as int), p.NeedSerial, convert(varchar(10), p.dexpiredate, 23),
+            Assert.Equal("2,2,2,2,2,1,4,2,2,3,3,2", Val(@"select concat_ws(',', (select count(*) from BASE_WAREHOUSE where cwareid like @p0),
+                (select count(*) from BASE_CARGOSPACE where cpositioncode like @p0), (select count(*) from BASE_PART where cpartnumber like @p0),
+                (select count(*) from BASE_AREA where area_name like @p1), (select count(*) from BASE_PART_AREA where partnumber like @p0),
+                (select count(*) from BASE_PART_CARGOSPACE where cpartnumber like @p0), (select count(*) from STOCK_CURRENT where cinvcode like @p0),
+                (select count(*) from BASE_CLIENT where cclientid like @p0), (select count(*) from BASE_VENDOR where cvendorid like @p0),
+                (select count(*) from BASE_DEPARTMENT where departmentno like @p0), (select count(*) from BASE_LINE_LIST where lineid like @p0),
+                (select count(*) from IN_MO_INFO where WO like @p0))", k + "%", "区" + k + "%"));
+            Assert.Equal("Y 1 1 2030-01-02 W1 5.0000", Val(@"select concat_ws(' ', w.bonded, cast(p.bonded as int), p.NeedSerial, convert(varchar(10), p.dexpiredate, 23),
                 iif(c.warehouseid = w.id, 'W1', c.warehouseid), (select iqty from STOCK_CURRENT s where s.cinvcode = p.cpartnumber and s.cpositioncode = c.cpositioncode))
-                from BASE_WAREHOUSE w, BASE_PART p, BASE_CARGOSPACE c where w.cwareid = '{k}W1' and p.cpartnumber = '{k}P1' and c.cpositioncode = '{k}L1'"));
+                from BASE_WAREHOUSE w, BASE_PART p, BASE_CARGOSPACE c where w.cwareid = @p0 and p.cpartnumber = @p1 and c.cpositioncode = @p2", k + "W1", k + "P1", k + "L1"));
         }
 
         [Fact]
         public void CheckedImportsApplyACleanSheetAndRefuseOneWithAnUnknownCode()
         {
-            SqlDBHelp.ExecuteNonQuery($@"insert into BASE_OPERATOR (id, caccountid) values ('{k}U', '{k}U'); insert into BASE_AREA (id, area_name) values ('{k}A', N'区{k}');
-                insert into BASE_PART (id, cpartnumber) values ('{k}P', '{k}P'); insert into BASE_CARGOSPACE (id, cpositioncode) values ('{k}L', '{k}L')");
+            Sql(@"insert into BASE_OPERATOR (id, caccountid) values (@p0, @p0); insert into BASE_AREA (id, area_name) values (@p1, @p2);
+                insert into BASE_PART (id, cpartnumber) values (@p3, @p3); insert into BASE_CARGOSPACE (id, cpositioncode) values (@p4, @p4)", k + "U", k + "A", "区" + k, k + "P", k + "L");
             Assert.Equal("验证成功！导入1笔", imp.ImportBASE_OPERATOR_AREA_NEW(Sheet("用户,区域,备注", "{k}U,区{k}"), "u"));
             Assert.Equal("验证失败！<br>错误消息如下:<br>用户" + k + "V不存在\r\n", imp.ImportBASE_OPERATOR_AREA_NEW(Sheet("用户,区域,备注", "{k}U,区{k}", "{k}V,区{k}"), "u"));
-            Assert.Equal("1", Val($"select count(*) from BASE_OPERATOR_AREA_NEW where caccountid like '{k}%'"));
+            Assert.Equal("1", Val("select count(*) from BASE_OPERATOR_AREA_NEW where caccountid like @p0", k + "%"));
 
             const string cols = "序號,c1,储位编码,物料编码,c4,c5,c6,c7,c8,c9,c10,c11,c12";
             var ds = new DataSet();
@@ -114,21 +109,21 @@ namespace EvveNex.Tests
             ds.Tables.Add(Sheet(cols, "1,,,{k}Q"));
             names.Add("区" + k);
             Assert.Equal("验证失败！<br>错误消息如下:<br>区" + k + "第1行:物料" + k + "Q不存在\r\n", imp.ImportTEMP_IMPORT_SPACE_PART_AREA(ds, names, "u"));
-            Assert.Equal("1,1", Val($@"select concat((select count(*) from BASE_PART_AREA where area_id = '{k}A'), ',',
-                (select count(*) from BASE_PART_CARGOSPACE where cpositioncode = '{k}L'))"));
+            Assert.Equal("1,1", Val(@"select concat((select count(*) from BASE_PART_AREA where area_id = @p0), ',',
+                (select count(*) from BASE_PART_CARGOSPACE where cpositioncode = @p1))", k + "A", k + "L"));
         }
 
         [Fact]
         public void PartImportRefusesKnownRepeatedAndMalformedRows()
         {
             decimal ok = 0, ng = 0;
-            SqlDBHelp.ExecuteNonQuery($"insert into BASE_PART (id, cpartnumber) values ('{k}P0', '{k}P0')");
+            Sql("insert into BASE_PART (id, cpartnumber) values (@p0, @p0)", k + "P0");
             string s = imp.ImportAllBase_PART(Sheet("料号,终止日期,是否保税,品名,毛重,是否序列号管控,类型,类别,ERP编码,净重,重量单位,单位,参考单位,长,宽,高,材积,材积单位,状态,是否免检,是否预警,默认仓库,默认储位,默认供应商,上架规则,下架规则,条码规则,版本,用途,备注,助记码,规格",
                 "{k}P0", "{k}P1", "{k}P1", "{k}P2,someday", "{k}P3,,maybe", "{k}P4"), "u", ref ok, ref ng);
             Assert.Equal(1, ok);
             Assert.Equal(5, ng);
             Assert.Equal("成功1笔,失败5笔:料号" + k + "P0已存在", s);
-            Assert.Equal(k + "P4", Val($"select cpartnumber from BASE_PART where cpartnumber like '{k}%' and id <> '{k}P0'"));
+            Assert.Equal(k + "P4", Val("select cpartnumber from BASE_PART where cpartnumber like @p0 and id <> @p1", k + "%", k + "P0"));
         }
 
         [Fact]

@@ -1,14 +1,15 @@
 using System;
 using System.Data;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using EvveNex.ASRS.Business.Base;
 using EvveNex.ASRS.Business.Mixed;
 using EvveNex.ASRS.Business.Others;
 using EvveNex.ASRS.Business.SP;
 using EvveNex.ASRS.Business.SP.ProcedureModel;
-using EvveNex.ASRS.DAL;
 using Xunit;
+using static EvveNex.Tests.Db;
 
 namespace EvveNex.Tests
 {
@@ -16,16 +17,6 @@ namespace EvveNex.Tests
     public class MixedAndSnTests
     {
         readonly string p = "M" + Guid.NewGuid().ToString("N").Substring(0, 9);
-
-        static void Sql(string sql)
-        {
-            SqlDBHelp.ExecuteNonQuery(sql);
-        }
-
-        static string Val(string sql)
-        {
-            return SqlDBHelp.ExecuteScalar(sql);
-        }
 
         static string Run(ProcedureBase proc)
         {
@@ -36,9 +27,9 @@ namespace EvveNex.Tests
         // ERP order p+E shipped 5 of part p+P1 and 3 of p+P2; operator p+u named p+name.
         void Order()
         {
-            Sql($"insert into OUTBILL (id, cerpcode, cstatus) values ('{p}B', '{p}E', '2')");
-            Sql($"insert into OUTBILL_D (ids, id, cinvcode, iquantity) values ('{p}B1', '{p}B', '{p}P1', 5), ('{p}B2', '{p}B', '{p}P2', 3)");
-            Sql($"insert into BASE_OPERATOR (id, caccountid, coperatorname) values ('{p}O', '{p}u', '{p}name')");
+            Sql("insert into OUTBILL (id, cerpcode, cstatus) values (@p0, @p1, '2')", p + "B", p + "E");
+            Sql("insert into OUTBILL_D (ids, id, cinvcode, iquantity) values (@p0, @p1, @p2, 5), (@p3, @p1, @p4, 3)", p + "B1", p + "B", p + "P1", p + "B2", p + "P2");
+            Sql("insert into BASE_OPERATOR (id, caccountid, coperatorname) values (@p0, @p1, @p2)", p + "O", p + "u", p + "name");
         }
 
         string Save(string package, string part, decimal qty, string code = null, string erp = "E")
@@ -55,7 +46,7 @@ namespace EvveNex.Tests
         public void MixedPackIsCheckedSavedListedAndCompleted()
         {
             Order();
-            Sql($"insert into OUTTYPE (id, cerpcode, typename) values ('{p}', '{p}T', N'销售')");
+            Sql("insert into OUTTYPE (id, cerpcode, typename) values (@p0, @p1, N'销售')", p, p + "T");
             Assert.Equal("0:", Run(new Proc_CheckPackageNo { P_ErpCode = p + "E", P_PackageNo = p + "K1" }));
             Assert.Equal("0:", Run(new Proc_CheckCinvCode { P_ErpCode = p + "E", P_CinvCode = p + "P1" }));
             Assert.Equal("0:", Run(new Proc_CheckMixedQty { P_ErpCode = p + "E", P_CinvCode = p + "P1", P_Qty = 5 }));
@@ -63,7 +54,7 @@ namespace EvveNex.Tests
             Assert.Equal("0:", Save("K1", "P1", 3, p + "X"));
             Assert.Equal("1:物料[" + p + "P2]还有3未混箱", Complete());
             Assert.Equal("0:", Save("K2", "P2", 3));
-            Sql($"update OUTMIXED set ENDSITEID = '{p}S' where MIXEDCODE = '{p}X'");
+            Sql("update OUTMIXED set ENDSITEID = @p0 where MIXEDCODE = @p1", p + "S", p + "X");
 
             var query = new MixedQuery();
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
@@ -71,7 +62,7 @@ namespace EvveNex.Tests
             try
             {
                 DataTable list = query.MixedQueryList(p + "X", p + "E", p + "K1", "202", p + "P1", "0", p + "name", null, null, 1, 10, out int count);
-                Assert.Equal((1, 1, "5.0000"), (count, list.Rows.Count, Val($"select cast(sum(d.QTY) as varchar(20)) from OUTMIXED m join OUTMIXED_D d on d.id = m.id where m.MIXEDCODE = '{p}X'")));
+                Assert.Equal((1, 1, "5.0000"), (count, list.Rows.Count, Val("select cast(sum(d.QTY) as varchar(20)) from OUTMIXED m join OUTMIXED_D d on d.id = m.id where m.MIXEDCODE = @p0", p + "X")));
                 Assert.Equal((p + "name", "新建", "销售出库"), (list.Rows[0]["CREATERUSERName"].ToString(), list.Rows[0]["cstatusname"].ToString(), list.Rows[0]["OTYPENAME"].ToString()));
             }
             finally
@@ -83,17 +74,17 @@ namespace EvveNex.Tests
             Assert.Equal(("1", "0"), (query.IsExistsSiteWithMixed(p + "K2", p + "S"), query.IsExistsSiteWithMixed(p + "X", p + "S")));
 
             Assert.Equal("0:", Complete());
-            Assert.Equal("1", Val($"select min(CSTATUS) from OUTMIXED where ERPCODE = '{p}E'"));
+            Assert.Equal("1", Val("select min(CSTATUS) from OUTMIXED where ERPCODE = @p0", p + "E"));
             DataTable adj = query.MixedQueryList(p + "E", 1, 10, out int n);
-            Assert.Equal((2, "3.0000"), (n, adj.Select("cinvcode = '" + p + "P2'")[0]["mixedqty"].ToString()));
+            Assert.Equal((2, "3.0000"), (n, adj.Rows.Cast<DataRow>().First(r => r["cinvcode"].ToString() == p + "P2")["mixedqty"].ToString()));
         }
 
         [Fact]
         public void MixedPackRefusals()
         {
             Order();
-            Sql($"insert into OUTBILL (id, cerpcode, cstatus) values ('{p}C', '{p}F', '2')");
-            Sql($"insert into OUTBILL_D (ids, id, cinvcode, iquantity) values ('{p}C1', '{p}C', '{p}P1', 1)");
+            Sql("insert into OUTBILL (id, cerpcode, cstatus) values (@p0, @p1, '2')", p + "C", p + "F");
+            Sql("insert into OUTBILL_D (ids, id, cinvcode, iquantity) values (@p0, @p1, @p2, 1)", p + "C1", p + "C", p + "P1");
             Assert.Equal("0:", Save("K1", "P1", 4));
             Assert.Equal("1:包装号不能为空", Run(new Proc_CheckPackageNo { P_ErpCode = p + "E", P_PackageNo = "" }));
             Assert.Equal("1:订单[" + p + "Z]没有出库单", Run(new Proc_CheckPackageNo { P_ErpCode = p + "Z", P_PackageNo = p + "K3" }));
@@ -109,22 +100,23 @@ namespace EvveNex.Tests
         // L1 (pallet p+A: SNs p+N1 5, p+N2 5) and L2 (pallet p+B: p+N3 4), notice p+I put away pallet p+A on L1.
         void Pallets()
         {
-            Sql($"insert into BASE_CARGOSPACE (id, cpositioncode, cposition, lineid, ctype, cx, cy, cz) values ('{p}L1', '{p}L1', 'l1', '{p}C', 'A', '01', '002', '003'), ('{p}L2', '{p}L2', 'l2', '{p}C', 'A', '01', '002', '004')");
-            Sql($"insert into BASE_CRANECONFIG_DETIAL (id, CRANEID, SITEID, SITETYPE) values ('{p}', '{p}C', '{p}S', '2')");
-            Sql($"insert into STOCK_CURRENT (id, cpositioncode, cinvcode, iqty, ioccupyqty, cdatecode) values ('{p}S1', '{p}L1', '{p}P', 10, 0, 'D1'), ('{p}S2', '{p}L2', '{p}P', 4, 0, 'D1')");
-            Sql($"insert into STOCK_CURRENT_SN (ids, stock_id, sncode, qty, palletcode, islock, datecode) values ('{p}1', '{p}S1', '{p}N1', 5, '{p}A', '0', '240101'), ('{p}2', '{p}S1', '{p}N2', 5, '{p}A', '0', '240101'), ('{p}3', '{p}S2', '{p}N3', 4, '{p}B', '0', '240102')");
-            Sql($"insert into INASN (id, cticketcode) values ('{p}I', '{p}I')");
-            Sql($"insert into INBILL (id, casnid, cstatus) values ('{p}IB', '{p}I', '1')");
-            Sql($"insert into INBILL_D (ids, id, cinvcode, cpositioncode, pallet_code, iquantity) values ('{p}IB1', '{p}IB', '{p}P', '{p}L1', '{p}A', 10)");
-            Sql($"insert into INBILL_D_SN (ids, inbill_id, sn_code) values ('{p}', '{p}IB', '{p}N1')");
+            Sql("insert into BASE_CARGOSPACE (id, cpositioncode, cposition, lineid, ctype, cx, cy, cz) values (@p0, @p0, 'l1', @p1, 'A', '01', '002', '003'), (@p2, @p2, 'l2', @p1, 'A', '01', '002', '004')", p + "L1", p + "C", p + "L2");
+            Sql("insert into BASE_CRANECONFIG_DETIAL (id, CRANEID, SITEID, SITETYPE) values (@p0, @p1, @p2, '2')", p, p + "C", p + "S");
+            Sql("insert into STOCK_CURRENT (id, cpositioncode, cinvcode, iqty, ioccupyqty, cdatecode) values (@p0, @p1, @p2, 10, 0, 'D1'), (@p3, @p4, @p2, 4, 0, 'D1')", p + "S1", p + "L1", p + "P", p + "S2", p + "L2");
+            Sql("insert into STOCK_CURRENT_SN (ids, stock_id, sncode, qty, palletcode, islock, datecode) values (@p0, @p1, @p2, 5, @p3, '0', '240101'), (@p4, @p1, @p5, 5, @p3, '0', '240101'), (@p6, @p7, @p8, 4, @p9, '0', '240102')",
+                p + "1", p + "S1", p + "N1", p + "A", p + "2", p + "N2", p + "3", p + "S2", p + "N3", p + "B");
+            Sql("insert into INASN (id, cticketcode) values (@p0, @p0)", p + "I");
+            Sql("insert into INBILL (id, casnid, cstatus) values (@p0, @p1, '1')", p + "IB", p + "I");
+            Sql("insert into INBILL_D (ids, id, cinvcode, cpositioncode, pallet_code, iquantity) values (@p0, @p1, @p2, @p3, @p4, 10)", p + "IB1", p + "IB", p + "P", p + "L1", p + "A");
+            Sql("insert into INBILL_D_SN (ids, inbill_id, sn_code) values (@p0, @p1, @p2)", p, p + "IB", p + "N1");
         }
 
         [Fact]
         public void PalletsAreMergedPutBackCalledAndSplit()
         {
             Pallets();
-            Sql($"insert into STOCK_CURRENT (id, cpositioncode, cinvcode, iqty, ioccupyqty) values ('{p}S3', '{p}L2', '{p}Q', 1, 0)");
-            Sql($"insert into STOCK_CURRENT_SN (ids, stock_id, sncode, qty, palletcode) values ('{p}4', '{p}S3', '{p}N4', 1, '{p}D')");
+            Sql("insert into STOCK_CURRENT (id, cpositioncode, cinvcode, iqty, ioccupyqty) values (@p0, @p1, @p2, 1, 0)", p + "S3", p + "L2", p + "Q");
+            Sql("insert into STOCK_CURRENT_SN (ids, stock_id, sncode, qty, palletcode) values (@p0, @p1, @p2, 1, @p3)", p + "4", p + "S3", p + "N4", p + "D");
             var merge = new PROC_CreateUnionPallet { P_PalletCode = p + "D", P_Original_INAsnID = p + "I" };
             merge.Execute();
             Assert.Equal((1, "托盘[" + p + "D]与托盘[" + p + "A]物料不同，不能合盘"), (merge.P_ReturnValue, merge.P_INFOTEXT));
@@ -134,27 +126,27 @@ namespace EvveNex.Tests
             merge.P_PalletCode = p + "B";
             merge.Execute();
             Assert.Equal(0, merge.P_ReturnValue);
-            Assert.Equal("14|3|0", Val($"select cast(cast(iqty as int) as varchar(9)) + '|' + (select cast(count(1) as varchar(9)) from STOCK_CURRENT_SN where stock_id = '{p}S1' and palletcode = '{p}A') + '|' + (select cast(count(1) as varchar(9)) from STOCK_CURRENT where id = '{p}S2') from STOCK_CURRENT where id = '{p}S1'"));
+            Assert.Equal("14|3|0", Val("select cast(cast(iqty as int) as varchar(9)) + '|' + (select cast(count(1) as varchar(9)) from STOCK_CURRENT_SN where stock_id = @p0 and palletcode = @p1) + '|' + (select cast(count(1) as varchar(9)) from STOCK_CURRENT where id = @p2) from STOCK_CURRENT where id = @p0", p + "S1", p + "A", p + "S2"));
 
             var back = new Proc_UnionInAgain { P_Positioncode = p + "L1", P_UserNo = "u1" };
             back.Execute();
             Assert.Equal("0", back.P_Return_Value);
-            Assert.Equal(p + "S|1|01002003|" + p + "A", Val($"select StnNo + '|' + CmdMode + '|' + Loc + '|' + PACKAGENO from CMD_MST where WmsTskId = {back.P_ErrText}"));
+            Assert.Equal(p + "S|1|01002003|" + p + "A", Val("select StnNo + '|' + CmdMode + '|' + Loc + '|' + PACKAGENO from CMD_MST where WmsTskId = @p0", int.Parse(back.P_ErrText)));
             var call = new PROC_QuickMixedCallCar { P_PalletCode = p + "A", P_UserNo = "u1" };
             call.Execute();
             Assert.Equal((1, "托盘[" + p + "A]有未完成的命令"), (call.P_ReturnValue, call.P_INFOTEXT));
-            Sql($"update CMD_MST set CmdSts = '2' where LineId = '{p}C'");
+            Sql("update CMD_MST set CmdSts = '2' where LineId = @p0", p + "C");
             call.Execute();
-            Assert.Equal((0, "2"), (call.P_ReturnValue, Val($"select CmdMode from CMD_MST where WmsTskId = {call.P_INFOTEXT}")));
+            Assert.Equal((0, "2"), (call.P_ReturnValue, Val("select CmdMode from CMD_MST where WmsTskId = @p0", int.Parse(call.P_INFOTEXT))));
             back.P_Positioncode = p + "L9";
             back.Execute();
             Assert.Equal(("1", "储位[" + p + "L9]没有在库的托盘"), (back.P_Return_Value, back.P_ErrText));
 
-            Sql($"insert into PALLETCARTON_D (ids, guid, palletcode, sncode) values ('{p}1', '{p}G', '{p}A', '{p}N3'), ('{p}2', '{p}H', '{p}A', '{p}N2')");
+            Sql("insert into PALLETCARTON_D (ids, guid, palletcode, sncode) values (@p0, @p1, @p2, @p3), (@p4, @p5, @p2, @p6)", p + "1", p + "G", p + "A", p + "N3", p + "2", p + "H", p + "N2");
             Assert.Equal("0:", Run(new Proc_Del_PalletCarton_D { P_GUID = p + "G", P_BZ = 1, P_UserNo = "u1" }));
             Assert.Equal("0:", Run(new Proc_Del_PalletCarton_D { P_GUID = p + "H", P_BZ = 0, P_UserNo = "u1" }));
             Assert.Equal("1:拆盘单据[" + p + "G]不存在", Run(new Proc_Del_PalletCarton_D { P_GUID = p + "G", P_BZ = 1 }));
-            Assert.Equal(("2", null), (Val($"select count(1) from STOCK_CURRENT_SN where palletcode = '{p}A'"), Val($"select palletcode from STOCK_CURRENT_SN where sncode = '{p}N3'")));
+            Assert.Equal(("2", null), (Val("select count(1) from STOCK_CURRENT_SN where palletcode = @p0", p + "A"), Val("select palletcode from STOCK_CURRENT_SN where sncode = @p0", p + "N3")));
         }
 
         (string, string) Lock(string begin, string end, decimal enable, string lockDate = "", string bz = "0")
@@ -179,10 +171,10 @@ namespace EvveNex.Tests
             Assert.Equal(("1", "锁定日期无效"), Lock("N1", "N2", 1, "x"));
             Assert.Equal(("1", "储位[" + p + "L1]中没有料号[" + p + "P]在[" + p + "N3~" + p + "N3]内的SN"), Lock("N3", "N3", 1));
 
-            Sql($"insert into TEMP_SN_LOCK (guid, sncode) values ('{p}', '{p}N1'), ('{p}', '{p}N2')");
+            Sql("insert into TEMP_SN_LOCK (guid, sncode) values (@p0, @p1), (@p0, @p2)", p, p + "N1", p + "N2");
             var reset = new Proc_SNReSet_LockorUnLock { P_Guid = p, P_Cinvcode = p + "P", P_BZ = "1", P_InAsnCode = p + "I", P_UserNo = "u1" };
             reset.Execute();
-            Assert.Equal(("0", "1|0"), (reset.P_return_Value, Val($"select islock + '|' + (select islock from STOCK_CURRENT_SN where ids = '{p}2') from STOCK_CURRENT_SN where ids = '{p}1'")));
+            Assert.Equal(("0", "1|0"), (reset.P_return_Value, Val("select islock + '|' + (select islock from STOCK_CURRENT_SN where ids = @p0) from STOCK_CURRENT_SN where ids = @p1", p + "2", p + "1")));
             reset.Execute();
             Assert.Equal(("1", "没有符合条件的SN"), (reset.P_return_Value, reset.errText));
             reset.P_BZ = "2";
@@ -191,7 +183,7 @@ namespace EvveNex.Tests
 
             var split = new Proc_ProcessSNSplit { P_ID = p + "2", P_SN = p + "N2b", P_Qty = 2, P_Createor = "u1", P_Createtime = "2026-01-02 08:00:00" };
             split.Execute();
-            Assert.Equal(("0", "3|2|" + p + "A"), (split.P_Return_Value, Val($"select cast(cast(qty as int) as varchar(9)) + '|' + (select cast(cast(qty as int) as varchar(9)) + '|' + palletcode from STOCK_CURRENT_SN where sncode = '{p}N2b') from STOCK_CURRENT_SN where ids = '{p}2'")));
+            Assert.Equal(("0", "3|2|" + p + "A"), (split.P_Return_Value, Val("select cast(cast(qty as int) as varchar(9)) + '|' + (select cast(cast(qty as int) as varchar(9)) + '|' + palletcode from STOCK_CURRENT_SN where sncode = @p0) from STOCK_CURRENT_SN where ids = @p1", p + "N2b", p + "2")));
             split.Execute();
             Assert.Equal(("1", "新SN[" + p + "N2b]为空或已存在"), (split.P_Return_Value, split.P_Error_Value));
             split.P_Qty = 3;
@@ -206,9 +198,9 @@ namespace EvveNex.Tests
         public void SnChecksAnswerForGoodAndBadSn()
         {
             Pallets();
-            Sql($"insert into BASE_PART (id, cpartnumber, NeedSerial) values ('{p}P', '{p}P', 1), ('{p}R', '{p}R', 0)");
-            Sql($"insert into TEMP_INBILL_D (ids, cinvcode, cinvbarcode) values ('{p}', '{p}R', '{p}T1')");
-            Sql($"update STOCK_CURRENT_SN set islock = '1' where ids = '{p}3'");
+            Sql("insert into BASE_PART (id, cpartnumber, NeedSerial) values (@p0, @p0, 1), (@p1, @p1, 0)", p + "P", p + "R");
+            Sql("insert into TEMP_INBILL_D (ids, cinvcode, cinvbarcode) values (@p0, @p1, @p2)", p, p + "R", p + "T1");
+            Sql("update STOCK_CURRENT_SN set islock = '1' where ids = @p0", p + "3");
             var q = new BaseCommQuery();
             string good = p + "N1", bad = p + "NX", msg;
             Assert.Equal(("240101", "SN[" + bad + "]不存在"), (q.CheckSNFormate(good), q.CheckSNFormate(bad)));

@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.Data;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -13,6 +15,7 @@ using EvveNex.ASRS.Business.Report;
 using EvveNex.ASRS.Business.SP.ProcedureModel;
 using EvveNex.ASRS.DAL;
 using Xunit;
+using static EvveNex.Tests.Db;
 
 namespace EvveNex.Tests
 {
@@ -24,17 +27,18 @@ namespace EvveNex.Tests
         [Fact]
         public void ReportsShowTheBillsOfTheirDayLineAndUser()
         {
-            SqlDBHelp.ExecuteNonQuery(string.Format(@"
-                insert into BASE_LINE_LIST (id, lineid, linename) values ('{0}', '{0}L', 'Line{0}');
-                insert into BASE_LINE_INFO (id, cpositioncode, lineid) values ('{0}', '{0}P', '{0}L');
-                insert into INASSIT (id, cticketcode) values ('{0}A', '{0}TA');
-                insert into INBILL (id, cticketcode, itype, inassit_id, dcreatetime) values ('{0}I', '{0}IB', 46, '{0}A', '2031-03-04');
+            Sql(@"
+                insert into BASE_LINE_LIST (id, lineid, linename) values (@p0, @p1, @p2);
+                insert into BASE_LINE_INFO (id, cpositioncode, lineid) values (@p0, @p3, @p1);
+                insert into INASSIT (id, cticketcode) values (@p4, @p5);
+                insert into INBILL (id, cticketcode, itype, inassit_id, dcreatetime) values (@p6, @p7, 46, @p4, '2031-03-04');
                 insert into INBILL_D (ids, id, cinvcode, iquantity, cpositioncode, dindate)
-                    values ('{0}I1', '{0}I', '{0}C', 5, '{0}P', '2031-03-04 10:00'), ('{0}I2', '{0}I', '{0}C', 3, '{0}P', '2031-03-05');
-                insert into OUTBILL (id, cticketcode, otype, dcreatetime) values ('{0}O', '{0}OB', 202, '2031-03-04 22:00'), ('{0}X', '{0}XB', 202, '2031-03-06');
+                    values (@p8, @p6, @p9, 5, @p3, '2031-03-04 10:00'), (@p10, @p6, @p9, 3, @p3, '2031-03-05');
+                insert into OUTBILL (id, cticketcode, otype, dcreatetime) values (@p11, @p12, 202, '2031-03-04 22:00'), (@p13, @p14, 202, '2031-03-06');
                 insert into OUTBILL_D (ids, id, cinvcode, iquantity, cpositioncode, doutdate)
-                    values ('{0}O1', '{0}O', '{0}C', 2, '{0}P', '2031-03-04 11:00'), ('{0}X1', '{0}X', '{0}C', 7, '{0}P', '2031-03-06');
-                insert into WARN_TEMP_STOCK_INFO (id, createuser, createdate) values ('{0}', 'WMS', GETDATE());", k));
+                    values (@p15, @p11, @p9, 2, @p3, '2031-03-04 11:00'), (@p16, @p13, @p9, 7, @p3, '2031-03-06');
+                insert into WARN_TEMP_STOCK_INFO (id, createuser, createdate) values (@p0, 'WMS', GETDATE());",
+                k, k + "L", "Line" + k, k + "P", k + "A", k + "TA", k + "I", k + "IB", k + "I1", k + "C", k + "I2", k + "O", k + "OB", k + "X", k + "XB", k + "O1", k + "X1");
             var q = new ReportQuery();
             int count;
             DataTable dt = q.GetInassitReportList(null, k + "TA", null, "46", "2031-03-04", "2031-03-04", null, null, k + "C", null, 1, 10, out count);
@@ -47,7 +51,7 @@ namespace EvveNex.Tests
             Assert.Equal("1 5 1 2", string.Join(" ", new[] { "InLines", "InQty", "OutLines", "OutQty" }.Select(c => Convert.ToDecimal(dt.Rows[0][c]).ToString("0"))));
 
             new GET_INANDOUTBILLINFO { P_BeginDate = new DateTime(2031, 3, 3), P_EndDate = new DateTime(2031, 3, 5), P_UserNo = k }.Execute();
-            dt = SqlDBHelp.ExecuteToDataTable("select billtype, cticketcode, iquantity from RPT_INANDOUTBILLINFO where userno = '" + k + "' and cinvcode = '" + k + "C' order by billtype, iquantity");
+            dt = Rows("select billtype, cticketcode, iquantity from RPT_INANDOUTBILLINFO where userno = @p0 and cinvcode = @p1 order by billtype, iquantity", k, k + "C");
             Assert.Equal("IN IB 3;IN IB 5;OUT OB 2", string.Join(";", dt.Rows.Cast<DataRow>().Select(r => r[0] + " " + r[1].ToString().Substring(k.Length) + " " + Convert.ToDecimal(r[2]).ToString("0"))));
 
             Assert.True(new ReportDataSource().StockWareCount());
@@ -56,13 +60,14 @@ namespace EvveNex.Tests
         [Fact]
         public void MailOfInboundAndOutboundBillTypesReachesItsRecipients()
         {
-            SqlDBHelp.ExecuteNonQuery(string.Format(@"
+            Sql(@"
                 delete from BASE_SENDEMAIL where billtype in ('IQCI', 'IQCO');
                 delete from BASE_SENDEMAILPELON;
-                insert into BASE_SENDEMAILPELON (email, host, prot, password, enablessl) values ('{0}@wms.local', '127.0.0.1', 14325, 'pw', 1);
-                insert into BASE_SENDEMAIL (billtype, isuser, sendpeople) values ('IQCI', 1, 'a{0}@x.local'), ('IQCO', 1, N'张三<b{0}@x.local>;c{0}@x.local');
-                insert into INASN_IA (id, CTICKETCODE, PONO) values ('{0}', '{0}IA', '{0}PO');
-                insert into INASN_IA_D (ids, id, POLINE, CINVCODE, CINVNAME, QTYTOTAL) values ('{0}', '{0}', '10', '{0}C', N'螺丝', 5);", k));
+                insert into BASE_SENDEMAILPELON (email, host, prot, password, enablessl) values (@p0, '127.0.0.1', 14325, 'pw', 1);
+                insert into BASE_SENDEMAIL (billtype, isuser, sendpeople) values ('IQCI', 1, @p1), ('IQCO', 1, @p2);
+                insert into INASN_IA (id, CTICKETCODE, PONO) values (@p3, @p4, @p5);
+                insert into INASN_IA_D (ids, id, POLINE, CINVCODE, CINVNAME, QTYTOTAL) values (@p3, @p3, '10', @p6, N'螺丝', 5);",
+                k + "@wms.local", "a" + k + "@x.local", "张三<b" + k + "@x.local>;c" + k + "@x.local", k, k + "IA", k + "PO", k + "C");
             string err = "";
             using (var db = new DBContext())
             {
@@ -81,6 +86,22 @@ namespace EvveNex.Tests
             // the overload without ErrorMsg sends from the account, showing strfrom as the name
             Assert.True(SendEmail.IntoMail("127.0.0.1", k + "@wms.local", "pw", "WMS", "d" + k + "@x.local", "s", "b", 14325, false));
             Assert.Contains("From: \"WMS\" <" + k + "@wms.local>", Mail("d" + k));
+        }
+
+        /// <summary>The rows of a query on the WMS database, values passed as parameters @p0, @p1, ... as Db does.</summary>
+        private static DataTable Rows(string sql, params object[] values)
+        {
+            var dt = new DataTable();
+            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connstring"].ConnectionString))
+            using (var adapter = new SqlDataAdapter(sql, conn))
+            {
+                for (int i = 0; i < values.Length; i++)
+                {
+                    adapter.SelectCommand.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
+                }
+                adapter.Fill(dt);
+            }
+            return dt;
         }
 
         /// <summary>The mail the sink kept for recipient to: headers with encoded words decoded, then the body.</summary>
