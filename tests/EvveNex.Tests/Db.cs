@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Data;
 using System.Data.SqlClient;
 
 namespace EvveNex.Tests
@@ -9,8 +10,8 @@ namespace EvveNex.Tests
     {
         static readonly string wmsConn = ConfigurationManager.ConnectionStrings["connstring"].ConnectionString;
 
-        /// <summary>Runs SQL on the given database; the first column of the first row, or the rows affected.</summary>
-        public static object Run(string connString, string sql, bool scalar, object[] values)
+        /// <summary>Runs SQL on the given database and reads its outcome with read.</summary>
+        public static T Run<T>(string connString, string sql, object[] values, Func<SqlCommand, T> read)
         {
             using (var conn = new SqlConnection(connString))
             {
@@ -20,21 +21,32 @@ namespace EvveNex.Tests
                 {
                     cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
                 }
-                return scalar ? cmd.ExecuteScalar() : cmd.ExecuteNonQuery();
+                return read(cmd);
             }
         }
 
         /// <summary>Runs SQL on the WMS database.</summary>
         public static void Sql(string sql, params object[] values)
         {
-            Run(wmsConn, sql, false, values);
+            Run(wmsConn, sql, values, cmd => cmd.ExecuteNonQuery());
         }
 
         /// <summary>The first column of the first row as text, null for no row or NULL.</summary>
         public static string Val(string sql, params object[] values)
         {
-            object value = Run(wmsConn, sql, true, values);
+            object value = Run(wmsConn, sql, values, cmd => cmd.ExecuteScalar());
             return value == null || value == DBNull.Value ? null : value.ToString();
+        }
+
+        /// <summary>The rows of a query on the WMS database.</summary>
+        public static DataTable Rows(string sql, params object[] values)
+        {
+            return Run(wmsConn, sql, values, cmd =>
+            {
+                var dt = new DataTable();
+                dt.Load(cmd.ExecuteReader());
+                return dt;
+            });
         }
     }
 }

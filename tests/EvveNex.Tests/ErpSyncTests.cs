@@ -20,7 +20,7 @@ namespace EvveNex.Tests
         /// <summary>Runs SQL on the ERP's database, values as @p0, @p1, ...</summary>
         static void Erp(string sql, params object[] values)
         {
-            Db.Run(erpConn, sql, false, values);
+            Db.Run(erpConn, sql, values, cmd => cmd.ExecuteNonQuery());
         }
 
         static string[] Wms(string sql, object param)

@@ -1,7 +1,5 @@
 using System;
-using System.Configuration;
 using System.Data;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -86,22 +84,6 @@ namespace EvveNex.Tests
             // the overload without ErrorMsg sends from the account, showing strfrom as the name
             Assert.True(SendEmail.IntoMail("127.0.0.1", k + "@wms.local", "pw", "WMS", "d" + k + "@x.local", "s", "b", 14325, false));
             Assert.Contains("From: \"WMS\" <" + k + "@wms.local>", Mail("d" + k));
-        }
-
-        /// <summary>The rows of a query on the WMS database, values passed as parameters @p0, @p1, ... as Db does.</summary>
-        private static DataTable Rows(string sql, params object[] values)
-        {
-            var dt = new DataTable();
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connstring"].ConnectionString))
-            using (var adapter = new SqlDataAdapter(sql, conn))
-            {
-                for (int i = 0; i < values.Length; i++)
-                {
-                    adapter.SelectCommand.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
-                }
-                adapter.Fill(dt);
-            }
-            return dt;
         }
 
         /// <summary>The mail the sink kept for recipient to: headers with encoded words decoded, then the body.</summary>
