@@ -6,8 +6,9 @@ using EvveNex.ASRS.Business;
 using EvveNex.ASRS.Business.Base;
 using EvveNex.ASRS.Business.Others;
 using EvveNex.ASRS.Business.SP.ProcedureModel;
-using EvveNex.ASRS.DAL;
+using EvveNex.WMS.DAL.Common;
 using Xunit;
+using static EvveNex.Tests.Db;
 
 namespace EvveNex.Tests
 {
@@ -21,14 +22,14 @@ namespace EvveNex.Tests
         /// flat), areas {k}A1/{k}A2.</summary>
         private void MakeBaseData()
         {
-            SqlDBHelp.ExecuteNonQuery(string.Format(@"
-                insert into BASE_WAREHOUSE (id, bonded, cdefine2) values ('{0}W1', 'Y', '0'), ('{0}W2', 'N', '1');
+            Sql(@"
+                insert into BASE_WAREHOUSE (id, bonded, cdefine2) values (@p0 + 'W1', 'Y', '0'), (@p0 + 'W2', 'N', '1');
                 insert into BASE_CARGOSPACE (id, cpositioncode, cposition, warehouseid, imaxcapacity, ioccupyqty)
-                    values ('{0}C1', '{0}L1', '{0}S1', '{0}W1', 10, 1), ('{0}C2', '{0}L2', '{0}S2', '{0}W2', 10, 0);
-                insert into BASE_PART (id, cpartnumber, bonded, icw, exp_days) values ('{0}T', '{0}P', 1, 2, 30);
-                insert into BASE_AREA (id, area_name, backupcpositioncode) values ('{0}A1', N'区{0}1', '{0}L1'), ('{0}A2', N'区{0}2', '{0}L2');
-                insert into STOCK_CURRENT (id, cpositioncode, cposition, cinvcode, iqty, ioccupyqty) values ('{0}K', '{0}L1', '{0}S1', '{0}P', 6, 0);
-                insert into STOCK_CURRENT_SN (ids, stock_id, sncode, qty, datecode, islock) values ('{0}N', '{0}K', '{0}B', 6, '240101', '0');", k));
+                    values (@p0 + 'C1', @p0 + 'L1', @p0 + 'S1', @p0 + 'W1', 10, 1), (@p0 + 'C2', @p0 + 'L2', @p0 + 'S2', @p0 + 'W2', 10, 0);
+                insert into BASE_PART (id, cpartnumber, bonded, icw, exp_days) values (@p0 + 'T', @p0 + 'P', 1, 2, 30);
+                insert into BASE_AREA (id, area_name, backupcpositioncode) values (@p0 + 'A1', N'区' + @p0 + '1', @p0 + 'L1'), (@p0 + 'A2', N'区' + @p0 + '2', @p0 + 'L2');
+                insert into STOCK_CURRENT (id, cpositioncode, cposition, cinvcode, iqty, ioccupyqty) values (@p0 + 'K', @p0 + 'L1', @p0 + 'S1', @p0 + 'P', 6, 0);
+                insert into STOCK_CURRENT_SN (ids, stock_id, sncode, qty, datecode, islock) values (@p0 + 'N', @p0 + 'K', @p0 + 'B', 6, '240101', '0');", k);
         }
 
         [Fact]
@@ -78,9 +79,9 @@ namespace EvveNex.Tests
             Assert.True(c.Fun_CheckTax_SameBond(p, out msg));
             Assert.True(Comm_Function.Fun_CheckTax_SameBond(p, l1, out msg));
 
-            SqlDBHelp.ExecuteNonQuery(string.Format(@"insert into BASE_PART_AREA values ('{0}P', '{0}A1', getdate(), 'u', 1);
-                insert into BASE_PART_CARGOSPACE (cpartnumber, cpositioncode) values ('{0}P', '{0}L1');
-                insert into BASE_OPERATOR_AREA_NEW (id, caccountid, area_id) values ('{0}O', '{0}U', '{0}A2')", k));
+            Sql(@"insert into BASE_PART_AREA values (@p0 + 'P', @p0 + 'A1', getdate(), 'u', 1);
+                insert into BASE_PART_CARGOSPACE (cpartnumber, cpositioncode) values (@p0 + 'P', @p0 + 'L1');
+                insert into BASE_OPERATOR_AREA_NEW (id, caccountid, area_id) values (@p0 + 'O', @p0 + 'U', @p0 + 'A2')", k);
             Assert.True(c.Fun_IsControl_Area(p, l1, "", 0, "", "", out msg));
             Assert.False(c.Fun_IsControl_Area(p, l2, "", 0, "", "", out msg));
             Assert.Contains("未绑定", msg);
@@ -122,12 +123,12 @@ namespace EvveNex.Tests
             Assert.False(Comm_Function.Fun_CheckPart_ExpDays("240101", k + "P", "", "", "", out msg));
             Assert.True(Comm_Function.Fun_CheckPart_ExpDays(DateTime.Now.ToString("yyMMdd"), k + "P", "", "", "", out msg));
 
-            SqlDBHelp.ExecuteNonQuery(string.Format(@"insert into INBILL (id, palletcode) values ('{0}I', '{0}PL');
-                update STOCK_CURRENT set palletcode = '{0}PL' where id = '{0}K';
-                insert into STOCK_CURRENT_ADJUST (id) values ('{0}J');
-                insert into STOCK_CHECKBILL (id) values ('{0}H');
-                insert into STOCK_CHECKBILL_D (ids, id, cpositioncode, cinvcode) values ('{0}H1', '{0}H', '{0}L1', '{0}P');
-                insert into STOCK_CURRENT_ADJUST_D (ids, id, cpositioncode, sncode) values ('{0}J1', '{0}J', '{0}L1', '{0}B')", k));
+            Sql(@"insert into INBILL (id, palletcode) values (@p0 + 'I', @p0 + 'PL');
+                update STOCK_CURRENT set palletcode = @p0 + 'PL' where id = @p0 + 'K';
+                insert into STOCK_CURRENT_ADJUST (id) values (@p0 + 'J');
+                insert into STOCK_CHECKBILL (id) values (@p0 + 'H');
+                insert into STOCK_CHECKBILL_D (ids, id, cpositioncode, cinvcode) values (@p0 + 'H1', @p0 + 'H', @p0 + 'L1', @p0 + 'P');
+                insert into STOCK_CURRENT_ADJUST_D (ids, id, cpositioncode, sncode) values (@p0 + 'J1', @p0 + 'J', @p0 + 'L1', @p0 + 'B')", k);
             Assert.True(Comm_Function.Fun_RMA_To_WareHouse(k + "I", k + "L1", "u", "", "", out msg));
             Assert.False(Comm_Function.Fun_RMA_To_WareHouse(k + "I", k + "L2", "u", "", "", out msg));
             var cargo = new BASE_CARGOSPACE_Query();
@@ -155,17 +156,17 @@ namespace EvveNex.Tests
             Assert.False(Comm_Function.CheckFun_GetBatchNo("A", "", out msg));
             Assert.Equal("AB1", Comm_Function.Fun_GetBatchNo("T", "A", "B1"));
 
-            SqlDBHelp.ExecuteNonQuery(string.Format(@"insert into OUTASN (id, cerpcode, cstatus) values ('{0}O', '{0}E', '2'), ('{0}O2', '{0}E2', '0');
-                update OUTASN set merge_id = '{0}O' where id = '{0}O2';
-                insert into OUTASN_D (ids, id, lineid, cinvcode, iquantity) values ('{0}D', '{0}O', 1, '{0}P', 5);
-                insert into OUTBILL_D (ids, id, asn_d_ids, cinvcode, iquantity) values ('{0}BD', '{0}B', '{0}D', '{0}P', 3);
-                insert into ALLOCATE_D (ids, id, cinvcode, iquantity) values ('{0}AD', '{0}A', '{0}P', 4);
-                insert into IN_MO_INFO (id, WO, SEC_CINVCODE) values ('{0}M', '{0}WO', '{0}P')", k));
+            Sql(@"insert into OUTASN (id, cerpcode, cstatus) values (@p0 + 'O', @p0 + 'E', '2'), (@p0 + 'O2', @p0 + 'E2', '0');
+                update OUTASN set merge_id = @p0 + 'O' where id = @p0 + 'O2';
+                insert into OUTASN_D (ids, id, lineid, cinvcode, iquantity) values (@p0 + 'D', @p0 + 'O', 1, @p0 + 'P', 5);
+                insert into OUTBILL_D (ids, id, asn_d_ids, cinvcode, iquantity) values (@p0 + 'BD', @p0 + 'B', @p0 + 'D', @p0 + 'P', 3);
+                insert into ALLOCATE_D (ids, id, cinvcode, iquantity) values (@p0 + 'AD', @p0 + 'A', @p0 + 'P', 4);
+                insert into IN_MO_INFO (id, WO, SEC_CINVCODE) values (@p0 + 'M', @p0 + 'WO', @p0 + 'P')", k);
             Assert.True(Comm_Function.Fun_Check_Asn_DQty(k + "D", "", k + "P", 2, 2, 0, out msg));
             Assert.False(Comm_Function.Fun_Check_Asn_DQty(k + "D", "", k + "P", 3, 2, 0, out msg));
             Assert.Contains("超出", msg);
             Assert.False(c.Fun_CheckCinvCode_ChaoFa(k + "D", k + "P", "u", "", "", ""));
-            SqlDBHelp.ExecuteNonQuery("update OUTBILL_D set iquantity = 5 where ids = '" + k + "BD'");
+            Sql("update OUTBILL_D set iquantity = 5 where ids = @p0", k + "BD");
             Assert.True(Comm_Function.Fun_CheckCinvCode_ChaoFa(k + "D", k + "P", "u", "", "", ""));
             Assert.Equal("OK", c.CheckAllocateNum(k + "AD", "4", 1));
             Assert.Contains("超出", c.CheckAllocateNum(k + "AD", "5", 1));
@@ -183,7 +184,7 @@ namespace EvveNex.Tests
             string head = "Q" + k.ToUpper();
             string no = Comm_Sys.Fun_GetNo(head, "D", "", "");
             Assert.Equal(head + DateTime.Now.ToString("yyyyMMdd") + "0001", no);
-            SqlDBHelp.ExecuteNonQuery("insert into ALLOCATE (id, cticketcode) values ('" + k + "', '" + no + "')");
+            Sql("insert into ALLOCATE (id, cticketcode) values (@p0, @p1)", k, no);
             Assert.EndsWith("0002", Comm_Sys.Fun_GetNo(head, "D", "", ""));
             Assert.StartsWith("INASN" + DateTime.Now.ToString("yyyyMMdd"), new Fun_CreateNo().CreateNo("INASN"));
             Assert.Equal(4m, Comm_Sys.GetLength());
@@ -199,20 +200,20 @@ namespace EvveNex.Tests
         [Fact]
         public void UsersAreListedRemovedAndRightsSynced()
         {
-            SqlDBHelp.ExecuteNonQuery(string.Format(@"
-                insert into ZSICT1_USER (USERNO, USERNAME, DEPARTMENTNO, FLAG) values ('{0}U1', N'新名', '{0}DP', '1'), ('{0}U2', 'B', '{0}DP', '1'), ('{0}U3', 'C', '', '0');
-                insert into BASE_OPERATOR (id, caccountid, coperatorname) values ('{0}O', '{0}U2', 'old');
-                insert into BASE_OPERATOR_AREA_NEW (id, caccountid, area_id) values ('{0}OA', '{0}U2', 'a');
-                insert into BASE_DELIVER_DEPARTMENT (id, operatorno, departmentno) values ('{0}DD', '{0}U2', 'd');
-                insert into UserFunction (ID, UserNo, UserName, FuncNo, Modno) values ('{0}F1', '{0}U1', 'x', 'f', 'WMS'), ('{0}F2', '{0}U3', 'y', 'f', 'WMS')", k));
+            Sql(@"
+                insert into ZSICT1_USER (USERNO, USERNAME, DEPARTMENTNO, FLAG) values (@p0 + 'U1', N'新名', @p0 + 'DP', '1'), (@p0 + 'U2', 'B', @p0 + 'DP', '1'), (@p0 + 'U3', 'C', '', '0');
+                insert into BASE_OPERATOR (id, caccountid, coperatorname) values (@p0 + 'O', @p0 + 'U2', 'old');
+                insert into BASE_OPERATOR_AREA_NEW (id, caccountid, area_id) values (@p0 + 'OA', @p0 + 'U2', 'a');
+                insert into BASE_DELIVER_DEPARTMENT (id, operatorno, departmentno) values (@p0 + 'DD', @p0 + 'U2', 'd');
+                insert into UserFunction (ID, UserNo, UserName, FuncNo, Modno) values (@p0 + 'F1', @p0 + 'U1', 'x', 'f', 'WMS'), (@p0 + 'F2', @p0 + 'U3', 'y', 'f', 'WMS')", k);
             var q = new ZSICT1_USERQuery();
             // U2 is an operator already, so only U1 and U3 are offered
             Assert.Equal(2, q.GetList(k, "", false).Rows.Count);
             Assert.Equal(1, Convert.ToInt32(q.GetList(k, "C", true).Rows[0][0]));
             Assert.True(q.GetAllUserName().Rows.Count >= 2);
             Assert.True(q.DeleteInfoByOperationID(k + "U2"));
-            string left = "select (select count(1) from BASE_OPERATOR_AREA_NEW where caccountid = '" + k + "U2') + (select count(1) from BASE_DELIVER_DEPARTMENT where operatorno = '" + k + "U2')";
-            Assert.Equal("0", SqlServerWebServiceHelp.ExecuteScalar(left).ToString());
+            string left = "select (select count(1) from BASE_OPERATOR_AREA_NEW where caccountid = @p0) + (select count(1) from BASE_DELIVER_DEPARTMENT where operatorno = @p0)";
+            Assert.Equal("0", Val(left, k + "U2"));
 
             var right = new Proc_SyncAccessRight { P_ProjectCode = "WMS" };
             right.Execute();
@@ -224,11 +225,10 @@ namespace EvveNex.Tests
             var access = new Proc_SyncAccessFmOracle();
             access.Execute();
             Assert.Equal("000", dept.P_Return_Value + oper.P_Return_Value + access.P_Return_Value);
-            DataTable funcs = WebServiceHelper.ExecuteDataTable("select ID, UserName from UserFunction where ID like '" + k + "%'");
-            Assert.Equal(1, funcs.Rows.Count);
-            Assert.Equal("新名", funcs.Rows[0]["UserName"]);
-            Assert.Equal(1, SqlServerWebServiceHelp.ExecuteDataTable("select 1 from BASE_DEPARTMENT where departmentno = '" + k + "DP'").Rows.Count);
-            Assert.Equal(1, SqlServerWebServiceHelp.ExecuteNonQuery("update BASE_OPERATOR set cstatus = '1' where id = '" + k + "O' and coperatorname = 'B'"));
+            string funcs = Assert.Single(DapperHelper.Query<string>("select UserName from UserFunction where ID like @id", new { id = k + "%" }));
+            Assert.Equal("新名", funcs);
+            Assert.Single(DapperHelper.Query<int>("select 1 from BASE_DEPARTMENT where departmentno = @dept", new { dept = k + "DP" }));
+            Assert.Equal(1, DapperHelper.Execute("update BASE_OPERATOR set cstatus = '1' where id = @id and coperatorname = 'B'", new { id = k + "O" }));
         }
 
         [Fact]
