@@ -6,7 +6,6 @@ using EvveNex.ASRS.Business;
 using EvveNex.ASRS.Business.Base;
 using EvveNex.ASRS.Business.Others;
 using EvveNex.ASRS.Business.SP.ProcedureModel;
-using EvveNex.WMS.DAL.Common;
 using Xunit;
 using static EvveNex.Tests.Db;
 
@@ -212,8 +211,9 @@ namespace EvveNex.Tests
             Assert.Equal(1, Convert.ToInt32(q.GetList(k, "C", true).Rows[0][0]));
             Assert.True(q.GetAllUserName().Rows.Count >= 2);
             Assert.True(q.DeleteInfoByOperationID(k + "U2"));
-            string left = "select (select count(1) from BASE_OPERATOR_AREA_NEW where caccountid = @p0) + (select count(1) from BASE_DELIVER_DEPARTMENT where operatorno = @p0)";
-            Assert.Equal("0", Val(left, k + "U2"));
+            // U2's area and delivery department rows ('a', 'd') go with it
+            string left = "select (select count(1) from BASE_OPERATOR_AREA_NEW where area_id = 'a') + (select count(1) from BASE_DELIVER_DEPARTMENT where departmentno = 'd')";
+            Assert.Equal("0", SqlServerWebServiceHelp.ExecuteScalar(left).ToString());
 
             var right = new Proc_SyncAccessRight { P_ProjectCode = "WMS" };
             right.Execute();
@@ -225,10 +225,12 @@ namespace EvveNex.Tests
             var access = new Proc_SyncAccessFmOracle();
             access.Execute();
             Assert.Equal("000", dept.P_Return_Value + oper.P_Return_Value + access.P_Return_Value);
-            string funcs = Assert.Single(DapperHelper.Query<string>("select UserName from UserFunction where ID like @id", new { id = k + "%" }));
-            Assert.Equal("新名", funcs);
-            Assert.Single(DapperHelper.Query<int>("select 1 from BASE_DEPARTMENT where departmentno = @dept", new { dept = k + "DP" }));
-            Assert.Equal(1, DapperHelper.Execute("update BASE_OPERATOR set cstatus = '1' where id = @id and coperatorname = 'B'", new { id = k + "O" }));
+            // U3 is disabled: only U1's function stays, under U1's name
+            DataTable funcs = WebServiceHelper.ExecuteDataTable("select ID, UserName from UserFunction where FuncNo = 'f'");
+            Assert.Equal(1, funcs.Rows.Count);
+            Assert.Equal(k + "F1 新名", funcs.Rows[0]["ID"] + " " + funcs.Rows[0]["UserName"]);
+            Assert.Contains(k + "DP", SqlServerWebServiceHelp.ExecuteDataTable("select departmentno from BASE_DEPARTMENT where createowner = 'SYNC'").Rows.Cast<DataRow>().Select(r => r[0]));
+            Assert.Equal(1, SqlServerWebServiceHelp.ExecuteNonQuery("update BASE_OPERATOR set cstatus = '1' where coperatorname = 'B'"));
         }
 
         [Fact]
