@@ -153,9 +153,18 @@ namespace SqlServerStandIn
 
         // ------------------------------------------------------------------ INSERT
 
+        private static void RejectOutput(OutputClause? oc, OutputIntoClause? oic)
+        {
+            if (oc != null || oic != null)
+            {
+                throw new SqlErrorException("The stand-in does not support the OUTPUT clause.", 40000);
+            }
+        }
+
         private void ExecInsert(InsertStatement s)
         {
             InsertSpecification spec = s.InsertSpecification;
+            RejectOutput(spec.OutputClause, spec.OutputIntoClause);
             Target target = ResolveTarget(spec.Target);
             List<ColumnInfo> cols;
             if (spec.Columns.Count > 0)
@@ -217,44 +226,19 @@ namespace SqlServerStandIn
                         break;
                     }
                 case ExecuteInsertSource es:
-                    {
-                        if (HasOutput(spec.OutputClause, spec.OutputIntoClause))
-                        {
-                            throw new SqlErrorException("OUTPUT with INSERT ... EXEC is not supported by the stand-in.", 40000);
-                        }
-                        InsertFromExecute(target, cols, es.Execute);
-                        return;
-                    }
+                    InsertFromExecute(target, cols, es.Execute);
+                    return;
                 default:
                     throw new SqlErrorException("This INSERT form is not supported by the stand-in.", 40000);
             }
-            int n = 0;
-            void Insert()
+            int n = NonQuery(sql, t.Parameters);
+            if (target.Table.IdentityColumn != null && cols.Any(c => c.Name.Equals(target.Table.IdentityColumn, StringComparison.OrdinalIgnoreCase)))
             {
-                n = NonQuery(sql, t.Parameters);
-                if (target.Table.IdentityColumn != null && cols.Any(c => c.Name.Equals(target.Table.IdentityColumn, StringComparison.OrdinalIgnoreCase)))
-                {
-                    string identTable = target.Table.Schema == "temp" ? "temp.__tident" : target.Table.Schema + ".__identity";
-                    NonQuery("UPDATE " + identTable + " SET cur = max(ifnull(cur, seed - incr), (SELECT max(" + Translator.Q(target.Table.IdentityColumn) + ") FROM "
-                        + target.SqlName + ")) WHERE tbl = " + Translator.Str(target.Table.Name), new List<Variable>());
-                }
-                AfterInsert(target, n);
+                string identTable = target.Table.Schema == "temp" ? "temp.__tident" : target.Table.Schema + ".__identity";
+                NonQuery("UPDATE " + identTable + " SET cur = max(ifnull(cur, seed - incr), (SELECT max(" + Translator.Q(target.Table.IdentityColumn) + ") FROM "
+                    + target.SqlName + ")) WHERE tbl = " + Translator.Str(target.Table.Name), new List<Variable>());
             }
-            if (HasOutput(spec.OutputClause, spec.OutputIntoClause))
-            {
-                Atomically(() =>
-                {
-                    Insert();
-                    // The rows of one INSERT get consecutive rowids ending at last_insert_rowid().
-                    long last = (long)(Scalar("SELECT last_insert_rowid()") ?? 0L);
-                    EmitOutput(spec.OutputClause, spec.OutputIntoClause, target,
-                        new OutputRows { InsertedCondition = n == 0 ? "0" : "\"inserted\".rowid BETWEEN " + (last - n + 1) + " AND " + last });
-                });
-            }
-            else
-            {
-                Insert();
-            }
+            AfterInsert(target, n);
             DmlDone(n);
         }
 
@@ -337,6 +321,7 @@ namespace SqlServerStandIn
         private void ExecUpdate(UpdateStatement s)
         {
             UpdateSpecification spec = s.UpdateSpecification;
+            RejectOutput(spec.OutputClause, spec.OutputIntoClause);
             Translator t = NewTranslator();
             var scope = new Scope(null);
             string from = "";
@@ -424,8 +409,7 @@ namespace SqlServerStandIn
             {
                 conds.Add(where);
             }
-            bool output = HasOutput(spec.OutputClause, spec.OutputIntoClause);
-            bool ownTransaction = (spec.TopRowFilter != null || assigned.Count > 0 || output) && tranCount == 0;
+            bool ownTransaction = (spec.TopRowFilter != null || assigned.Count > 0) && tranCount == 0;
             if (ownTransaction)
             {
                 // Reading the rows, updating them and reading them back must not interleave with another session.
@@ -459,8 +443,7 @@ namespace SqlServerStandIn
             string from, string where, List<string> sets, List<string> conds, List<(Variable Variable, ScalarExpression? Value, ColumnInfo? Column)> assigned)
         {
             List<long>? rowids = null;
-            bool output = HasOutput(spec.OutputClause, spec.OutputIntoClause);
-            if (spec.TopRowFilter != null || assigned.Count > 0 || output)
+            if (spec.TopRowFilter != null || assigned.Count > 0)
             {
                 string q = "SELECT " + Translator.Q(rowidAlias) + ".rowid FROM " + rowidFrom + (where.Length > 0 ? " WHERE " + where : "");
                 if (spec.TopRowFilter != null)
@@ -483,20 +466,7 @@ namespace SqlServerStandIn
                 }
                 conds.Add(Translator.Q(targetAlias) + ".rowid IN (" + string.Join(", ", rowids) + ")");
             }
-            int n = 0;
-            string? snapshot = output ? SnapshotRows(target, rowids!.Count == 0 ? "NULL" : string.Join(", ", rowids), NoParameters) : null;
-            try
-            {
-                n = UpdateRows(target, targetAlias, from, sets, conds, t, rowids);
-                if (output)
-                {
-                    EmitOutput(spec.OutputClause, spec.OutputIntoClause, target, new OutputRows { DeletedTable = snapshot, InsertedCondition = "1" });
-                }
-            }
-            finally
-            {
-                DropSnapshot(snapshot);
-            }
+            int n = UpdateRows(target, targetAlias, from, sets, conds, t, rowids);
             if (assigned.Count > 0 && rowids!.Count > 0)
             {
                 AssignFromUpdatedRow(target, rowidAlias, rowids[rowids.Count - 1], assigned);
@@ -571,6 +541,7 @@ namespace SqlServerStandIn
         private void ExecDelete(DeleteStatement s)
         {
             DeleteSpecification spec = s.DeleteSpecification;
+            RejectOutput(spec.OutputClause, spec.OutputIntoClause);
             Translator t = NewTranslator();
             var scope = new Scope(null);
             Target target;
@@ -627,27 +598,7 @@ namespace SqlServerStandIn
                 string top = spec.TopRowFilter != null ? " LIMIT " + t.Scalar(spec.TopRowFilter.Expression, scope).Sql : "";
                 rowidQuery = "SELECT " + Translator.Q(alias) + ".rowid FROM " + target.SqlName + " AS " + Translator.Q(alias) + where + top;
             }
-            int n = 0;
-            if (HasOutput(spec.OutputClause, spec.OutputIntoClause))
-            {
-                Atomically(() =>
-                {
-                    string snapshot = SnapshotRows(target, rowidQuery, t.Parameters);
-                    try
-                    {
-                        n = NonQuery("DELETE FROM " + target.SqlName + " WHERE rowid IN (SELECT __rid FROM temp." + Translator.Q(snapshot) + ")", NoParameters);
-                        EmitOutput(spec.OutputClause, spec.OutputIntoClause, target, new OutputRows { DeletedTable = snapshot });
-                    }
-                    finally
-                    {
-                        DropSnapshot(snapshot);
-                    }
-                });
-            }
-            else
-            {
-                n = NonQuery("DELETE FROM " + target.SqlName + " WHERE rowid IN (" + rowidQuery + ")", t.Parameters);
-            }
+            int n = NonQuery("DELETE FROM " + target.SqlName + " WHERE rowid IN (" + rowidQuery + ")", t.Parameters);
             DmlDone(n);
         }
     }
