@@ -11,7 +11,6 @@ namespace SqlServerStandIn
     {
         Normal,
         Break,
-        Continue,
         Return
     }
 
@@ -132,8 +131,6 @@ namespace SqlServerStandIn
                     return RunList(s.StatementList.Statements);
                 case BreakStatement:
                     return Flow.Break;
-                case ContinueStatement:
-                    return Flow.Continue;
                 case ReturnStatement s:
                     {
                         SqlTypeInfo? returnType = null;
@@ -141,19 +138,10 @@ namespace SqlServerStandIn
                         Current.ReturnType = returnType;
                         return Flow.Return;
                     }
-                case PrintStatement s:
-                    {
-                        object? v = Eval(s.Expression, out SqlTypeInfo? t);
-                        sink.Info(v == null ? "" : SqlTypes.ToText(v, t));
-                        return Flow.Normal;
-                    }
                 case TryCatchStatement s:
                     return RunTryCatch(s);
                 case RaiseErrorStatement s:
                     RaiseError(s);
-                    return Flow.Normal;
-                case ThrowStatement s:
-                    Throw(s);
                     return Flow.Normal;
                 case BeginTransactionStatement s:
                     BeginTran();
@@ -161,16 +149,9 @@ namespace SqlServerStandIn
                 case CommitTransactionStatement:
                     CommitTran();
                     return Flow.Normal;
-                case RollbackTransactionStatement s:
-                    RollbackTran(s.Name?.Identifier?.Value);
+                case RollbackTransactionStatement:
+                    RollbackTran();
                     return Flow.Normal;
-                case SaveTransactionStatement s:
-                    {
-                        string name = s.Name?.Identifier?.Value ?? "sp";
-                        Exec("SAVEPOINT " + Translator.Q(name));
-                        savepoints.Add(name);
-                        return Flow.Normal;
-                    }
                 case ExecuteStatement s:
                     ExecExecute(s.ExecuteSpecification);
                     return Flow.Normal;
@@ -198,22 +179,7 @@ namespace SqlServerStandIn
                         noCount = s.IsOn;
                     }
                     return Flow.Normal;
-                case UseStatement s:
-                    if (!s.DatabaseName.Value.Equals(Database, StringComparison.OrdinalIgnoreCase))
-                    {
-                        sink.Info("USE " + s.DatabaseName.Value + " ignored by the stand-in: the session stays in " + Database + ".");
-                    }
-                    return Flow.Normal;
-                case GoToStatement:
-                case LabelStatement:
-                    throw new SqlErrorException("GOTO is not supported by the stand-in.", 40000);
-                case WaitForStatement:
-                    return Flow.Normal;
                 default:
-                    if (st.GetType().Name.StartsWith("Set", StringComparison.Ordinal))
-                    {
-                        return Flow.Normal;
-                    }
                     RunDdl(st);
                     return Flow.Normal;
             }
@@ -471,22 +437,6 @@ namespace SqlServerStandIn
             return sb.ToString();
         }
 
-        private void Throw(ThrowStatement s)
-        {
-            if (s.ErrorNumber == null)
-            {
-                if (errorStack.Count == 0)
-                {
-                    throw new SqlErrorException("THROW without parameters should be executed inside a CATCH block.", 10704);
-                }
-                throw errorStack[errorStack.Count - 1].Error;
-            }
-            long number = ToLong(Eval(s.ErrorNumber, out _)) ?? 50000;
-            object? msg = Eval(s.Message, out SqlTypeInfo? mt);
-            long state = ToLong(Eval(s.State, out _)) ?? 1;
-            throw new SqlErrorException(msg == null ? "" : SqlTypes.ToText(msg, mt), (int)number, 16, (byte)state);
-        }
-
         // ------------------------------------------------------------------ cursors
 
         private void OpenCursor(string name)
@@ -557,20 +507,6 @@ namespace SqlServerStandIn
         {
             switch (spec.ExecutableEntity)
             {
-                case ExecutableStringList sl:
-                    {
-                        var sb = new StringBuilder();
-                        foreach (ValueExpression v in sl.Strings)
-                        {
-                            object? x = Eval(v, out SqlTypeInfo? t);
-                            if (x != null)
-                            {
-                                sb.Append(SqlTypes.ToText(x, t));
-                            }
-                        }
-                        RunDynamic(sb.ToString(), "", new List<ProcArgument>());
-                        return;
-                    }
                 case ExecutableProcedureReference pr:
                     {
                         string name;
@@ -601,19 +537,7 @@ namespace SqlServerStandIn
                             }
                             args.Add(a);
                         }
-                        int status;
-                        if (name.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
-                        {
-                            string stmt = args.Count > 0 ? SqlTypes.ToText(args[0].Value ?? "", args[0].Type) : "";
-                            string decl = args.Count > 1 && args[1].Value != null ? SqlTypes.ToText(args[1].Value!, args[1].Type) : "";
-                            List<ProcArgument> rest = args.Skip(2).ToList();
-                            RunDynamic(stmt, decl, rest);
-                            status = 0;
-                        }
-                        else
-                        {
-                            status = CallProcedure(name, args);
-                        }
+                        int status = CallProcedure(name, args);
                         foreach (ProcArgument a in args)
                         {
                             if (a.Target != null)
@@ -745,20 +669,8 @@ namespace SqlServerStandIn
         }
 
         /// <summary>Runs a stored procedure; returns its RETURN status. Output values are written into args.</summary>
-        private static readonly HashSet<string> IgnoredSystemProcedures = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-        {
-            "sp_addextendedproperty", "sp_updateextendedproperty", "sp_dropextendedproperty", "sp_refreshview",
-            "sp_recompile", "sp_settriggerorder", "sp_bindrule", "sp_unbindrule", "sp_updatestats",
-            // Writers already take turns (a transaction holds SQLite's write lock), so locks are granted at once.
-            "sp_getapplock", "sp_releaseapplock"
-        };
-
         private int CallProcedure(string name, List<ProcArgument> args)
         {
-            if (IgnoredSystemProcedures.Contains(name))
-            {
-                return 0;
-            }
             CatalogObject? obj = Catalog.FindObject(name);
             if (obj == null || obj.Kind != "P")
             {

@@ -634,7 +634,7 @@ namespace SqlServerStandIn
 
         public void Rollback()
         {
-            Guarded(() => RollbackTran(null));
+            Guarded(RollbackTran);
         }
 
         private void Guarded(Action action)
@@ -685,19 +685,13 @@ namespace SqlServerStandIn
             }
         }
 
-        private void RollbackTran(string? savepoint)
+        private void RollbackTran()
         {
             if (tranCount == 0)
             {
                 throw new SqlErrorException("The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.", 3903);
             }
-            if (savepoint != null && savepoints.Contains(savepoint))
-            {
-                Exec("ROLLBACK TO " + Translator.Q(savepoint));
-                return;
-            }
             tranCount = 0;
-            savepoints.Clear();
             try
             {
                 Exec("ROLLBACK");
@@ -735,15 +729,13 @@ namespace SqlServerStandIn
             {
                 try
                 {
-                    RollbackTran(null);
+                    RollbackTran();
                 }
                 catch (Exception)
                 {
                 }
             }
         }
-
-        private readonly HashSet<string> savepoints = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         private Frame PushFrame(string procedureName, bool isModule)
         {

@@ -34,9 +34,8 @@ namespace SqlServerStandIn.Tds
         private string loginDatabase = "master";
         private string userName = "";
 
-        /// <summary>What the client has been told: its open transaction and current database.</summary>
+        /// <summary>What the client has been told: its open transaction.</summary>
         private byte[]? transactionDescriptor;
-        private string clientDatabase = "master";
         /// <summary>When a transaction ends inside a request, whether to report it as a rollback.</summary>
         private bool endAsRollback;
         private bool resetAckPending;
@@ -230,8 +229,7 @@ namespace SqlServerStandIn.Tds
                 return false;
             }
 
-            clientDatabase = session.Database;
-            TdsTokens.WriteEnvChangeText(writer, TdsEnvChange.Database, clientDatabase, "master");
+            TdsTokens.WriteEnvChangeText(writer, TdsEnvChange.Database, session.Database, "master");
             TdsTokens.WriteEnvChangeBytes(writer, TdsEnvChange.SqlCollation, TdsConstants.Collation, Array.Empty<byte>());
             TdsTokens.WriteEnvChangeText(writer, TdsEnvChange.Language, "us_english", "");
             TdsTokens.WriteLoginAck(writer);
@@ -278,7 +276,6 @@ namespace SqlServerStandIn.Tds
             CloseSession();
             transactionDescriptor = null;
             session = engine.OpenSession(loginDatabase);
-            clientDatabase = session.Database;
         }
 
         private void CloseSession()
@@ -323,8 +320,8 @@ namespace SqlServerStandIn.Tds
         // ---- state the client tracks ----
 
         /// <summary>
-        /// Tells the client of a transaction begun or ended and of a database change since it was last
-        /// told (ENVCHANGE), so that its state follows BEGIN TRAN / COMMIT / ROLLBACK / USE in T-SQL.
+        /// Tells the client of a transaction begun or ended since it was last told (ENVCHANGE), so that
+        /// its state follows BEGIN TRAN / COMMIT / ROLLBACK in T-SQL.
         /// </summary>
         public void WriteStateChanges(TdsResultSink? sink)
         {
@@ -346,13 +343,6 @@ namespace SqlServerStandIn.Tds
                 byte type = endAsRollback ? TdsEnvChange.RollbackTransaction : TdsEnvChange.CommitTransaction;
                 TdsTokens.WriteEnvChangeBytes(writer, type, Array.Empty<byte>(), transactionDescriptor);
                 transactionDescriptor = null;
-            }
-            string database = session.Database;
-            if (!string.Equals(database, clientDatabase, StringComparison.Ordinal))
-            {
-                sink?.BeforeToken();
-                TdsTokens.WriteEnvChangeText(writer, TdsEnvChange.Database, database, clientDatabase);
-                clientDatabase = database;
             }
         }
 
