@@ -58,7 +58,6 @@ namespace SqlServerStandIn
                 }
             }
             rowCount = n;
-            lastError = 0;
         }
 
         /// <summary>Runs a query and collects its rows as stored values (for INSERT ... EXEC and cursors).</summary>
@@ -93,7 +92,6 @@ namespace SqlServerStandIn
         private void DmlDone(long n)
         {
             rowCount = n;
-            lastError = 0;
             sink.Done(noCount ? null : n);
         }
 

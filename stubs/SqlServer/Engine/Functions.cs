@@ -54,7 +54,6 @@ namespace SqlServerStandIn
             }
 
             F("tsql_now", a => SqlTypes.FormatDateTime(session.StatementTime()));
-            F("tsql_utcnow", a => SqlTypes.FormatDateTime(DateTime.UtcNow));
             F("tsql_newid", a => Guid.NewGuid().ToString("D").ToUpperInvariant());
             F("tsql_convert", a =>
             {
@@ -120,7 +119,6 @@ namespace SqlServerStandIn
                 return to < from ? "" : s.Substring((int)from - 1, (int)(to - from + 1));
             });
             F("tsql_upper", a => a[0] == null ? null : Text(a[0]).ToUpperInvariant());
-            F("tsql_lower", a => a[0] == null ? null : Text(a[0]).ToLowerInvariant());
             F("tsql_replace", a =>
             {
                 if (a[0] == null || a[1] == null || a[2] == null)
@@ -164,27 +162,6 @@ namespace SqlServerStandIn
                 int del = Math.Min(len, s.Length - start + 1);
                 return s.Substring(0, start - 1) + (a[3] == null ? "" : Text(a[3])) + s.Substring(start - 1 + del);
             });
-            F("tsql_reverse", a =>
-            {
-                if (a[0] == null)
-                {
-                    return null;
-                }
-                char[] c = Text(a[0]).ToCharArray();
-                Array.Reverse(c);
-                return new string(c);
-            });
-            F("tsql_str", a =>
-            {
-                if (a[0] == null)
-                {
-                    return null;
-                }
-                int len = (int)ToLong(a[1]!);
-                int dec = (int)Math.Min(16, ToLong(a[2]!));
-                string s = Math.Round(ToDouble(a[0]), dec, MidpointRounding.AwayFromZero).ToString("F" + dec, Inv);
-                return s.Length > len ? new string('*', len) : s.PadLeft(len);
-            });
             F("tsql_concat_ws", a =>
             {
                 string sep = a[0] == null ? "" : Text(a[0]);
@@ -205,20 +182,6 @@ namespace SqlServerStandIn
                 }
                 return (long)(s.IndexOf(find, (int)start - 1, StringComparison.OrdinalIgnoreCase) + 1);
             });
-            F("tsql_patindex", a =>
-            {
-                if (a[0] == null || a[1] == null)
-                {
-                    return null;
-                }
-                string p = Text(a[0]);
-                bool anyStart = p.StartsWith("%");
-                bool anyEnd = p.EndsWith("%");
-                string core = p.Trim('%');
-                string re = (anyStart ? "" : "^") + LikeToRegex(core, null) + (anyEnd ? "" : "$");
-                Match m = Regex.Match(Text(a[1]), re, RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                return m.Success ? (long)(m.Index + 1) : 0L;
-            });
             F("tsql_like", a =>
             {
                 if (a[0] == null || a[1] == null)
@@ -230,31 +193,6 @@ namespace SqlServerStandIn
                 Regex r = LikeCache.GetOrAdd(pattern + "\u0001" + esc, _ =>
                     new Regex("^" + LikeToRegex(pattern, esc) + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline));
                 return r.IsMatch(Text(a[0])) ? 1L : 0L;
-            });
-            F("tsql_datalength", a =>
-            {
-                switch (a[0])
-                {
-                    case null: return null;
-                    case byte[] b: return (long)b.Length;
-                    case string s: return (long)(a[1] is long u && u == 1 ? s.Length * 2 : Encoding.UTF8.GetByteCount(s));
-                    case long: return 4L;
-                    default: return 8L;
-                }
-            });
-            F("tsql_isnumeric", a =>
-            {
-                switch (a[0])
-                {
-                    case null: return 0L;
-                    case long:
-                    case double: return 1L;
-                    default:
-                        {
-                            string s = Text(a[0]).Trim();
-                            return s.Length > 0 && double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands | NumberStyles.AllowCurrencySymbol, Inv, out _) ? 1L : 0L;
-                        }
-                }
             });
             F("tsql_isdate", a => a[0] is string s && s.Trim().Length > 0 && SqlTypes.TryParseDateTime(s, out _) ? 1L : 0L);
             F("tsql_round", a =>
@@ -290,55 +228,6 @@ namespace SqlServerStandIn
                 return a[0] is long ? (object)(long)r : r;
             });
             F("tsql_floor", a => a[0] == null ? null : a[0] is long ? a[0] : Math.Floor(ToDouble(a[0])));
-            F("tsql_ceiling", a => a[0] == null ? null : a[0] is long ? a[0] : Math.Ceiling(ToDouble(a[0])));
-            F("tsql_power", a =>
-            {
-                if (a[0] == null || a[1] == null)
-                {
-                    return null;
-                }
-                double r = Math.Pow(ToDouble(a[0]), ToDouble(a[1]));
-                return a[2] is long i && i == 1 ? (object)(long)r : r;
-            });
-            F("tsql_math", a =>
-            {
-                if (a[1] == null)
-                {
-                    return null;
-                }
-                double x = ToDouble(a[1]);
-                switch ((string)a[0]!)
-                {
-                    case "sqrt": return Math.Sqrt(x);
-                    case "exp": return Math.Exp(x);
-                    case "log": return Math.Log(x);
-                    default: return Math.Log10(x);
-                }
-            });
-            F("tsql_checksum", a => (long)string.Join("\u0001", a.Select(x => x == null ? "" : Text(x).ToUpperInvariant())).GetHashCode());
-            F("tsql_format", a =>
-            {
-                if (a[0] == null || a[1] == null)
-                {
-                    return null;
-                }
-                SqlTypeInfo t = SqlTypes.ParseDeclared((string)a[2]!);
-                string fmt = Text(a[1]);
-                if (SqlTypes.IsDateLike(t) || (a[0] is string ds && SqlTypes.TryParseDateTime(ds, out _)))
-                {
-                    SqlTypes.TryParseDateTime(Text(a[0]), out DateTime d);
-                    return d.ToString(fmt, Inv);
-                }
-                if (SqlTypes.IsExact(t))
-                {
-                    return ((decimal)ToDouble(a[0])).ToString(fmt, Inv);
-                }
-                if (a[0] is long l)
-                {
-                    return l.ToString(fmt, Inv);
-                }
-                return ToDouble(a[0]).ToString(fmt, Inv);
-            });
             F("tsql_dateadd", a =>
             {
                 if (a[1] == null || a[2] == null)
@@ -390,62 +279,7 @@ namespace SqlServerStandIn
                     default: return (long)(y.Date - x.Date).TotalDays;
                 }
             });
-            F("tsql_datepart", a =>
-            {
-                if (a[1] == null)
-                {
-                    return null;
-                }
-                DateTime d = DateArg(a[1]);
-                switch (NormalizePart((string)a[0]!))
-                {
-                    case "year": return (long)d.Year;
-                    case "quarter": return (long)((d.Month - 1) / 3 + 1);
-                    case "month": return (long)d.Month;
-                    case "dayofyear": return (long)d.DayOfYear;
-                    case "week": return (long)((d.DayOfYear + (int)new DateTime(d.Year, 1, 1).DayOfWeek - 1) / 7 + 1);
-                    case "weekday": return (long)((int)d.DayOfWeek + 1);
-                    case "hour": return (long)d.Hour;
-                    case "minute": return (long)d.Minute;
-                    case "second": return (long)d.Second;
-                    case "millisecond": return (long)d.Millisecond;
-                    default: return (long)d.Day;
-                }
-            });
-            F("tsql_datename", a =>
-            {
-                if (a[1] == null)
-                {
-                    return null;
-                }
-                DateTime d = DateArg(a[1]);
-                switch (NormalizePart((string)a[0]!))
-                {
-                    case "month": return d.ToString("MMMM", Inv);
-                    case "weekday": return d.ToString("dddd", Inv);
-                    case "year": return d.Year.ToString(Inv);
-                    case "quarter": return ((d.Month - 1) / 3 + 1).ToString(Inv);
-                    case "dayofyear": return d.DayOfYear.ToString(Inv);
-                    case "hour": return d.Hour.ToString(Inv);
-                    case "minute": return d.Minute.ToString(Inv);
-                    case "second": return d.Second.ToString(Inv);
-                    default: return d.Day.ToString(Inv);
-                }
-            });
-            F("tsql_eomonth", a =>
-            {
-                if (a[0] == null)
-                {
-                    return null;
-                }
-                DateTime d = DateArg(a[0]).AddMonths((int)ToLong(a[1] ?? 0L));
-                return new DateTime(d.Year, d.Month, DateTime.DaysInMonth(d.Year, d.Month)).ToString(SqlTypes.DateFormat, Inv);
-            });
-            F("tsql_object_id", a => a[0] == null ? null : session.ObjectId(Text(a[0])));
-            F("tsql_object_name", a => a[0] == null ? null : session.ObjectName(ToLong(a[0])));
             F("tsql_nextval", a => session.NextSequenceValue((string)a[0]!));
-            F("tsql_objectproperty", a => a[0] == null || a[1] == null ? null : session.ObjectProperty(ToLong(a[0]), Text(a[1])));
-            F("tsql_col_length", a => a[0] == null || a[1] == null ? null : session.ColumnLength(Text(a[0]), Text(a[1])));
         }
 
         private static decimal Pow10(int n)

@@ -74,7 +74,6 @@ namespace SqlServerStandIn
                 {
                     e.ProcedureName = Current.ProcedureName;
                 }
-                lastError = e.Number;
                 throw e;
             }
         }
@@ -296,10 +295,9 @@ namespace SqlServerStandIn
             }
             catch (SqlErrorException ex)
             {
-                errorStack.Add(new ErrorInfo { Error = ex, Line = ex.LineNumber, Procedure = ex.ProcedureName });
+                errorStack.Add(new ErrorInfo { Error = ex });
                 try
                 {
-                    lastError = ex.Number;
                     return RunList(s.CatchStatements.Statements);
                 }
                 finally
@@ -872,7 +870,7 @@ namespace SqlServerStandIn
 
         private static readonly HashSet<string> AggregateNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
-            "count", "count_big", "sum", "avg", "min", "max", "string_agg"
+            "count", "sum", "min", "max", "string_agg"
         };
 
         private static bool HasAggregate(QuerySpecification qs)

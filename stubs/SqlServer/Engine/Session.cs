@@ -32,8 +32,6 @@ namespace SqlServerStandIn
     internal sealed class ErrorInfo
     {
         public SqlErrorException Error = null!;
-        public int Line;
-        public string Procedure = "";
     }
 
     internal sealed partial class Session : ISession
@@ -50,7 +48,6 @@ namespace SqlServerStandIn
         private int tranCount;
         private long rowCount;
         private object? lastIdentity;
-        private int lastError;
         private bool noCount;
         private int fetchStatus = -1;
         private int frameCounter;
@@ -300,54 +297,17 @@ namespace SqlServerStandIn
             switch (name.ToUpperInvariant())
             {
                 case "@@ROWCOUNT": return (rowCount, SqlTypes.Int);
-                case "@@IDENTITY": return (lastIdentity, SqlTypes.Decimal(38, 0));
                 case "@@TRANCOUNT": return ((long)tranCount, SqlTypes.Int);
-                case "@@ERROR": return ((long)lastError, SqlTypes.Int);
                 case "@@FETCH_STATUS": return ((long)fetchStatus, SqlTypes.Int);
-                case "@@SPID": return ((long)spid, new SqlTypeInfo(SqlType.SmallInt));
-                case "@@VERSION": return ("Microsoft SQL Server 2022 (RTM) - 16.0.1000.6 (X64) (stand-in over SQLite)", SqlTypes.NVarChar(300));
-                case "@@SERVERNAME": return ("localhost", SqlTypes.NVarChar(128));
-                case "@@SERVICENAME": return ("MSSQLSERVER", SqlTypes.NVarChar(128));
-                case "@@LANGUAGE": return ("us_english", SqlTypes.NVarChar(128));
-                case "@@DATEFIRST": return (7L, new SqlTypeInfo(SqlType.TinyInt));
-                case "@@MAX_PRECISION": return (38L, new SqlTypeInfo(SqlType.TinyInt));
-                case "@@NESTLEVEL": return ((long)nestLevel, SqlTypes.Int);
-                case "@@PROCID": return (0L, SqlTypes.Int);
-                case "@@LOCK_TIMEOUT": return (-1L, SqlTypes.Int);
-                case "@@OPTIONS": return (5496L, SqlTypes.Int);
-                case "@@TEXTSIZE": return (2147483647L, SqlTypes.Int);
                 default: throw new SqlErrorException("Must declare the scalar variable \"" + name + "\".", 137);
             }
         }
 
         public object? ScopeIdentity => lastIdentity;
 
-        public object? IdentCurrent(ScalarExpression? arg)
+        public string? ErrorMessage()
         {
-            if (!(arg is StringLiteral sl))
-            {
-                return null;
-            }
-            string name = StripName(sl.Value);
-            string table = name.StartsWith("#") ? "temp.__tident" : "main.__identity";
-            using SqliteCommand cmd = Command("SELECT cur FROM " + table + " WHERE tbl = $n");
-            cmd.Parameters.AddWithValue("$n", name);
-            object? v = cmd.ExecuteScalar();
-            return v is DBNull ? null : v;
-        }
-
-        public (object? value, SqlTypeInfo type) ErrorFunction(string name)
-        {
-            ErrorInfo? e = errorStack.Count > 0 ? errorStack[errorStack.Count - 1] : null;
-            switch (name)
-            {
-                case "error_message": return (e?.Error.Message, SqlTypes.NVarChar(4000));
-                case "error_number": return (e == null ? null : (object)(long)e.Error.Number, SqlTypes.Int);
-                case "error_severity": return (e == null ? null : (object)(long)e.Error.Severity, SqlTypes.Int);
-                case "error_state": return (e == null ? null : (object)(long)e.Error.State, SqlTypes.Int);
-                case "error_line": return (e == null ? null : (object)(long)e.Line, SqlTypes.Int);
-                default: return (e == null ? null : e.Procedure, SqlTypes.NVarChar(128));
-            }
+            return errorStack.Count > 0 ? errorStack[errorStack.Count - 1].Error.Message : null;
         }
 
         public static string StripName(string name)
@@ -385,73 +345,6 @@ namespace SqlServerStandIn
             cmd.Parameters.AddWithValue("$n", n);
             object? found = cmd.ExecuteScalar();
             return found is string s ? IdOf(s) : null;
-        }
-
-        public object? ObjectName(long id)
-        {
-            using SqliteCommand cmd = Command("SELECT name FROM main.sqlite_master WHERE type = 'table' UNION ALL SELECT name FROM main.__objects");
-            using SqliteDataReader r = cmd.ExecuteReader();
-            while (r.Read())
-            {
-                if (IdOf(r.GetString(0)) == id)
-                {
-                    return r.GetString(0);
-                }
-            }
-            return null;
-        }
-
-        public object? ObjectProperty(long id, string property)
-        {
-            if (!(ObjectName(id) is string name))
-            {
-                return null;
-            }
-            string kind = Catalog.FindTable(name, "main") != null ? "U" : Catalog.FindObject(name)?.Kind ?? "";
-            switch (property.ToLowerInvariant())
-            {
-                case "isusertable":
-                case "istable": return kind == "U" ? 1L : 0L;
-                case "isprocedure": return kind == "P" ? 1L : 0L;
-                case "isview": return kind == "V" ? 1L : 0L;
-                case "isscalarfunction": return kind == "FN" ? 1L : 0L;
-                case "istablefunction": return kind == "IF" || kind == "TF" ? 1L : 0L;
-                case "isinlinefunction": return kind == "IF" ? 1L : 0L;
-                default: return null;
-            }
-        }
-
-        public object? ColumnLength(string table, string column)
-        {
-            string name = StripName(table);
-            TableInfo? ti = Catalog.FindTable(name, name.StartsWith("#") ? "temp" : "main");
-            ColumnInfo? c = ti?.Column(StripName(column));
-            if (c == null)
-            {
-                return null;
-            }
-            SqlTypeInfo t = c.Type;
-            switch (t.Type)
-            {
-                case SqlType.NVarChar:
-                case SqlType.NChar: return t.Length < 0 ? -1L : t.Length * 2L;
-                case SqlType.VarChar:
-                case SqlType.Char:
-                case SqlType.VarBinary:
-                case SqlType.Binary: return (long)t.Length;
-                case SqlType.NText:
-                case SqlType.Text:
-                case SqlType.Image: return 16L;
-                case SqlType.Bit:
-                case SqlType.TinyInt: return 1L;
-                case SqlType.SmallInt: return 2L;
-                case SqlType.Int:
-                case SqlType.Real: return 4L;
-                case SqlType.Decimal: return t.Precision <= 9 ? 5L : t.Precision <= 19 ? 9L : t.Precision <= 28 ? 13L : 17L;
-                case SqlType.UniqueIdentifier: return 16L;
-                case SqlType.Date: return 3L;
-                default: return 8L;
-            }
         }
 
         public object? NextSequenceValue(string name)

@@ -641,8 +641,7 @@ namespace SqlServerStandIn
             {
                 return qs.SelectElements.All(e => e is SelectScalarExpression sse && sse.Expression is FunctionCall fc && fc.OverClause == null
                     && (fc.FunctionName.Value.Equals("count", StringComparison.OrdinalIgnoreCase) || fc.FunctionName.Value.Equals("sum", StringComparison.OrdinalIgnoreCase)
-                        || fc.FunctionName.Value.Equals("min", StringComparison.OrdinalIgnoreCase) || fc.FunctionName.Value.Equals("max", StringComparison.OrdinalIgnoreCase)
-                        || fc.FunctionName.Value.Equals("avg", StringComparison.OrdinalIgnoreCase) || fc.FunctionName.Value.Equals("count_big", StringComparison.OrdinalIgnoreCase)));
+                        || fc.FunctionName.Value.Equals("min", StringComparison.OrdinalIgnoreCase) || fc.FunctionName.Value.Equals("max", StringComparison.OrdinalIgnoreCase)));
             }
             return false;
         }
@@ -657,7 +656,7 @@ namespace SqlServerStandIn
             return src;
         }
 
-        /// <summary>Looks a name up as CTE, temp table, table, view or system view.</summary>
+        /// <summary>Looks a name up as CTE, temp table, table or view.</summary>
         public Source ResolveNamedTable(SchemaObjectName name, string? alias, out string sql)
         {
             string baseName = name.BaseIdentifier.Value;
@@ -677,19 +676,6 @@ namespace SqlServerStandIn
                         return src;
                     }
                 }
-            }
-            string? schemaName = name.SchemaIdentifier?.Value;
-            if (schemaName != null && (schemaName.Equals("sys", StringComparison.OrdinalIgnoreCase)
-                || schemaName.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase)))
-            {
-                TranslatedQuery sq = SystemView(schemaName, baseName);
-                var src = new Source { Alias = alias, TableName = baseName };
-                foreach (OutColumn c in sq.Columns)
-                {
-                    src.Columns.Add(new SourceColumn(c.SqlAlias, c.Type));
-                }
-                sql = "(" + sq.Sql + ") AS " + Q(alias);
-                return src;
             }
             string schema = session.SchemaFor(name.DatabaseIdentifier?.Value, baseName);
             TableInfo? ti = session.Catalog.FindTable(baseName, schema);
@@ -716,83 +702,12 @@ namespace SqlServerStandIn
                     return src;
                 }
             }
-            if (baseName.Equals("sysobjects", StringComparison.OrdinalIgnoreCase) || baseName.Equals("syscolumns", StringComparison.OrdinalIgnoreCase))
-            {
-                TranslatedQuery sq = SystemView("sys", baseName);
-                var src = new Source { Alias = alias, TableName = baseName };
-                foreach (OutColumn c in sq.Columns)
-                {
-                    src.Columns.Add(new SourceColumn(c.SqlAlias, c.Type));
-                }
-                sql = "(" + sq.Sql + ") AS " + Q(alias);
-                return src;
-            }
             throw new SqlErrorException("Invalid object name '" + NameText(name) + "'.", 208);
         }
 
         public static string NameText(SchemaObjectName name)
         {
             return string.Join(".", name.Identifiers.Select(i => i.Value));
-        }
-
-        private TranslatedQuery SystemView(string schema, string name)
-        {
-            string n = name.ToLowerInvariant();
-            var q = new TranslatedQuery();
-            string tables = "SELECT name, type FROM main.sqlite_master WHERE type IN ('table','view') AND name NOT LIKE '\\_\\_%' ESCAPE '\\' AND name NOT LIKE 'sqlite%'";
-            switch (n)
-            {
-                case "tables":
-                case "objects":
-                case "views":
-                case "procedures":
-                    {
-                        string kind = n == "tables" ? "'U'" : n == "views" ? "'V'" : n == "procedures" ? "'P'" : null!;
-                        string all = "SELECT name, 'U' AS type FROM (" + tables + " AND type = 'table') UNION ALL SELECT name, kind FROM main.__objects";
-                        q.Sql = "SELECT name AS name, tsql_object_id(name) AS object_id, type AS type, 1 AS schema_id FROM (" + all + ")"
-                            + (kind != null ? " WHERE type = " + kind : "");
-                        q.Columns.Add(new OutColumn { Name = "name", SqlAlias = "name", Type = SqlTypes.NVarChar(128) });
-                        q.Columns.Add(new OutColumn { Name = "object_id", SqlAlias = "object_id", Type = SqlTypes.Int });
-                        q.Columns.Add(new OutColumn { Name = "type", SqlAlias = "type", Type = new SqlTypeInfo(SqlType.Char, 2) });
-                        q.Columns.Add(new OutColumn { Name = "schema_id", SqlAlias = "schema_id", Type = SqlTypes.Int });
-                        return q;
-                    }
-                case "columns":
-                case "syscolumns":
-                    q.Sql = "SELECT tsql_object_id(m.name) AS object_id, tsql_object_id(m.name) AS id, p.name AS name, p.cid + 1 AS column_id, p.cid + 1 AS colid "
-                        + "FROM main.sqlite_master m, pragma_table_info(m.name, 'main') p WHERE m.type = 'table'";
-                    q.Columns.Add(new OutColumn { Name = "object_id", SqlAlias = "object_id", Type = SqlTypes.Int });
-                    q.Columns.Add(new OutColumn { Name = "id", SqlAlias = "id", Type = SqlTypes.Int });
-                    q.Columns.Add(new OutColumn { Name = "name", SqlAlias = "name", Type = SqlTypes.NVarChar(128) });
-                    q.Columns.Add(new OutColumn { Name = "column_id", SqlAlias = "column_id", Type = SqlTypes.Int });
-                    q.Columns.Add(new OutColumn { Name = "colid", SqlAlias = "colid", Type = new SqlTypeInfo(SqlType.SmallInt) });
-                    return q;
-                case "sysobjects":
-                    {
-                        string all = "SELECT name, 'U' AS type FROM (" + tables + " AND type = 'table') UNION ALL SELECT name, kind FROM main.__objects";
-                        q.Sql = "SELECT name AS name, tsql_object_id(name) AS id, type AS xtype, type AS type FROM (" + all + ")";
-                        q.Columns.Add(new OutColumn { Name = "name", SqlAlias = "name", Type = SqlTypes.NVarChar(128) });
-                        q.Columns.Add(new OutColumn { Name = "id", SqlAlias = "id", Type = SqlTypes.Int });
-                        q.Columns.Add(new OutColumn { Name = "xtype", SqlAlias = "xtype", Type = new SqlTypeInfo(SqlType.Char, 2) });
-                        q.Columns.Add(new OutColumn { Name = "type", SqlAlias = "type", Type = new SqlTypeInfo(SqlType.Char, 2) });
-                        return q;
-                    }
-                case "databases":
-                    q.Sql = "SELECT " + Str(session.Database) + " AS name, 5 AS database_id";
-                    q.Columns.Add(new OutColumn { Name = "name", SqlAlias = "name", Type = SqlTypes.NVarChar(128) });
-                    q.Columns.Add(new OutColumn { Name = "database_id", SqlAlias = "database_id", Type = SqlTypes.Int });
-                    return q;
-            }
-            if (schema.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase) && n == "tables")
-            {
-                q.Sql = "SELECT " + Str(session.Database) + " AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME, CASE type WHEN 'view' THEN 'VIEW' ELSE 'BASE TABLE' END AS TABLE_TYPE FROM (" + tables + ")";
-                foreach (string c in new[] { "TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME", "TABLE_TYPE" })
-                {
-                    q.Columns.Add(new OutColumn { Name = c, SqlAlias = c, Type = SqlTypes.NVarChar(128) });
-                }
-                return q;
-            }
-            throw new SqlErrorException("Invalid object name '" + schema + "." + name + "'.", 208);
         }
 
         private string FunctionTable(SchemaObjectFunctionTableReference ft, Scope scope)
@@ -1025,10 +940,6 @@ namespace SqlServerStandIn
                         return new Expr(double.Parse(s, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture),
                             SqlTypes.Decimal(Math.Max(prec, scale), scale));
                     }
-                case RealLiteral rl:
-                    return new Expr(double.Parse(rl.Value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture), SqlTypes.Float);
-                case MoneyLiteral ml:
-                    return new Expr(double.Parse(ml.Value.TrimStart('$'), CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture), new SqlTypeInfo(SqlType.Money, 0, 19, 4));
                 case StringLiteral sl:
                     {
                         int len = Math.Max(1, sl.Value.Length);
@@ -1036,15 +947,6 @@ namespace SqlServerStandIn
                     }
                 case NullLiteral:
                     return new Expr("NULL", null);
-                case BinaryLiteral bl:
-                    {
-                        string hex = bl.Value.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? bl.Value.Substring(2) : bl.Value;
-                        if (hex.Length % 2 == 1)
-                        {
-                            hex = "0" + hex;
-                        }
-                        return new Expr("X'" + hex + "'", new SqlTypeInfo(SqlType.VarBinary, Math.Max(1, hex.Length / 2)));
-                    }
                 case DefaultLiteral:
                     return new Expr("NULL", null);
                 case VariableReference vr:
@@ -1176,14 +1078,6 @@ namespace SqlServerStandIn
                         Expr s = Scalar(rf.Parameters[0], scope);
                         Expr n = Scalar(rf.Parameters[1], scope);
                         return new Expr("tsql_right(" + AsText(s).Sql + ", " + n.Sql + ")", StringResult(s));
-                    }
-                case ParameterlessCall pc:
-                    switch (pc.ParameterlessCallType)
-                    {
-                        case ParameterlessCallType.CurrentTimestamp:
-                            return new Expr("tsql_now()", SqlTypes.DateTime);
-                        default:
-                            return new Expr(Str("dbo"), SqlTypes.NVarChar(128));
                     }
                 case NextValueForExpression nv:
                     {
