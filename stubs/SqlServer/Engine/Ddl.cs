@@ -45,7 +45,6 @@ namespace SqlServerStandIn
                         {
                             ScalarFunctionReturnType => "FN",
                             SelectFunctionReturnType => "IF",
-                            TableValuedFunctionReturnType => "TF",
                             _ => throw new SqlErrorException("This kind of function is not supported by the stand-in.", 40000)
                         };
                         StoreObject(s.Name.BaseIdentifier.Value, kind, s);

@@ -185,11 +185,6 @@ namespace SqlServerStandIn
             {
                 case ValuesInsertSource vs:
                     {
-                        if (vs.IsDefaultValues)
-                        {
-                            sql = "INSERT INTO " + target.SqlName + " DEFAULT VALUES";
-                            break;
-                        }
                         var rows = new List<string>();
                         foreach (RowValue rv in vs.RowValues)
                         {
@@ -223,9 +218,6 @@ namespace SqlServerStandIn
                         sql = "INSERT INTO " + target.SqlName + " " + colList + " SELECT " + string.Join(", ", outs) + " FROM (" + q.Sql + ") WHERE true";
                         break;
                     }
-                case ExecuteInsertSource es:
-                    InsertFromExecute(target, cols, es.Execute);
-                    return;
                 default:
                     throw new SqlErrorException("This INSERT form is not supported by the stand-in.", 40000);
             }
@@ -240,47 +232,14 @@ namespace SqlServerStandIn
             DmlDone(n);
         }
 
-        private void InsertFromExecute(Target target, List<ColumnInfo> cols, ExecuteSpecification exec)
-        {
-            var capture = new CaptureSink();
-            IResultSink saved = sink;
-            sink = capture;
-            try
-            {
-                ExecExecute(exec);
-            }
-            finally
-            {
-                sink = saved;
-            }
-            string sql = "INSERT INTO " + target.SqlName + " (" + string.Join(", ", cols.Select(c => Translator.Q(c.Name))) + ") VALUES ("
-                + string.Join(", ", cols.Select((c, i) => "@v" + i)) + ")";
-            int n = 0;
-            foreach (object?[] row in capture.Rows)
-            {
-                var ps = new List<Variable>();
-                for (int i = 0; i < cols.Count; i++)
-                {
-                    object? v = i < row.Length ? SqlTypes.ToStorage(row[i], cols[i].Type) : null;
-                    ps.Add(new Variable { Value = SqlTypes.Convert(v, null, cols[i].Type), Type = cols[i].Type });
-                }
-                n += NonQuery(sql, ps);
-            }
-            AfterInsert(target, n);
-            DmlDone(n);
-        }
-
         private sealed class CaptureSink : IResultSink
         {
-            public readonly List<object?[]> Rows = new List<object?[]>();
-
             public void BeginResultSet(IReadOnlyList<Column> columns)
             {
             }
 
             public void Row(object?[] values)
             {
-                Rows.Add(values);
             }
 
             public void EndResultSet(long rowCount)

@@ -783,42 +783,6 @@ namespace SqlServerStandIn
             }
         }
 
-        /// <summary>Runs a multi-statement table function; its result is a temp table.</summary>
-        public TableInfo RunTableFunction(FunctionStatementBody fn, List<object?> args)
-        {
-            var ret = (TableValuedFunctionReturnType)fn.ReturnType;
-            Frame caller = Current;
-            Frame frame = PushFrame(fn.Name.BaseIdentifier.Value, true);
-            nestLevel++;
-            IResultSink savedSink = sink;
-            sink = new CaptureSink();
-            try
-            {
-                for (int i = 0; i < fn.Parameters.Count; i++)
-                {
-                    ProcedureParameter p = fn.Parameters[i];
-                    SqlTypeInfo pt = SqlTypes.FromReference(p.DataType);
-                    frame.Variables[p.VariableName.Value] = new Variable
-                    {
-                        Name = p.VariableName.Value,
-                        Type = pt,
-                        Value = i < args.Count ? SqlTypes.Convert(args[i], null, pt) : null
-                    };
-                }
-                Variable table = DeclareTable(ret.DeclareTableVariableBody);
-                frame.TempTables.Remove(table.TableName!);
-                caller.TempTables.Add(table.TableName!);
-                RunList(fn.StatementList.Statements);
-                return Catalog.FindTable(table.TableName!, "temp")!;
-            }
-            finally
-            {
-                sink = savedSink;
-                nestLevel--;
-                PopFrame();
-            }
-        }
-
         /// <summary>SELECT @a = x, @b = y FROM ...: assigned row by row, so @s = @s + x accumulates.</summary>
         private void SelectAssign(SelectStatement s, QuerySpecification qs)
         {

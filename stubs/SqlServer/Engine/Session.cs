@@ -43,7 +43,6 @@ namespace SqlServerStandIn
         private readonly List<Frame> frames = new List<Frame>();
         private readonly List<ErrorInfo> errorStack = new List<ErrorInfo>();
         private readonly HashSet<string> registeredFunctions = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-        private readonly HashSet<string> attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private IResultSink sink = null!;
         private int tranCount;
         private long rowCount;
@@ -262,7 +261,7 @@ namespace SqlServerStandIn
             return Current.Variables.TryGetValue(name, out Variable? v) ? v : null;
         }
 
-        /// <summary>The SQLite schema for a table name: temp for #t, an attached file for db.dbo.t.</summary>
+        /// <summary>The SQLite schema for a table name: temp for #t.</summary>
         public string SchemaFor(string? database, string table)
         {
             if (table.StartsWith("#") || table.StartsWith("@"))
@@ -273,23 +272,7 @@ namespace SqlServerStandIn
             {
                 return "main";
             }
-            if (database.Equals("tempdb", StringComparison.OrdinalIgnoreCase))
-            {
-                return "temp";
-            }
-            string alias = "db_" + Regex.Replace(database.ToLowerInvariant(), "[^a-z0-9_]", "_");
-            if (!attached.Contains(alias))
-            {
-                using (SqliteCommand cmd = Command("ATTACH DATABASE $f AS " + alias))
-                {
-                    cmd.Parameters.AddWithValue("$f", Engine.FileFor(database));
-                    cmd.ExecuteNonQuery();
-                }
-                Exec("PRAGMA " + alias + ".journal_mode = WAL");
-                Exec(Catalog.Setup.Replace("CREATE TABLE IF NOT EXISTS ", "CREATE TABLE IF NOT EXISTS " + alias + "."));
-                attached.Add(alias);
-            }
-            return alias;
+            throw new SqlErrorException("The stand-in does not support names in another database (" + database + ").", 40000);
         }
 
         public (object? value, SqlTypeInfo type) GlobalVariable(string name)
@@ -313,10 +296,6 @@ namespace SqlServerStandIn
         public static string StripName(string name)
         {
             string n = name.Trim();
-            if (n.StartsWith("tempdb..", StringComparison.OrdinalIgnoreCase))
-            {
-                n = n.Substring(8);
-            }
             string[] parts = n.Split('.');
             return parts[parts.Length - 1].Trim().TrimStart('[').TrimEnd(']');
         }

@@ -63,17 +63,12 @@ namespace SqlServerStandIn
             var current = new System.Text.StringBuilder();
             foreach (string rawLine in script.Replace("\r\n", "\n").Split('\n'))
             {
-                Match m = Regex.Match(rawLine, @"^\s*GO(\s+(\d+))?\s*(--.*)?$", RegexOptions.IgnoreCase);
-                if (m.Success)
+                if (Regex.IsMatch(rawLine, @"^\s*GO\s*(--.*)?$", RegexOptions.IgnoreCase))
                 {
-                    int count = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 1;
                     string text = current.ToString();
                     if (text.Trim().Length > 0)
                     {
-                        for (int i = 0; i < count; i++)
-                        {
-                            result.Add(text);
-                        }
+                        result.Add(text);
                     }
                     current.Clear();
                     continue;

@@ -714,7 +714,7 @@ namespace SqlServerStandIn
         {
             string name = ft.SchemaObject.BaseIdentifier.Value;
             CatalogObject? obj = session.Catalog.FindObject(name);
-            if (obj == null || (obj.Kind != "IF" && obj.Kind != "TF"))
+            if (obj == null || obj.Kind != "IF")
             {
                 throw new SqlErrorException("Invalid object name '" + NameText(ft.SchemaObject) + "'.", 208);
             }
@@ -730,37 +730,25 @@ namespace SqlServerStandIn
                     : p.Value != null ? Scalar(p.Value, scope) : new Expr("NULL", null);
                 subs[p.VariableName.Value] = new Expr(Coerce(a, pt).Sql, pt);
             }
-            if (obj.Kind == "IF")
+            var ret = (SelectFunctionReturnType)fn.ReturnType;
+            var t = new Translator(session, subs);
+            TranslatedQuery q = Named(t.TranslateSelect(ret.SelectStatement, null), ft.Columns);
+            foreach (Variable v in t.Parameters)
             {
-                var ret = (SelectFunctionReturnType)fn.ReturnType;
-                var t = new Translator(session, subs);
-                TranslatedQuery q = Named(t.TranslateSelect(ret.SelectStatement, null), ft.Columns);
-                foreach (Variable v in t.Parameters)
+                if (!Parameters.Contains(v))
                 {
-                    if (!Parameters.Contains(v))
-                    {
-                        Parameters.Add(v);
-                    }
+                    Parameters.Add(v);
                 }
-                // The inner translator numbered its parameters itself: renumber into ours.
-                string sql = RenumberParameters(q.Sql, t.Parameters);
-                var src = new Source { Alias = alias, TableName = name };
-                foreach (OutColumn c in q.Columns)
-                {
-                    src.Columns.Add(new SourceColumn(c.SqlAlias, c.Type));
-                }
-                scope.Sources.Add(src);
-                return "(" + sql + ") AS " + Q(alias);
             }
-            // Multi-statement table function: run it now (its arguments must not depend on rows).
-            var values = new List<object?>();
-            foreach (Expr a in subs.Values)
+            // The inner translator numbered its parameters itself: renumber into ours.
+            string sql = RenumberParameters(q.Sql, t.Parameters);
+            var src = new Source { Alias = alias, TableName = name };
+            foreach (OutColumn c in q.Columns)
             {
-                values.Add(session.EvaluateSql(a.Sql, Parameters));
+                src.Columns.Add(new SourceColumn(c.SqlAlias, c.Type));
             }
-            TableInfo ti = session.RunTableFunction(fn, values);
-            scope.Sources.Add(SourceOf(ti, alias));
-            return "temp." + Q(ti.Name) + " AS " + Q(alias);
+            scope.Sources.Add(src);
+            return "(" + sql + ") AS " + Q(alias);
         }
 
         /// <summary>Rewrites @vN of an inner translation into this translator's numbering.</summary>
