@@ -279,15 +279,16 @@ namespace SqlServerStandIn
         {
             UpdateSpecification spec = s.UpdateSpecification;
             RejectOutput(spec.OutputClause, spec.OutputIntoClause);
+            if (spec.TopRowFilter != null)
+            {
+                throw new SqlErrorException("UPDATE TOP is not supported by the stand-in.", 40000);
+            }
             Translator t = NewTranslator();
             var scope = new Scope(null);
             string from = "";
             Target target;
             string targetAlias;
             string extraWhere = "";
-            // Where the updated rows' rowids can be read: an alias and a FROM list.
-            string rowidAlias;
-            string rowidFrom;
             if (spec.FromClause != null)
             {
                 from = string.Join(", ", spec.FromClause.TableReferences.Select(x => t.TableRef(x, scope, null)));
@@ -299,16 +300,12 @@ namespace SqlServerStandIn
                     target = ResolveTarget(nt);
                     targetAlias = "__upd";
                     extraWhere = Translator.Q(targetAlias) + ".rowid = " + Translator.Q(src.Alias) + ".rowid";
-                    rowidAlias = src.Alias;
-                    rowidFrom = from;
                 }
                 else
                 {
                     target = ResolveTarget(spec.Target);
                     targetAlias = target.Table.Name;
                     scope.Sources.Insert(0, TargetScopeSource(target, targetAlias));
-                    rowidAlias = targetAlias;
-                    rowidFrom = target.SqlName + " AS " + Translator.Q(targetAlias) + ", " + from;
                 }
             }
             else
@@ -320,41 +317,18 @@ namespace SqlServerStandIn
                 {
                     scope.Sources[0].TableName = vtr.Variable.Name;
                 }
-                rowidAlias = targetAlias;
-                rowidFrom = target.SqlName + " AS " + Translator.Q(targetAlias);
             }
             var sets = new List<string>();
-            // SET @v = col = expr / SET @v = expr: read back from the updated row afterwards.
-            var assigned = new List<(Variable Variable, ScalarExpression? Value, ColumnInfo? Column)>();
             foreach (SetClause sc in spec.SetClauses)
             {
-                if (!(sc is AssignmentSetClause a))
+                if (!(sc is AssignmentSetClause a) || a.Variable != null || a.AssignmentKind != AssignmentKind.Equals)
                 {
                     throw new SqlErrorException("This SET form is not supported by the stand-in.", 40000);
                 }
-                Variable? variable = null;
-                if (a.Variable != null)
-                {
-                    variable = LookupVariable(a.Variable.Name) ?? throw new SqlErrorException("Must declare the scalar variable \"" + a.Variable.Name + "\".", 137);
-                }
-                if (a.Column == null)
-                {
-                    assigned.Add((variable!, a.NewValue, null));
-                    continue;
-                }
                 string cn = a.Column.MultiPartIdentifier.Identifiers.Last().Value;
                 ColumnInfo col = target.Table.Column(cn) ?? throw new SqlErrorException("Invalid column name '" + cn + "'.", 207);
-                ScalarExpression value = a.NewValue;
-                if (a.AssignmentKind != AssignmentKind.Equals)
-                {
-                    value = new BinaryExpression { FirstExpression = a.Column, SecondExpression = a.NewValue, BinaryExpressionType = CompoundOperator(a.AssignmentKind) };
-                }
-                Expr x = t.Coerce(t.Scalar(value, scope), col.Type);
+                Expr x = t.Coerce(t.Scalar(a.NewValue, scope), col.Type);
                 sets.Add(Translator.Q(col.Name) + " = " + x.Sql);
-                if (variable != null)
-                {
-                    assigned.Add((variable, null, col));
-                }
             }
             string where = spec.WhereClause != null ? t.Bool(spec.WhereClause.SearchCondition, scope) : "";
             var conds = new List<string>();
@@ -366,123 +340,16 @@ namespace SqlServerStandIn
             {
                 conds.Add(where);
             }
-            bool ownTransaction = (spec.TopRowFilter != null || assigned.Count > 0) && tranCount == 0;
-            if (ownTransaction)
+            string sql = "UPDATE " + target.SqlName + " AS " + Translator.Q(targetAlias) + " SET " + string.Join(", ", sets);
+            if (from.Length > 0)
             {
-                // Reading the rows, updating them and reading them back must not interleave with another session.
-                NonQuery("BEGIN IMMEDIATE", NoParameters);
+                sql += " FROM " + from;
             }
-            try
+            if (conds.Count > 0)
             {
-                RunUpdate(spec, t, scope, target, targetAlias, rowidAlias, rowidFrom, from, where, sets, conds, assigned);
-                if (ownTransaction)
-                {
-                    NonQuery("COMMIT", NoParameters);
-                }
+                sql += " WHERE " + string.Join(" AND ", conds);
             }
-            catch (Exception)
-            {
-                if (ownTransaction)
-                {
-                    try
-                    {
-                        Exec("ROLLBACK");
-                    }
-                    catch (SqliteException)
-                    {
-                    }
-                }
-                throw;
-            }
-        }
-
-        private void RunUpdate(UpdateSpecification spec, Translator t, Scope scope, Target target, string targetAlias, string rowidAlias, string rowidFrom,
-            string from, string where, List<string> sets, List<string> conds, List<(Variable Variable, ScalarExpression? Value, ColumnInfo? Column)> assigned)
-        {
-            List<long>? rowids = null;
-            if (spec.TopRowFilter != null || assigned.Count > 0)
-            {
-                string q = "SELECT " + Translator.Q(rowidAlias) + ".rowid FROM " + rowidFrom + (where.Length > 0 ? " WHERE " + where : "");
-                if (spec.TopRowFilter != null)
-                {
-                    q += " LIMIT " + t.Scalar(spec.TopRowFilter.Expression, scope).Sql;
-                }
-                rowids = new List<long>();
-                try
-                {
-                    using SqliteCommand cmd = Command(q, t.Parameters);
-                    using SqliteDataReader r = cmd.ExecuteReader();
-                    while (r.Read())
-                    {
-                        rowids.Add(r.GetInt64(0));
-                    }
-                }
-                catch (Exception ex) when (!(ex is SqlErrorException))
-                {
-                    throw ConvertError(ex);
-                }
-                conds.Add(Translator.Q(targetAlias) + ".rowid IN (" + string.Join(", ", rowids) + ")");
-            }
-            int n = UpdateRows(target, targetAlias, from, sets, conds, t, rowids);
-            if (assigned.Count > 0 && rowids!.Count > 0)
-            {
-                AssignFromUpdatedRow(target, rowidAlias, rowids[rowids.Count - 1], assigned);
-            }
-            DmlDone(n);
-        }
-
-        private int UpdateRows(Target target, string targetAlias, string from, List<string> sets, List<string> conds, Translator t, List<long>? rowids)
-        {
-            int n = 0;
-            if (sets.Count > 0)
-            {
-                string sql = "UPDATE " + target.SqlName + " AS " + Translator.Q(targetAlias) + " SET " + string.Join(", ", sets);
-                if (from.Length > 0)
-                {
-                    sql += " FROM " + from;
-                }
-                if (conds.Count > 0)
-                {
-                    sql += " WHERE " + string.Join(" AND ", conds);
-                }
-                n = NonQuery(sql, t.Parameters);
-            }
-            else
-            {
-                n = rowids?.Count ?? 0;
-            }
-            return n;
-        }
-
-        private void AssignFromUpdatedRow(Target target, string alias, long rowid, List<(Variable Variable, ScalarExpression? Value, ColumnInfo? Column)> assigned)
-        {
-            var t = NewTranslator();
-            var scope = new Scope(null);
-            scope.Sources.Add(TargetScopeSource(target, alias));
-            scope.Sources[0].TableName = target.Table.Name;
-            var exprs = new List<Expr>();
-            foreach (var a in assigned)
-            {
-                exprs.Add(a.Column != null ? new Expr(Translator.Q(alias) + "." + Translator.Q(a.Column.Name), a.Column.Type) : t.Scalar(a.Value!, scope));
-            }
-            string sql = "SELECT " + string.Join(", ", exprs.Select(e => e.Sql)) + " FROM " + target.SqlName + " AS " + Translator.Q(alias) + " WHERE "
-                + Translator.Q(alias) + ".rowid = " + rowid;
-            try
-            {
-                using SqliteCommand cmd = Command(sql, t.Parameters);
-                using SqliteDataReader r = cmd.ExecuteReader();
-                if (r.Read())
-                {
-                    for (int i = 0; i < assigned.Count; i++)
-                    {
-                        Assign(assigned[i].Variable, r.IsDBNull(i) ? null : r.GetValue(i), exprs[i].Type);
-                    }
-                }
-            }
-            catch (Exception ex) when (!(ex is SqlErrorException))
-            {
-                throw ConvertError(ex);
-            }
+            DmlDone(NonQuery(sql, t.Parameters));
         }
 
         private static Source TargetScopeSource(Target target, string alias)

@@ -249,40 +249,14 @@ namespace SqlServerStandIn
 
         private void ExecSetVariable(SetVariableStatement s)
         {
-            if (s.CursorDefinition != null)
+            if (s.CursorDefinition != null || s.AssignmentKind != AssignmentKind.Equals)
             {
-                cursors[s.Variable.Name] = new CursorState { Select = s.CursorDefinition.Select };
-                return;
+                throw new SqlErrorException("This SET form is not supported by the stand-in.", 40000);
             }
             Variable v = LookupVariable(s.Variable.Name) ?? throw new SqlErrorException("Must declare the scalar variable \"" + s.Variable.Name + "\".", 137);
-            ScalarExpression e = s.Expression;
-            if (s.AssignmentKind != AssignmentKind.Equals)
-            {
-                e = new BinaryExpression
-                {
-                    FirstExpression = s.Variable,
-                    SecondExpression = s.Expression,
-                    BinaryExpressionType = CompoundOperator(s.AssignmentKind)
-                };
-            }
-            object? value = Eval(e, out SqlTypeInfo? t);
+            object? value = Eval(s.Expression, out SqlTypeInfo? t);
             Assign(v, value, t);
             rowCount = 1;
-        }
-
-        private static BinaryExpressionType CompoundOperator(AssignmentKind k)
-        {
-            switch (k)
-            {
-                case AssignmentKind.AddEquals: return BinaryExpressionType.Add;
-                case AssignmentKind.SubtractEquals: return BinaryExpressionType.Subtract;
-                case AssignmentKind.MultiplyEquals: return BinaryExpressionType.Multiply;
-                case AssignmentKind.DivideEquals: return BinaryExpressionType.Divide;
-                case AssignmentKind.ModEquals: return BinaryExpressionType.Modulo;
-                case AssignmentKind.BitwiseAndEquals: return BinaryExpressionType.BitwiseAnd;
-                case AssignmentKind.BitwiseOrEquals: return BinaryExpressionType.BitwiseOr;
-                default: return BinaryExpressionType.BitwiseXor;
-            }
         }
 
         // ------------------------------------------------------------------ errors

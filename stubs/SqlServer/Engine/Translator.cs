@@ -265,8 +265,7 @@ namespace SqlServerStandIn
                         string op = bq.BinaryQueryExpressionType switch
                         {
                             BinaryQueryExpressionType.Union => bq.All ? " UNION ALL " : " UNION ",
-                            BinaryQueryExpressionType.Except => " EXCEPT ",
-                            _ => " INTERSECT "
+                            _ => throw NotSupported(bq, bq.BinaryQueryExpressionType.ToString().ToUpperInvariant())
                         };
                         var q = new TranslatedQuery();
                         q.Sql = Compoundable(l) + op + Compoundable(r);
@@ -531,9 +530,8 @@ namespace SqlServerStandIn
                         string kind = qj.QualifiedJoinType switch
                         {
                             QualifiedJoinType.LeftOuter => " LEFT JOIN ",
-                            QualifiedJoinType.RightOuter => " RIGHT JOIN ",
-                            QualifiedJoinType.FullOuter => " FULL JOIN ",
-                            _ => " JOIN "
+                            QualifiedJoinType.Inner => " JOIN ",
+                            _ => throw NotSupported(qj, qj.QualifiedJoinType + " JOIN")
                         };
                         return l + kind + r + " ON " + Bool(qj.SearchCondition, scope);
                     }
