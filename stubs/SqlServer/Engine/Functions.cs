@@ -70,23 +70,6 @@ namespace SqlServerStandIn
                     return null;
                 }
             });
-            F("tsql_div", a =>
-            {
-                if (a[0] == null || a[1] == null)
-                {
-                    return null;
-                }
-                double d = ToDouble(a[1]);
-                if (d == 0)
-                {
-                    throw new SqlErrorException("Divide by zero error encountered.", 8134);
-                }
-                if (a[2] is long i && i == 1 && a[0] is long x && a[1] is long y)
-                {
-                    return x / y;
-                }
-                return ToDouble(a[0]) / d;
-            });
             F("tsql_right", a =>
             {
                 if (a[0] == null || a[1] == null)

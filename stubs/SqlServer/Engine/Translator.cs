@@ -1198,11 +1198,7 @@ namespace SqlServerStandIn
                 case BinaryExpressionType.Add: op = "+"; break;
                 case BinaryExpressionType.Subtract: op = "-"; break;
                 case BinaryExpressionType.Multiply: op = "*"; break;
-                case BinaryExpressionType.Divide: op = "/"; break;
-                case BinaryExpressionType.Modulo: op = "%"; break;
-                case BinaryExpressionType.BitwiseAnd: return new Expr("(" + a.Sql + " & " + b.Sql + ")", SqlTypes.Higher(a.Type, b.Type));
-                case BinaryExpressionType.BitwiseOr: return new Expr("(" + a.Sql + " | " + b.Sql + ")", SqlTypes.Higher(a.Type, b.Type));
-                default: return new Expr("((" + a.Sql + " | " + b.Sql + ") - (" + a.Sql + " & " + b.Sql + "))", SqlTypes.Higher(a.Type, b.Type));
+                default: throw NotSupported(be, "the operator " + be.BinaryExpressionType);
             }
             bool aStr = a.Type == null || SqlTypes.IsString(a.Type);
             bool bStr = b.Type == null || SqlTypes.IsString(b.Type);
@@ -1240,18 +1236,8 @@ namespace SqlServerStandIn
             {
                 sb = Cast(b, SqlTypes.IsNumeric(t) ? t! : SqlTypes.Float, -1, false).Sql;
             }
-            if (op == "/")
-            {
-                bool integer = SqlTypes.IsInteger(t);
-                string div = "tsql_div(" + sa + ", " + sb + ", " + (integer ? "1" : "0") + ")";
-                if (t != null && t.Type == SqlType.Decimal)
-                {
-                    div = "tsql_round(" + div + ", " + t.Scale + ", 0)";
-                }
-                return new Expr(div, t);
-            }
             string sql = "(" + sa + " " + op + " " + sb + ")";
-            if (t != null && (t.Type == SqlType.Decimal || t.Type == SqlType.Money) && op != "%")
+            if (t != null && (t.Type == SqlType.Decimal || t.Type == SqlType.Money))
             {
                 sql = "tsql_round(" + sql + ", " + (t.Type == SqlType.Money ? 4 : t.Scale) + ", 0)";
             }
@@ -1298,11 +1284,6 @@ namespace SqlServerStandIn
                     case "*":
                         scale = Math.Min(12, da.Scale + db.Scale);
                         intDigits = (da.Precision - da.Scale) + (db.Precision - db.Scale);
-                        break;
-                    case "/":
-                        scale = Math.Max(6, da.Scale + db.Precision + 1);
-                        scale = Math.Min(scale, 12);
-                        intDigits = da.Precision - da.Scale + db.Scale;
                         break;
                     default:
                         scale = Math.Max(da.Scale, db.Scale);
