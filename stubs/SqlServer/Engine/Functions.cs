@@ -221,17 +221,11 @@ namespace SqlServerStandIn
                 double n = ToDouble(a[1]);
                 int k = (int)Math.Truncate(n);
                 DateTime r;
-                switch (NormalizePart((string)a[0]!))
+                switch ((string)a[0]!)
                 {
-                    case "year": r = d.AddYears(k); break;
-                    case "quarter": r = d.AddMonths(3 * k); break;
-                    case "month": r = d.AddMonths(k); break;
                     case "week": r = d.AddDays(7 * k); break;
-                    case "hour": r = d.AddHours(k); break;
-                    case "minute": r = d.AddMinutes(k); break;
-                    case "second": r = d.AddSeconds(k); break;
-                    case "millisecond": r = d.AddMilliseconds(k); break;
-                    default: r = d.AddDays(k); break;
+                    case "day": r = d.AddDays(k); break;
+                    default: throw UnsupportedPart((string)a[0]!);
                 }
                 bool dateOnly = a[2] is string s && s.Trim().Length == 10;
                 return dateOnly ? r.ToString(SqlTypes.DateFormat, Inv) : SqlTypes.FormatDateTime(r);
@@ -244,22 +238,11 @@ namespace SqlServerStandIn
                 }
                 DateTime x = DateArg(a[1]);
                 DateTime y = DateArg(a[2]);
-                switch (NormalizePart((string)a[0]!))
+                switch ((string)a[0]!)
                 {
-                    case "year": return (long)(y.Year - x.Year);
-                    case "quarter": return (long)((y.Year - x.Year) * 4 + (y.Month - 1) / 3 - (x.Month - 1) / 3);
-                    case "month": return (long)((y.Year - x.Year) * 12 + y.Month - x.Month);
-                    case "week":
-                        {
-                            DateTime wx = x.Date.AddDays(-(int)x.DayOfWeek);
-                            DateTime wy = y.Date.AddDays(-(int)y.DayOfWeek);
-                            return (long)((wy - wx).TotalDays / 7);
-                        }
-                    case "hour": return (long)Math.Round((Trunc(y, TimeSpan.TicksPerHour) - Trunc(x, TimeSpan.TicksPerHour)).TotalHours);
-                    case "minute": return (long)Math.Round((Trunc(y, TimeSpan.TicksPerMinute) - Trunc(x, TimeSpan.TicksPerMinute)).TotalMinutes);
                     case "second": return (long)Math.Round((Trunc(y, TimeSpan.TicksPerSecond) - Trunc(x, TimeSpan.TicksPerSecond)).TotalSeconds);
-                    case "millisecond": return (long)Math.Round((y - x).TotalMilliseconds);
-                    default: return (long)(y.Date - x.Date).TotalDays;
+                    case "day": return (long)(y.Date - x.Date).TotalDays;
+                    default: throw UnsupportedPart((string)a[0]!);
                 }
             });
             F("tsql_nextval", a => session.NextSequenceValue((string)a[0]!));
@@ -277,40 +260,9 @@ namespace SqlServerStandIn
 
         private static DateTime Trunc(DateTime d, long ticks) => new DateTime(d.Ticks - d.Ticks % ticks);
 
-        public static string NormalizePart(string p)
+        private static SqlErrorException UnsupportedPart(string part)
         {
-            switch (p.ToLowerInvariant())
-            {
-                case "yy":
-                case "yyyy":
-                case "year": return "year";
-                case "qq":
-                case "q":
-                case "quarter": return "quarter";
-                case "mm":
-                case "m":
-                case "month": return "month";
-                case "dy":
-                case "y":
-                case "dayofyear": return "dayofyear";
-                case "wk":
-                case "ww":
-                case "week": return "week";
-                case "dw":
-                case "w":
-                case "weekday": return "weekday";
-                case "hh":
-                case "hour": return "hour";
-                case "mi":
-                case "n":
-                case "minute": return "minute";
-                case "ss":
-                case "s":
-                case "second": return "second";
-                case "ms":
-                case "millisecond": return "millisecond";
-                default: return "day";
-            }
+            return new SqlErrorException("The stand-in does not support the date part " + part + ".", 40000);
         }
 
         private static DateTime DateArg(object? v)

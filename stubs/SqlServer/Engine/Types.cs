@@ -610,45 +610,13 @@ namespace SqlServerStandIn
             }
             switch (style)
             {
-                case 0:
-                case 100: return d.ToString("MMM ", Inv) + d.Day.ToString(Inv).PadLeft(2) + d.ToString(" yyyy ", Inv)
+                case 0: return d.ToString("MMM ", Inv) + d.Day.ToString(Inv).PadLeft(2) + d.ToString(" yyyy ", Inv)
                         + d.ToString("h:mm", Inv).PadLeft(5) + d.ToString("tt", Inv);
-                case 1: return d.ToString("MM/dd/yy", Inv);
-                case 101: return d.ToString("MM/dd/yyyy", Inv);
-                case 2: return d.ToString("yy.MM.dd", Inv);
-                case 102: return d.ToString("yyyy.MM.dd", Inv);
-                case 3: return d.ToString("dd/MM/yy", Inv);
-                case 103: return d.ToString("dd/MM/yyyy", Inv);
-                case 4: return d.ToString("dd.MM.yy", Inv);
-                case 104: return d.ToString("dd.MM.yyyy", Inv);
-                case 5: return d.ToString("dd-MM-yy", Inv);
-                case 105: return d.ToString("dd-MM-yyyy", Inv);
-                case 6: return d.ToString("dd MMM yy", Inv);
-                case 106: return d.ToString("dd MMM yyyy", Inv);
-                case 7: return d.ToString("MMM dd, yy", Inv);
-                case 107: return d.ToString("MMM dd, yyyy", Inv);
-                case 8:
-                case 24:
-                case 108: return d.ToString("HH:mm:ss", Inv);
-                case 9:
-                case 109: return d.ToString("MMM ", Inv) + d.Day.ToString(Inv).PadLeft(2) + d.ToString(" yyyy h:mm:ss:ffftt", Inv);
-                case 10: return d.ToString("MM-dd-yy", Inv);
-                case 110: return d.ToString("MM-dd-yyyy", Inv);
-                case 11: return d.ToString("yy/MM/dd", Inv);
-                case 111: return d.ToString("yyyy/MM/dd", Inv);
                 case 12: return d.ToString("yyMMdd", Inv);
                 case 112: return d.ToString("yyyyMMdd", Inv);
-                case 14:
-                case 114: return d.ToString("HH:mm:ss:fff", Inv);
-                case 20:
                 case 120: return d.ToString("yyyy-MM-dd HH:mm:ss", Inv);
-                case 21:
-                case 25:
-                case 121: return d.ToString("yyyy-MM-dd HH:mm:ss.fff", Inv);
                 case 23: return d.ToString("yyyy-MM-dd", Inv);
-                case 126:
-                case 127: return d.ToString(d.Millisecond == 0 ? "yyyy-MM-ddTHH:mm:ss" : "yyyy-MM-ddTHH:mm:ss.fff", Inv);
-                default: return d.ToString("yyyy-MM-dd HH:mm:ss.fff", Inv);
+                default: throw new SqlErrorException("The stand-in does not support the date style " + style + ".", 40000);
             }
         }
 
