@@ -91,7 +91,8 @@ namespace DapperExtensions
                 sql += " WHERE [" + field.PropertyName + "] " + SqlOperator(field.Operator) + " @p0";
                 parameters.Add("p0", field.Value);
             }
-            return connection.Query<T>(sql, parameters);
+            // unbuffered, as the package's GetList is by default: rows are read as the caller enumerates
+            return connection.Query<T>(sql, parameters, buffered: false);
         }
 
         public static T Get<T>(this IDbConnection connection, object id) where T : class

@@ -1,6 +1,7 @@
 using DapperExtensions;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Expressions;
 
 namespace EvveNex.WMS.DAL.Common
@@ -26,7 +27,7 @@ namespace EvveNex.WMS.DAL.Common
         {
             using (var conn = ConnectionFactory.CreateSqlConnection())
             {
-                return conn.GetList<T>();
+                return conn.GetList<T>().ToList();
             }
         }
         public virtual T Get(object id)
@@ -69,7 +70,7 @@ namespace EvveNex.WMS.DAL.Common
         {
             using (var conn = ConnectionFactory.CreateSqlConnection())
             {
-                return conn.GetList<T>(Predicates.Field<T>(expression, op, param));
+                return conn.GetList<T>(Predicates.Field<T>(expression, op, param)).ToList();
             }
         }
 
