@@ -261,10 +261,16 @@ namespace EvveNex.ASRS.Repository
                 {
                     strPropertyType = prop.PropertyType.FullName;
 
+                    //索引器（如 string 的 Chars）无法不带索引读取，跳过
+                    if (prop.GetIndexParameters().Length > 0)
+                    {
+                        continue;
+                    }
+
                     //先找寻文本对象
                     tmpObject = prop.GetValue(bo, null);
-                    // GetValue runs before the type test, so every public getter is invoked,
-                    // including on skipped properties. A type with an indexer throws here.
+                    // GetValue runs before the type test, so every public getter but an indexer is
+                    // invoked, including on skipped properties.
                     if (prop.PropertyType == typeof(string) || prop.PropertyType == typeof(decimal) || prop.PropertyType == typeof(int) || prop.PropertyType == typeof(double) || prop.PropertyType == typeof(DateTime))
                     {
                         if (tmpObject != null && tmpObject.ToString().Length > 0)
@@ -281,13 +287,11 @@ namespace EvveNex.ASRS.Repository
                     //如果是集合，循环调用
                     if (strPropertyType.IndexOf("System.Collections.Generic") >= 0)
                     {
-                        if (tmpObject != null)
+                        //列表、集合、字典都按枚举顺序取每一项
+                        if (tmpObject is System.Collections.IEnumerable)
                         {
-                            Type proType = tmpObject.GetType();
-                            int len = Convert.ToInt32(proType.GetProperty("Count").GetValue(tmpObject, null));
-                            for (int i = 0; i < len; i++)
+                            foreach (Object object_array in (System.Collections.IEnumerable)tmpObject)
                             {
-                                Object object_array = proType.GetProperty("Item").GetValue(tmpObject, new object[] { i });
                                 // Each item prints its own Name= line. There is no visited set, so
                                 // the object graph must contain no cycles.
                                 stbPro.Append(GetBOPropertiesValue(object_array));

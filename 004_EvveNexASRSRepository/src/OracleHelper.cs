@@ -31,10 +31,10 @@ namespace EvveNex.ASRS.Repository
             {
                 DataSet ds = new DataSet();
 
-                using (connection = new OracleConnection(ConnectionStrings))
+                using (OracleConnection connection = new OracleConnection(ConnectionStrings))
                 {
                     connection.Open();
-                    command = new OracleCommand(sql, connection);
+                    OracleCommand command = new OracleCommand(sql, connection);
                     OracleDataAdapter ada = new OracleDataAdapter(command);
                     ada.Fill(ds);
                 }
@@ -59,10 +59,10 @@ namespace EvveNex.ASRS.Repository
         {
             try
             {
-                using (connection = new OracleConnection(ConnectionStrings))
+                using (OracleConnection connection = new OracleConnection(ConnectionStrings))
                 {
                     connection.Open();
-                    command = new OracleCommand(sql, connection);
+                    OracleCommand command = new OracleCommand(sql, connection);
                     command.CommandText = sql;
                     command.ExecuteNonQuery();
                 }
@@ -83,7 +83,7 @@ namespace EvveNex.ASRS.Repository
             try
             {
                 int r = 0;
-                using (connection = new OracleConnection(ConnectionStrings))
+                using (OracleConnection connection = new OracleConnection(ConnectionStrings))
                 {
                     connection.Open();
                     OracleCommand command = new OracleCommand();
@@ -113,7 +113,7 @@ namespace EvveNex.ASRS.Repository
             try
             {
                 int res = 0;
-                using (connection = new OracleConnection(ConnectionStrings))
+                using (OracleConnection connection = new OracleConnection(ConnectionStrings))
                 {
                     connection.Open();
                     OracleCommand command = new OracleCommand();
@@ -144,10 +144,10 @@ namespace EvveNex.ASRS.Repository
             {
                 DataSet ds = new DataSet();
 
-                using (connection = new OracleConnection(ConnectionStrings))
+                using (OracleConnection connection = new OracleConnection(ConnectionStrings))
                 {
                     connection.Open();
-                    command = new OracleCommand(sql, connection);
+                    OracleCommand command = new OracleCommand(sql, connection);
                     foreach (OracleParameter perm in parameters)
                     {
                         command.Parameters.Add(perm);
