@@ -57,15 +57,17 @@ namespace EvveNex.WMS.Repository.Wcs
                     CheckSeparateBO result = DapperHelper.Query<CheckSeparateBO>(sql).ToList<CheckSeparateBO>().FirstOrDefault();
 
                     // When the procedure returns no row, result is null and this throws; the catch
-                    // below swallows it and the outputs stay 0 and empty.
+                    // below then holds the command back (1) with the error as the message.
                     returnValue = result.ReturnValue;
                     msg = result.MSG;
 
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                returnValue = 1;
+                msg = ex.Message;
             }
 
 
