@@ -9,6 +9,8 @@ namespace EvveNex.WinService
 {
     public class NCSLog
     {
+        private static readonly Object lockobj = new object();
+
         /// <summary>
         /// 写入数据  文件日志
         /// </summary>
@@ -16,9 +18,7 @@ namespace EvveNex.WinService
         public static void Log(string info)
         {
             info = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + ":  " + info;
-            // The lock object is created anew on each call, so concurrent calls never wait on each
-            // other. Only one process-wide lock would serialize writes to the file.
-            Object lockobj = new object();
+            // One process-wide lock serializes writes to the file.
             lock (lockobj)
             {
                 // The "Path" setting is appended directly to the base directory, so it must be
