@@ -3,6 +3,7 @@ using EvveNex.ASRS.Repository;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Entity;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
@@ -245,8 +246,9 @@ namespace EvveNex.ASRS.Business
             string guid = Guid.NewGuid().ToString();
             // The temporary rows are written through this local context, while the procedure runs
             // through the class field. That works only because Save commits the rows to the
-            // database before the procedure is executed.
-            DBContext context = new DBContext();
+            // database before the procedure is executed. The local context is disposed when the
+            // method returns.
+            using DBContext context = new DBContext();
             IGenericRepository<TEMP_BASE_PART_CARGOSPACE> TmpCargoInfo = new GenericRepository<TEMP_BASE_PART_CARGOSPACE>(context);
 
             // If SelectIds is empty, no rows are inserted but the procedure is still called with
@@ -339,7 +341,9 @@ namespace EvveNex.ASRS.Business
         {
             try
             {
-
+                // The delete and the inserts below commit together, so a failed insert leaves the
+                // part's existing links as they were.
+                using DbContextTransaction tran = this.context.Database.BeginTransaction();
                 string sql = string.Empty;
                 string guid = Guid.NewGuid().ToString();
                 // All existing area links for the part are removed first, so the inserts below
@@ -366,6 +370,7 @@ namespace EvveNex.ASRS.Business
                         this.context.Database.ExecuteSqlCommand(sql, PartId ?? string.Empty, PartAreaId, System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), userNo ?? string.Empty, Ipirity ?? string.Empty);
                     }
                 }
+                tran.Commit();
             }
             catch (Exception ex)
             {
@@ -386,6 +391,8 @@ namespace EvveNex.ASRS.Business
             bool b = true;
             try
             {
+                // As in SetWLArea, the delete and the inserts commit together.
+                using DbContextTransaction tran = this.context.Database.BeginTransaction();
                 string sql = string.Empty;
                 sql = @"delete from BASE_PART_AREA  
                                          where PARTNUMBER=(select part.cpartnumber from base_part part 
@@ -405,6 +412,7 @@ namespace EvveNex.ASRS.Business
                                              where part.id={0}),{1},{2},{3},{4})";
                     this.context.Database.ExecuteSqlCommand(sql, wlId ?? string.Empty, s, System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), userNo ?? string.Empty, ipiority ?? string.Empty);
                 }
+                tran.Commit();
                 return b;
             }
             catch (Exception ex)

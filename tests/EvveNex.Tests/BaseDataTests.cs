@@ -52,6 +52,11 @@ namespace EvveNex.Tests
             Dictionary<string, string> yxj = q.GetWLAreaYXJ(part);
             Assert.Equal("3", yxj[a1]);
             Assert.Equal("0", yxj[a2]);
+            // A priority that is not a number fails the save, and the part keeps the links it had.
+            Assert.False(q.SetWLArea(new Dictionary<string, string> { { a1, a1 }, { a2, a2 } }, new Dictionary<string, string> { { a1, "2" }, { a2, "高" } }, part, "u"));
+            Assert.Equal(yxj, q.GetWLAreaYXJ(part));
+            Assert.False(q.SetWLAreaQY(part, "u", new Dictionary<string, string> { { a1, "高" } }, true));
+            Assert.Equal(yxj, q.GetWLAreaYXJ(part));
             Assert.True(q.SetCancelAllOperArea(part));
             Assert.False(q.SetCancelAllOperArea(part));
 
