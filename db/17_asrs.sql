@@ -214,12 +214,12 @@ END
 GO
 
 -- Forced completion of the unfinished commands @P_ID and/or @P_IDS (comma list) and their bill lines; @P_Msg lists the refusals.
-CREATE PROCEDURE dbo.Proc_AbnormalCompleteTaskProcess @P_ID nvarchar(50) = NULL, @P_IDS nvarchar(50) = NULL, @P_UserNo nvarchar(50) = NULL,
+CREATE PROCEDURE dbo.Proc_AbnormalCompleteTaskProcess @P_ID nvarchar(50) = NULL, @P_IDS nvarchar(4000) = NULL, @P_UserNo nvarchar(50) = NULL,
     @P_ReturnValue int = NULL OUTPUT, @P_Msg nvarchar(2500) = NULL OUTPUT
 AS
 BEGIN
     SET NOCOUNT ON
-    DECLARE @s nvarchar(200) = ISNULL(@P_ID + ',', '') + ISNULL(@P_IDS, '') + ',', @one nvarchar(50), @id int, @rv int, @m nvarchar(1500)
+    DECLARE @s nvarchar(max) = ISNULL(@P_ID + ',', '') + ISNULL(@P_IDS, '') + ',', @one nvarchar(50), @id int, @rv int, @m nvarchar(1500)
     SET @P_Msg = N''
     WHILE CHARINDEX(',', @s) > 0
     BEGIN

@@ -135,6 +135,17 @@ namespace EvveNex.Tests
             Assert.Equal("任务[" + t1 + "]已完成;任务[x]不存在;", ab.ErrorMessage);
             Assert.Equal("7|" + t2, Line("ALLOCATE_D", d2));
             Assert.Equal("7|异常完成", Val("select CmdSts + '|' + Result from CMD_MST where WmsTskId = @p0", int.Parse(t2)));
+
+            // a list of tasks longer than 50 characters is completed to its last task
+            var tasks = new System.Collections.Generic.List<int>();
+            while (string.Join(",", tasks).Length <= 50)
+            {
+                tasks.Add(EvveNex.ASRS.Business.Others.SqlDBCommon_ASRS.GetWmsTskID());
+                Sql("insert into CMD_MST (WmsTskId, CmdSts, LineId) values (@p0, '1', @p1)", tasks.Last(), p + "C");
+            }
+            var all = Run(new Proc_AbnormalCompleteTaskProcess { P_IDS = string.Join(",", tasks), P_UserNo = "u1" });
+            Assert.Equal((0, (string)null), (all.ReturnValue, all.ErrorMessage));
+            Assert.Equal(tasks.Count.ToString(), Val("select count(1) from CMD_MST where WmsTskId between @p0 and @p1 and CmdSts = '7' and Result = N'异常完成'", tasks.First(), tasks.Last()));
         }
 
         [Fact]

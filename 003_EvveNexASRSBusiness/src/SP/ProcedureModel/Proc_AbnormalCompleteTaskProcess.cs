@@ -25,9 +25,9 @@ namespace EvveNex.ASRS.Business.SP.ProcedureModel
         }
 
 		/// <summary>
-		/// P_IDS is limited to 50 characters, which limits how many ids fit in the list.
+		/// P_IDS is a comma list of task ids of up to 4000 characters.
 		/// </summary>
-		[SqlType(Size = 50, SqlType = SqlDbType.NVarChar, ParamName = "P_IDS", ParamDirection = ParameterDirection.Input)]
+		[SqlType(Size = 4000, SqlType = SqlDbType.NVarChar, ParamName = "P_IDS", ParamDirection = ParameterDirection.Input)]
         public String P_IDS
         {
             get;
