@@ -138,7 +138,18 @@ namespace EvveNex.Tests
                 Assert.Equal(("False|0", "有正在执行的AS/RS命令，请稍后再试！"), Crane(p + "B1"));
                 Sql("update SYS_CONFIG set config_value = '0' where code = '300002'");
 
+                // a put-back command that cannot be stored (its task id is taken) leaves the line and no take-out command
+                int taken = SqlDBCommon_ASRS.GetWmsTskID() + 2;
+                Sql("insert into CMD_MST (WmsTskId, CmdSts) values (@p0, '9')", taken);
+                Assert.Equal("False|0", Crane(p + "B1").Item1);
+                Assert.Equal("0", Val("select count(1) from CMD_MST where CTICKETCODE = @p0", p + "B"));
+                Sql("delete from CMD_MST where WmsTskId = @p0", taken);
+
+                // another stocktake's line on the same location keeps its state
+                Sql("insert into STOCK_CHECKBILL (id, cticketcode, cstatus) values (@p0, @p0, '0')", p + "X");
+                Sql("insert into STOCK_CHECKBILL_D (ids, id, cpositioncode, cinvcode, iqty, cstatus, asrs_status) values (@p0, @p1, @p2, @p3, 10, '0', 0)", p + "X1", p + "X", p + "L1", p + "P");
                 Assert.Equal(("True|1", ""), Crane(p + "B1"));
+                Assert.Equal("0", Val("select cast(asrs_status as int) from STOCK_CHECKBILL_D where ids = @p0", p + "X1"));
                 string task = Val("select cast(wmstskid as int) from STOCK_CHECKBILL_D where ids = @p0", p + "B1");
                 Assert.Equal("1|" + task + "|2", Val("select min(CmdMode) + '|' + cast(max(WmsTskId) as varchar(20)) + '|' + max(CmdMode) from CMD_MST where CTICKETCODE = @p0 group by cmdno", p + "B"));
                 Assert.Equal(("True|0", ""), Crane(p + "B1"));

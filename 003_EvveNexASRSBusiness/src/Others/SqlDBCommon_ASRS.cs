@@ -158,7 +158,12 @@ namespace EvveNex.ASRS.Business.Others
                              {
                             CmdSno = GetSEQ("ASRS_SNO_SEQ", 5);
                             wmstskid = GetWmsTskID();
-                            InsertCmd_Mst(wmstskid, CmdSno, Loc, "", LocSize, 1, str_Space, LineId, CmdNO, pscode, "盘点入库", checkCode, out errmsg);
+                            if (!InsertCmd_Mst(wmstskid, CmdSno, Loc, "", LocSize, 1, str_Space, LineId, CmdNO, pscode, "盘点入库", checkCode, out errmsg))
+                            {
+                                // the take-out command of the pair goes too, so the line stays as it was
+                                context.Database.ExecuteSqlCommand("DELETE FROM CMD_MST WHERE CmdSts = '0' AND CmdMode = '2' AND cmdno = {0}", CmdNO);
+                                return false;
+                            }
                             // state 0 to 1
                             Update_Cy_Status(checkCode, stockbilldentity.cpositioncode, wmstskid.ToString(),1);
                         }
@@ -636,6 +641,7 @@ namespace EvveNex.ASRS.Business.Others
             }
             catch (Exception ee)
             {
+                DBConnClose();
                 errmsg = ee.Message;
                 return false;
             }
