@@ -97,6 +97,8 @@ namespace EvveNex.Tests
             Assert.Equal((1, "该物料必须扫描SN！"), Receive(task, "S", "1"));
             Assert.Equal((1, "库位不存在！"), Receive(task, "N", "1", null, p + "X"));
             Assert.Equal((1, "入库数量超过通知单数量！"), Receive(task, "N", "11"));
+            // an empty quantity cannot be sent, and the call says so
+            Assert.NotNull(Receive(task, "N", "").Item2);
             Assert.Equal((0, (string)null), Receive(task, "S", "1", p + "SN1"));
             Assert.Equal((1, "SN已存在！"), Receive(task, "S", "1", p + "SN1"));
 

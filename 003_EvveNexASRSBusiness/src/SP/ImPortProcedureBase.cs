@@ -118,8 +118,9 @@ namespace EvveNex.ASRS.Business.SP
                 }
                 catch (Exception ex)
                 {
-                    // Errors are only logged, so the counts and ErrorMessage keep their earlier
-                    // values.
+                    // The error is logged, and its message goes to ErrorMessage. The counts keep
+                    // their earlier values.
+                    ErrorMessage = ex.Message;
                     Repository.DBLog.Log("");
                     Repository.DBLog.Log("ProcedureBase执行报错时间：" + DateTime.Now.ToString());
                     Repository.DBLog.Log("ProcedureBase Name：" + ProcedureName);

@@ -107,8 +107,9 @@ namespace EvveNex.ASRS.Business.SP
                 }
                 catch (Exception ex)
                 {
-                    // Errors are only logged. The caller sees ErrorMessage and ReturnValue as they
-                    // were before the call.
+                    // The error is logged, and its message goes to ErrorMessage, so the caller sees
+                    // the call as failed.
+                    ErrorMessage = ex.Message;
                     Repository.DBLog.Log("");
                     Repository.DBLog.Log("ProcedureBase执行报错时间：" + DateTime.Now.ToString());
                     Repository.DBLog.Log("ProcedureBase Name："+ProcedureName);

@@ -96,10 +96,11 @@ namespace EvveNex.ASRS.Business.SP
                                     // cannot contain one.
                                     if (sqlp.ParameterName.Equals(ppinfo.Name))
                                     {
-                                        // SetValue throws if the output type does not fit the
-                                        // property, for example DBNull into a string. The catch
-                                        // below logs it, and the remaining outputs are not copied.
-                                        ppinfo.SetValue(this, sqlp.Value);
+                                        // A NULL output sets the property to null (0 for a
+                                        // number), and a value of another type is converted to the
+                                        // property's type.
+                                        object value = sqlp.Value == DBNull.Value ? null : sqlp.Value;
+                                        ppinfo.SetValue(this, value == null || ppinfo.PropertyType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, ppinfo.PropertyType, System.Globalization.CultureInfo.InvariantCulture));
                                     }
                                 }
                             }
@@ -117,6 +118,8 @@ namespace EvveNex.ASRS.Business.SP
                     {
                         Repository.DBLog.Log("ProcedureBaseNew执行报错InnerException：" + ex.InnerException.Message);
                     }
+                    // The outputs have no error field, so the failure goes on to the caller.
+                    throw;
                 }
             }
         }
