@@ -427,9 +427,7 @@ namespace EvveNex.ASRS.Business.Import
                         if (!(dr["序號"] is System.DBNull))
                         {
                             // Sheet column 1 is skipped. Columns 0 and 2 to 12 fill the first
-                            // twelve values, and the sheet's name fills the thirteenth. The sheet
-                            // name is escaped by hand because it is concatenated into the format
-                            // text instead of being passed as an argument.
+                            // twelve values, and the sheet's name fills the thirteenth.
                             string sql2 = FormatSql(@"Insert into TEMP_IMPORT_SPACE_PART_AREA 
                                             values( '{0}', 
                                                     '{1}', 
@@ -443,11 +441,11 @@ namespace EvveNex.ASRS.Business.Import
                                                     '{9}', 
                                                     '{10}', 
                                                     '{11}',
-                                                    '" + EscapeSql(tableNames[tableIndex]) + @"'
+                                                    '{12}'
                                                     )",
                                            dr[0].ToString().Trim(), dr[2].ToString().Trim(), dr[3].ToString().Trim(),
                                            dr[4].ToString().Trim(), dr[5].ToString().Trim(), dr[6].ToString().Trim(), dr[7].ToString().Trim(), dr[8].ToString().Trim(),
-                                           dr[9].ToString().Trim(), dr[10].ToString().Trim(), dr[11].ToString().Trim(), dr[12].ToString().Trim());
+                                           dr[9].ToString().Trim(), dr[10].ToString().Trim(), dr[11].ToString().Trim(), dr[12].ToString().Trim(), tableNames[tableIndex]);
 
                             context.Database.ExecuteSqlCommand(sql2);
                         }
@@ -1206,8 +1204,8 @@ namespace EvveNex.ASRS.Business.Import
         /// <param name="filepath"></param>
         public void DataTableExport(DataTable data, string filepath)
         {
-            // Any exception during building or saving the workbook is swallowed. The caller gets
-            // no signal that the file was not written.
+            // Any exception during building or saving the workbook goes on to the caller, so a file
+            // that was not written does not pass unnoticed.
             try
             {
                 Workbook wb = new Workbook();
@@ -1236,7 +1234,7 @@ namespace EvveNex.ASRS.Business.Import
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
         #endregion        
