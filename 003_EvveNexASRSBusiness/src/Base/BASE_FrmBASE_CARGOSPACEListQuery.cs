@@ -17,8 +17,9 @@ namespace EvveNex.ASRS.Business.Base
   from BASE_PART_CARGOSPACE P inner JOIN base_cargospace bc ON P.cpositioncode=bc.cpositioncode
   AND CPARTNUMBER in '" + CINVCODE.Trim().EscapeSql() + @"' and nvl((select (bc.imaxcapacity- nvl((sum(sc.iqty)),0)) as qit from stock_current sc where sc.cpositioncode = bc.cpositioncode
                                             ),0)>'"+ sum.EscapeSql() + "'";
-            strSql += @" and rownum <= " + size.ToString();
             strSql += @"  order by IQTY";
+            // rownum is numbered before ORDER BY, so the first rows are taken after the ordering.
+            strSql = "select * from (" + strSql + ") where rownum <= " + size.ToString();
             return SqlDBHelp.ExecuteToDataTable(strSql);
         }
 
@@ -94,7 +95,7 @@ namespace EvveNex.ASRS.Business.Base
                                 from stock_current sc left join Stock_Current_SN scd on sc.id =scd.stock_ID 
                                 where scd.stocktype ='1' and sc.cinvcode =  '" + CINVCODE.Trim().EscapeSql() + @"'
                                 and  sc.cpositioncode not in(select t.cpositioncode from BASE_LINE_INFO t) ) t1 
-                                group by  t1.cpositioncode ,t1.cposition , t1.qty ,t1.sncode , t1.datecode                               
+                                group by  t1.cpositioncode ,t1.cposition ,t1.sncode                               
                           ) newS   where 1=1 ";
             if (isRight)
             {
@@ -105,7 +106,8 @@ namespace EvveNex.ASRS.Business.Base
                 strSql += " and newS.cpositioncode like '%" + CPOSITIONCODE.Trim().ToUpper().EscapeSql() + "%'";
             }
 
-            strSql += " and rownum <= " + size.ToString() + " order by newS.datecode ";
+            strSql += " order by newS.datecode ";
+            strSql = "select * from (" + strSql + ") where rownum <= " + size.ToString();
 
             return SqlDBHelp.ExecuteToDataTable(strSql);
 
@@ -120,8 +122,8 @@ namespace EvveNex.ASRS.Business.Base
                                             and sc.cinvcode = '" + CINVCODE.Trim().EscapeSql() + @"'),0)IQTY
   from BASE_PART_CARGOSPACE P inner JOIN base_cargospace bc ON P.cpositioncode=bc.cpositioncode
   AND CPARTNUMBER in '" + CINVCODE.Trim().EscapeSql() + @"'";
-            strSql += @" and rownum <= " + size.ToString();
             strSql += @"  order by cpositioncode";
+            strSql = "select * from (" + strSql + ") where rownum <= " + size.ToString();
             return SqlDBHelp.ExecuteToDataTable(strSql);
         }
 
