@@ -152,7 +152,8 @@ namespace EvveNex.ASRS.Business.RD
             // A qty of zero or below leaves iquantity unchanged.
             if (qty > 0)
             {
-                strSql += @" iquantity = " + qty.ToString() + ",";
+                // Written in invariant form, as a culture may write 1,5 for 1.5.
+                strSql += @" iquantity = " + qty.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
             }
             // Null skips the location columns. An empty string is still written.
             if (PositionCode != null)
@@ -168,6 +169,11 @@ namespace EvveNex.ASRS.Business.RD
                 strSql += @" cpositioncode = {0}, cposition = {1},";
                 parameters.Add(PositionCode);
                 parameters.Add(cPosition);
+            }
+            // Nothing to set: no row is updated.
+            if (strSql.EndsWith("set "))
+            {
+                return false;
             }
             // Removes the trailing comma left by the last SET item.
             strSql = strSql.Substring(0, strSql.Length - 1);

@@ -90,8 +90,8 @@ namespace EvveNex.ASRS.Business.RD
             }
             catch (Exception)
             {
-                // Any error returns an empty string, while a missing row returns null.
-                return "";
+                // Any error goes on to the caller, while a missing row returns null.
+                throw;
             }
         }
 
@@ -109,7 +109,7 @@ namespace EvveNex.ASRS.Business.RD
             string strSql = @"update InBill_D set ";
             if (qty > 0)
             {
-                strSql += @" iquantity = " + qty.ToString() + ",";
+                strSql += @" iquantity = " + qty.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
             }
             if (PositionCode != null)
             {
@@ -123,6 +123,11 @@ namespace EvveNex.ASRS.Business.RD
                 strSql += @" cpositioncode = {0}, cposition = {1},";
                 parameters.Add(PositionCode);
                 parameters.Add(cPosition);
+            }
+            // Nothing to set: no row is updated.
+            if (strSql.EndsWith("set "))
+            {
+                return false;
             }
             strSql = strSql.Substring(0, strSql.Length - 1);
             strSql += @" where ids={" + parameters.Count + "}";
@@ -147,16 +152,18 @@ namespace EvveNex.ASRS.Business.RD
             string strSql = @"update  obd set";
             if (qty > 0)
             {
-                strSql += @" obd.iquantity = " + qty.ToString() + ",";
+                strSql += @" obd.iquantity = " + qty.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
             }
             // "" sets LINE_QTY to NULL. A value of zero or below leaves it unchanged. Non-numeric
             // text throws FormatException. Null converts to 0 and so leaves it unchanged.
+            // Quantities go into the SQL text as parsed numbers in invariant form (the user's
+            // culture may write 1,5).
             if (Line_Qty != "")
             {
                 decimal dline_qty = Convert.ToDecimal(Line_Qty);
                 if (dline_qty > 0)
                 {
-                    strSql += @" obd.LINE_QTY = " + Line_Qty + ",";
+                    strSql += @" obd.LINE_QTY = " + dline_qty.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
                 }
             }
             else
@@ -170,6 +177,11 @@ namespace EvveNex.ASRS.Business.RD
                 strSql += @" obd.cpositioncode = {0}, obd.cposition = (select bcs.cposition from base_cargospace bcs where bcs.cpositioncode={1}),";
                 parameters.Add(PositionCode);
                 parameters.Add(PositionCode.Trim().ToUpper());
+            }
+            // Nothing to set: no row is updated.
+            if (strSql.EndsWith("set"))
+            {
+                return false;
             }
             strSql = strSql.Substring(0, strSql.Length - 1);
             // The where index is 0 without a location and 2 with one, matching the number of
