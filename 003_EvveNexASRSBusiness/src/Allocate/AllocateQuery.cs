@@ -61,9 +61,8 @@ namespace EvveNex.ASRS.Business.Allocate
             }
             catch (Exception )
             {
-                // Any query failure is reported as "not repeated", so a database error never
-                // blocks the caller here.
-                isRepeat = false;
+                // A query failure goes on to the caller rather than reading as "not repeated".
+                throw;
             }
             return isRepeat;
         }
@@ -581,9 +580,9 @@ namespace EvveNex.ASRS.Business.Allocate
                                                        WHERE    cpositioncode = '{0}'
                                                      )", EscapeSql(cpositioncode));
             string cdefine2 = SqlDBHelp.ExecuteScalar(sql);
-            // Any cdefine2 value other than "1" counts as this kind of location, including the
-            // empty string from ISNULL.
-            if (cdefine2 != "1") return true;
+            // Only cdefine2 "0" counts as this kind of location; an empty flag or an unknown
+            // position is neither kind.
+            if (cdefine2 == "0") return true;
             else return false;
         }
 
@@ -601,9 +600,9 @@ namespace EvveNex.ASRS.Business.Allocate
                                                        WHERE    cpositioncode = '{0}'
                                                      )", EscapeSql(cpositioncode));
             string cdefine2 = SqlDBHelp.ExecuteScalar(sql);
-            // Any value other than "0" returns true here, so a location can satisfy both this
-            // check and IsLKCargospace, for example when cdefine2 is empty.
-            if (cdefine2 != "0") return true;
+            // Only cdefine2 "1" counts as this kind of location, so no location satisfies both
+            // this check and IsLKCargospace.
+            if (cdefine2 == "1") return true;
             else return false;
         }
 
