@@ -124,6 +124,8 @@ namespace EvveNex.Tests
             Assert.Equal(6m, qty);
             Assert.Equal("240101", dc);
             Assert.False(Comm_Function.Fun_GetDateNum_FromBatch(k + "X", k + "P", k + "L1", 0, "", "", out qty, out dc));
+            Assert.Equal("240101", Comm_Function.GetDateCode_FromBatch(k + "B", k + "P", k + "L1"));
+            Assert.Equal("", Comm_Function.GetDateCode_FromBatch(k + "B", k + "P", k + "L2"));
             Assert.False(Comm_Function.Fun_CheckPart_ExpDays("240101", k + "P", "", "", "", out msg));
             Assert.True(Comm_Function.Fun_CheckPart_ExpDays(DateTime.Now.ToString("yyMMdd"), k + "P", "", "", "", out msg));
 

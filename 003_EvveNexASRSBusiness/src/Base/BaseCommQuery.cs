@@ -581,9 +581,9 @@ namespace EvveNex.ASRS.Business.Base
             }
             catch (Exception ex)
             {
-                // An exception returns false with an empty errmsg, which looks the same as
-                // passing.
-                result = false;
+                // A failed query fails the check, with the error as errmsg.
+                errmsg = ex.Message;
+                result = true;
             }
             return result;
         }
@@ -621,7 +621,8 @@ namespace EvveNex.ASRS.Business.Base
             }
             catch (Exception ex)
             {
-                result = false;
+                errmsg = ex.Message;
+                result = true;
             }
             return result;
         }
@@ -779,6 +780,8 @@ namespace EvveNex.ASRS.Business.Base
             }
             catch (Exception ex)
             {
+                // A failed query returns false with the error as vdatecode instead of "0".
+                vdatecode = ex.Message;
                 result = false;
             }
             return result;

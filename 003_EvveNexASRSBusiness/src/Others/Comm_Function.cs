@@ -221,8 +221,9 @@ namespace EvveNex.ASRS.Business.Others
                     flag = true;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                vdatecode = ex.Message;
                 flag = false;
             }
             return flag;
@@ -255,9 +256,10 @@ namespace EvveNex.ASRS.Business.Others
                     flag = true;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                flag = false;
+                errmsg = ex.Message;
+                flag = true;
             }
             return flag;
         }
@@ -290,9 +292,10 @@ namespace EvveNex.ASRS.Business.Others
                     flag = true;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                flag = false;
+                errmsg = ex.Message;
+                flag = true;
             }
             return flag;
         }
@@ -325,9 +328,10 @@ namespace EvveNex.ASRS.Business.Others
                     flag = true;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                flag = false;
+                errmsg = ex.Message;
+                flag = true;
             }
             return flag;
         }
@@ -446,7 +450,7 @@ namespace EvveNex.ASRS.Business.Others
                                             inner join stock_current st on st.id=sn.stock_id
                                             where st.cinvcode='{0}' and st.cpositioncode='{1}'
                                             and sn.sncode='{2}'", SqlText(cinvcode), SqlText(cpositioncode), SqlText(cbatch));
-            return SqlDBHelp.ExecuteScalar(sql).ToString();
+            return SqlDBHelp.ExecuteScalar(sql) ?? "";
         }
 
         /// <summary>
