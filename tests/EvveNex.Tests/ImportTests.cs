@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
+using EvveNex.ASRS.Business.Base;
 using EvveNex.ASRS.Business.Import;
 using NPOI.SS.UserModel;
 using Xunit;
@@ -111,6 +113,14 @@ namespace EvveNex.Tests
             Assert.Equal("验证失败！<br>错误消息如下:<br>区" + k + "第1行:物料" + k + "Q不存在\r\n", imp.ImportTEMP_IMPORT_SPACE_PART_AREA(ds, names, "u"));
             Assert.Equal("1,1", Val(@"select concat((select count(*) from BASE_PART_AREA where area_id = @p0), ',',
                 (select count(*) from BASE_PART_CARGOSPACE where cpositioncode = @p1))", k + "A", k + "L"));
+
+            // the other message reader gives all of a check's messages once, then removes them
+            Sql("insert into CHECKERRORMSG (guid, errormsg) values (@p0, @p1), (@p0, @p2)", k + "G", "料号1不存在", "料号2不存在");
+            var messages = new ErrorMsgQuery();
+            string text = messages.GetErrorMsg(k + "G");
+            Assert.Equal(new[] { "料号1不存在", "料号2不存在" }, text.Split(new[] { "\r\n" }, StringSplitOptions.None).Take(2).OrderBy(m => m));
+            Assert.EndsWith("不存在\r\n", text);
+            Assert.Equal("", messages.GetErrorMsg(k + "G"));
         }
 
         [Fact]
