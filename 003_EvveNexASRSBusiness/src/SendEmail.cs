@@ -122,7 +122,7 @@ namespace EvveNex.ASRS.Business
                 //创建发件人
                 System.Net.Mail.MailAddress from = new System.Net.Mail.MailAddress(userName, strfrom);
                 //创建邮件
-                System.Net.Mail.MailMessage message = new System.Net.Mail.MailMessage();
+                using System.Net.Mail.MailMessage message = new System.Net.Mail.MailMessage();
 
                 //邮件标题
                 message.Subject = StringEncoding.UTF8Formate(subj);
@@ -161,7 +161,7 @@ namespace EvveNex.ASRS.Business
                 message.IsBodyHtml = true;
                 message.Priority = System.Net.Mail.MailPriority.Normal;
                 //创建smtpclient对象
-                System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient();
+                using System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient();
                 //邮件服务器地址
                 client.Host = smtpserver;
                 //客户端对象，服务器端口默认25
@@ -210,7 +210,7 @@ namespace EvveNex.ASRS.Business
                 //创建发件人
                 System.Net.Mail.MailAddress from = new System.Net.Mail.MailAddress(userName, strfrom);
                 //创建邮件
-                System.Net.Mail.MailMessage message = new System.Net.Mail.MailMessage();
+                using System.Net.Mail.MailMessage message = new System.Net.Mail.MailMessage();
 
                 //邮件标题
                 message.Subject = subj;
@@ -246,7 +246,7 @@ namespace EvveNex.ASRS.Business
                 message.IsBodyHtml = true;
                 message.Priority = System.Net.Mail.MailPriority.Normal;
                 //创建smtpclient对象
-                System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient();
+                using System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient();
                 //邮件服务器地址
                 client.Host = smtpserver;
                 //客户端对象，服务器端口默认25
