@@ -9,7 +9,7 @@ using System.Web.UI.WebControls;
 namespace EvveNex.ASRS.Business
 {
     [System.ComponentModel.DefaultProperty("Text")]
-    [System.Web.UI.ToolboxData("<{0}:OutPutButton runat=server></{0}:OutPutButton>")]
+    [System.Web.UI.ToolboxData("<{0}:ExcelButton runat=server></{0}:ExcelButton>")]
      public    class ExcelButton : System.Web.UI.WebControls.Button
     {
         public delegate System.Data.DataTable GetExportToExcelSourceHandler();
@@ -237,7 +237,7 @@ namespace EvveNex.ASRS.Business
 
             Parent.Page.Response.AddHeader("Content-Disposition", "attachment;filename=" + System.Web.HttpUtility.UrlEncode(ExcelName, System.Text.Encoding.UTF8) + ".xls");
 
-            Parent.Page.Response.Charset = "UTF-8";
+            Parent.Page.Response.Charset = "UTF-16";
 
             Parent.Page.Response.ContentEncoding = System.Text.Encoding.Unicode;
 
