@@ -25,7 +25,8 @@ namespace EvveNex.ASRS.Business.Mixed
 						@" select dbo.Fun_GetOperatorInfo(v.CREATERUSER,'1') AS CREATERUSERName,v.*,s.FLAG_NAME AS cstatusname,otype.FLAG_NAME AS OTYPENAME from OUTMIXED v
 									   INNER JOIN dbo.V_SYS_PARAMETER s WITH(NOLOCK) ON s.FLAG_ID= v.CSTATUS AND s.FLAG_TYPE='MixedStatus' AND s.LANGUAGEID='" + System.Threading.Thread.CurrentThread.CurrentCulture.Name + @"' INNER JOIN dbo.V_SYS_PARAMETER otype WITH(NOLOCK) ON otype.FLAG_ID= v.OTYPE AND otype.FLAG_TYPE='OUTTYPE' AND otype.LANGUAGEID='" + System.Threading.Thread.CurrentThread.CurrentCulture.Name + @"' where 1=1 ";
             string strSqlTotalCount = "" +
-                 @" select count(1) from OUTMIXED v where 1=1";
+                 @" select count(1) from OUTMIXED v
+									   INNER JOIN dbo.V_SYS_PARAMETER s WITH(NOLOCK) ON s.FLAG_ID= v.CSTATUS AND s.FLAG_TYPE='MixedStatus' AND s.LANGUAGEID='" + System.Threading.Thread.CurrentThread.CurrentCulture.Name + @"' INNER JOIN dbo.V_SYS_PARAMETER otype WITH(NOLOCK) ON otype.FLAG_ID= v.OTYPE AND otype.FLAG_TYPE='OUTTYPE' AND otype.LANGUAGEID='" + System.Threading.Thread.CurrentThread.CurrentCulture.Name + @"' where 1=1";
             string strWhereSql = string.Empty;
 
             //3、条件
