@@ -335,12 +335,13 @@ namespace SqlServerStandIn
             return r;
         }
 
-        private string OrderBy(OrderByClause order, Scope scope)
+        /// <summary>inWindow: for a window's ORDER BY, which can't name the select list's aliases.</summary>
+        private string OrderBy(OrderByClause order, Scope scope, bool inWindow = false)
         {
             var parts = new List<string>();
             foreach (ExpressionWithSortOrder e in order.OrderByElements)
             {
-                Expr x = OrderExpression(e.Expression, scope);
+                Expr x = OrderExpression(e.Expression, scope, inWindow);
                 string s = x.Sql;
                 if (SqlTypes.IsString(x.Type))
                 {
@@ -355,7 +356,7 @@ namespace SqlServerStandIn
             return string.Join(", ", parts);
         }
 
-        private Expr OrderExpression(ScalarExpression e, Scope scope)
+        private Expr OrderExpression(ScalarExpression e, Scope scope, bool inWindow)
         {
             if (scope.Outputs != null)
             {
@@ -366,7 +367,7 @@ namespace SqlServerStandIn
                     if (o != null)
                     {
                         // As in SQL Server, a select-list alias wins over a column of the same name.
-                        return new Expr(Q(o.SqlAlias), o.Type);
+                        return new Expr(inWindow ? o.Sql : Q(o.SqlAlias), o.Type);
                     }
                 }
                 if (e is IntegerLiteral il)
@@ -374,7 +375,7 @@ namespace SqlServerStandIn
                     int i = int.Parse(il.Value, CultureInfo.InvariantCulture);
                     if (i >= 1 && i <= scope.Outputs.Count)
                     {
-                        return new Expr(Q(scope.Outputs[i - 1].SqlAlias), scope.Outputs[i - 1].Type);
+                        return new Expr(inWindow ? scope.Outputs[i - 1].Sql : Q(scope.Outputs[i - 1].SqlAlias), scope.Outputs[i - 1].Type);
                     }
                 }
             }
@@ -453,6 +454,7 @@ namespace SqlServerStandIn
                 sb.Append("DISTINCT ");
             }
             sb.Append(string.Join(", ", items));
+            int listEnd = sb.Length;
             sb.Append(from);
             if (qs.WhereClause != null)
             {
@@ -484,7 +486,20 @@ namespace SqlServerStandIn
                 sb.Append(" ORDER BY ").Append(OrderBy(qs.OrderByClause, scope));
                 q.HasOrderOrLimit = true;
             }
-            if (qs.TopRowFilter != null && !qs.TopRowFilter.Percent)
+            if (qs.TopRowFilter != null && !qs.TopRowFilter.Percent && qs.TopRowFilter.WithTies)
+            {
+                if (qs.OrderByClause == null)
+                {
+                    throw new SqlErrorException("The TOP N WITH TIES clause is not allowed without a corresponding ORDER BY clause.", 1062);
+                }
+                // WITH TIES: the rows ranked within the first n, so those that tie with the last
+                // of the n come as well.
+                sb.Insert(listEnd, ", RANK() OVER (ORDER BY " + OrderBy(qs.OrderByClause, scope, true) + ") AS \"__ties\"");
+                sb.Insert(0, "SELECT " + string.Join(", ", q.Columns.Select(c => Q(c.SqlAlias))) + " FROM (");
+                sb.Append(") WHERE \"__ties\" <= ").Append(Scalar(qs.TopRowFilter.Expression, scope).Sql).Append(" ORDER BY \"__ties\"");
+                q.HasOrderOrLimit = true;
+            }
+            else if (qs.TopRowFilter != null && !qs.TopRowFilter.Percent)
             {
                 sb.Append(" LIMIT ").Append(Scalar(qs.TopRowFilter.Expression, scope).Sql);
                 q.HasOrderOrLimit = true;
