@@ -25,8 +25,8 @@ namespace EvveNex.ExternalService
         public static string ReturnMSG(string requestId, string status, string msg)
         {
             // requestId is not used. status and msg end up wrapped in literal quote characters
-            // inside the elements.
-            string returnXML = string.Format("<response><srvver>2.0</srvver><srvcode>000</srvcode><payload><param key=\"std_data\" type=\"xml\"><data_response><execution><status>\"{0}\"</status>  <description>\"{1}\"</description>= /></execution></data_response></param></payload></response>", status, msg);
+            // inside the elements; both are XML-escaped, so a message holding < or & still parses.
+            string returnXML = string.Format("<response><srvver>2.0</srvver><srvcode>000</srvcode><payload><param key=\"std_data\" type=\"xml\"><data_response><execution><status>\"{0}\"</status>  <description>\"{1}\"</description>= /></execution></data_response></param></payload></response>", System.Security.SecurityElement.Escape(status), System.Security.SecurityElement.Escape(msg));
             return returnXML;
         }
 
@@ -88,8 +88,8 @@ namespace EvveNex.ExternalService
             }
             catch
             {
-                // On any failure the whole input is returned instead of a value.
-                requestid = xml;
+                // On any failure (no such element, or text that is not XML) the value is empty.
+                requestid = "";
                 return requestid;
             }
         }
@@ -119,9 +119,11 @@ namespace EvveNex.ExternalService
                 return null;
             }
 
-            //发送二进制数据作为请求体
-            stream.Write(bs, 0, bs.Length);
-            stream.Close();//关闭流
+            //发送二进制数据作为请求体，写入失败时也关闭流
+            using (stream)
+            {
+                stream.Write(bs, 0, bs.Length);
+            }
 
 
             using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -275,8 +277,9 @@ namespace EvveNex.ExternalService
         }
 
         /// <summary>
-        /// Returns at most maxno lines changed after ddate, oldest first, so the last row carries
-        /// the latest time in the batch.
+        /// Returns the first maxno lines changed after ddate, oldest first, and any further lines
+        /// with the same time as the last of them, so the last row carries the latest time in the
+        /// batch.
         /// </summary>
         public static string processXMLNew(string caseName, int maxno, bool needpage, string ddate, string cWhCode, string cinvType, string cRdCode)
         {
@@ -291,17 +294,18 @@ namespace EvveNex.ExternalService
                     // Lastupdatetime is the modify time when it is not earlier than the verify
                     // time, otherwise the verify time; a null modify time also falls back to the
                     // verify time. The test is strict, so a row stamped exactly at ddate is
-                    // skipped.
-                    str = "<sql value=\"SELECT TOP " + maxno + " ROW_NUMBER() over (order by t.Lastupdatetime asc ) AS row,* FROM (select  a.cRdCode,a.dnverifytime,a.dnmodifytime,a.ID,a.cWhCode,a.cCode,a.cVouchType,a.cCusCode,b.cInvCode,b.iQuantity,b.cBVencode,b.csocode,b.irowno,  case when a.dnmodifytime is null then a.dnverifytime        when DATEDIFF(SECOND,a.dnverifytime,a.dnmodifytime)>=0 then a.dnmodifytime       else a.dnverifytime END AS 'Lastupdatetime'   from RdRecord10 a JOIN rdRecords10 b ON a.ID = b.ID where a.cWhCode = '" + cWhCode + "' and a.cRdCode in (" + cRdCode + ") ) t where t.Lastupdatetime > '" + ddate + "' order by t.Lastupdatetime asc\"></sql>";
+                    // skipped; WITH TIES returns every line that shares the last row's time, so
+                    // a batch never ends inside one time and the strict test loses no line.
+                    str = "<sql value=\"SELECT TOP " + maxno + " WITH TIES ROW_NUMBER() over (order by t.Lastupdatetime asc ) AS row,* FROM (select  a.cRdCode,a.dnverifytime,a.dnmodifytime,a.ID,a.cWhCode,a.cCode,a.cVouchType,a.cCusCode,b.cInvCode,b.iQuantity,b.cBVencode,b.csocode,b.irowno,  case when a.dnmodifytime is null then a.dnverifytime        when DATEDIFF(SECOND,a.dnverifytime,a.dnmodifytime)>=0 then a.dnmodifytime       else a.dnverifytime END AS 'Lastupdatetime'   from RdRecord10 a JOIN rdRecords10 b ON a.ID = b.ID where a.cWhCode = '" + cWhCode + "' and a.cRdCode in (" + cRdCode + ") ) t where t.Lastupdatetime > '" + ddate + "' order by t.Lastupdatetime asc\"></sql>";
                     break;
                 case "WS_OTHERINASN_U8":
-                    str = "<sql value=\"SELECT TOP " + maxno + " ROW_NUMBER() over (order by t.Lastupdatetime asc ) AS row,* FROM (select  a.cRdCode,a.dnverifytime,a.dnmodifytime,a.ID,a.cWhCode,a.cCode,a.cVouchType,a.cCusCode,b.cInvCode,b.iQuantity,b.cBVencode,b.csocode,b.irowno,  case when a.dnmodifytime is null then a.dnverifytime        when DATEDIFF(SECOND,a.dnverifytime,a.dnmodifytime)>=0 then a.dnmodifytime       else a.dnverifytime END AS 'Lastupdatetime'   from RdRecord08 a JOIN rdRecords08 b ON a.ID = b.ID where a.cWhCode = '" + cWhCode + "' and a.cRdCode in (" + cRdCode + ") ) t where t.Lastupdatetime > '" + ddate + "'  order by t.Lastupdatetime asc\"></sql>";
+                    str = "<sql value=\"SELECT TOP " + maxno + " WITH TIES ROW_NUMBER() over (order by t.Lastupdatetime asc ) AS row,* FROM (select  a.cRdCode,a.dnverifytime,a.dnmodifytime,a.ID,a.cWhCode,a.cCode,a.cVouchType,a.cCusCode,b.cInvCode,b.iQuantity,b.cBVencode,b.csocode,b.irowno,  case when a.dnmodifytime is null then a.dnverifytime        when DATEDIFF(SECOND,a.dnverifytime,a.dnmodifytime)>=0 then a.dnmodifytime       else a.dnverifytime END AS 'Lastupdatetime'   from RdRecord08 a JOIN rdRecords08 b ON a.ID = b.ID where a.cWhCode = '" + cWhCode + "' and a.cRdCode in (" + cRdCode + ") ) t where t.Lastupdatetime > '" + ddate + "'  order by t.Lastupdatetime asc\"></sql>";
                     break;
                 case "WS_SALESOUTASN_U8":
-                    str = "<sql value=\"SELECT TOP " + maxno + " ROW_NUMBER() over (order by t.Lastupdatetime asc ) AS row,* FROM (select  a.cRdCode,a.dnverifytime,a.dnmodifytime,a.ID,a.cWhCode,a.cCode,a.cVouchType,a.cCusCode,b.cInvCode,b.iQuantity,b.cBVencode,b.csocode,b.irowno,  case when a.dnmodifytime is null then a.dnverifytime        when DATEDIFF(SECOND,a.dnverifytime,a.dnmodifytime)>=0 then a.dnmodifytime       else a.dnverifytime END AS 'Lastupdatetime'   from RdRecord32 a JOIN rdRecords32 b ON a.ID = b.ID where a.cWhCode = '" + cWhCode + "' and a.cRdCode in (" + cRdCode + ") ) t where t.Lastupdatetime > '" + ddate + "' order by t.Lastupdatetime asc\"></sql>";
+                    str = "<sql value=\"SELECT TOP " + maxno + " WITH TIES ROW_NUMBER() over (order by t.Lastupdatetime asc ) AS row,* FROM (select  a.cRdCode,a.dnverifytime,a.dnmodifytime,a.ID,a.cWhCode,a.cCode,a.cVouchType,a.cCusCode,b.cInvCode,b.iQuantity,b.cBVencode,b.csocode,b.irowno,  case when a.dnmodifytime is null then a.dnverifytime        when DATEDIFF(SECOND,a.dnverifytime,a.dnmodifytime)>=0 then a.dnmodifytime       else a.dnverifytime END AS 'Lastupdatetime'   from RdRecord32 a JOIN rdRecords32 b ON a.ID = b.ID where a.cWhCode = '" + cWhCode + "' and a.cRdCode in (" + cRdCode + ") ) t where t.Lastupdatetime > '" + ddate + "' order by t.Lastupdatetime asc\"></sql>";
                     break;
                 case "WS_OTHEROUTASN_U8":
-                    str = "<sql value=\"SELECT TOP " + maxno + " ROW_NUMBER() over (order by t.Lastupdatetime asc ) AS row,* FROM (select  a.cRdCode,a.dnverifytime,a.dnmodifytime,a.ID,a.cWhCode,a.cCode,a.cVouchType,a.cCusCode,b.cInvCode,b.iQuantity,b.cBVencode,b.csocode,b.irowno,  case when a.dnmodifytime is null then a.dnverifytime        when DATEDIFF(SECOND,a.dnverifytime,a.dnmodifytime)>=0 then a.dnmodifytime       else a.dnverifytime END AS 'Lastupdatetime'   from RdRecord09 a JOIN rdRecords09 b ON a.ID = b.ID where a.cWhCode = '" + cWhCode + "' and a.cRdCode in (" + cRdCode + ") ) t where t.Lastupdatetime > '" + ddate + "' order by t.Lastupdatetime asc\"></sql>";
+                    str = "<sql value=\"SELECT TOP " + maxno + " WITH TIES ROW_NUMBER() over (order by t.Lastupdatetime asc ) AS row,* FROM (select  a.cRdCode,a.dnverifytime,a.dnmodifytime,a.ID,a.cWhCode,a.cCode,a.cVouchType,a.cCusCode,b.cInvCode,b.iQuantity,b.cBVencode,b.csocode,b.irowno,  case when a.dnmodifytime is null then a.dnverifytime        when DATEDIFF(SECOND,a.dnverifytime,a.dnmodifytime)>=0 then a.dnmodifytime       else a.dnverifytime END AS 'Lastupdatetime'   from RdRecord09 a JOIN rdRecords09 b ON a.ID = b.ID where a.cWhCode = '" + cWhCode + "' and a.cRdCode in (" + cRdCode + ") ) t where t.Lastupdatetime > '" + ddate + "' order by t.Lastupdatetime asc\"></sql>";
                     break;
                 default:
                     str = "<sql value=\" \"></sql>";

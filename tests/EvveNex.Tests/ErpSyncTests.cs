@@ -66,7 +66,17 @@ namespace EvveNex.Tests
         {
             Erp("insert into customer (cCusCode, cCusName, cCusMnemCode, dModifyDate) values (@p0, @p1, 'AC', @p4), (@p2, @p3, NULL, @p4), (@p5, NULL, NULL, @p4)",
                 p + "C1", "Acme " + p, p + "C2", "Beta " + p, t0, p + "C3");
-            Run(new DataSync().SyncCUSTOMER);
+            // a first run: no earlier run and no start date (SYS_CONFIG 900001) takes every customer
+            string start = Db.Val("select config_value from SYS_CONFIG where code = '900001'");
+            Db.Sql("delete from SYS_CONFIG where code = '900001'; delete from Base_Interface_RunTime where CDEFINE1 = 'WS_CUSTOMER_U8'");
+            try
+            {
+                Run(new DataSync().SyncCUSTOMER);
+            }
+            finally
+            {
+                Db.Sql("insert into SYS_CONFIG (code, config_value, config_desc) values ('900001', @p0, N'ERP接口首次同步起始日期')", start);
+            }
             Assert.Equal(new[] { "Acme " + p + "|AC|0", "Beta " + p + "||0" },
                 Wms("select cclientname + '|' + calias + '|' + cstatus from BASE_CLIENT where cclientid like @p order by cclientid", new { p = p + "%" }));
             Assert.Contains("客户名称不能为空", Log("WS_CUSTOMER_U8", p + "C3"));
@@ -75,6 +85,12 @@ namespace EvveNex.Tests
             Run(new DataSync().SyncCUSTOMER);
             Assert.Equal(new[] { "Acme2 " + p, "Beta " + p }, Wms("select cclientname from BASE_CLIENT where cclientid like @p order by cclientid", new { p = p + "%" }));
             Assert.Equal("OK", Log("WS_CUSTOMER_U8", "Acme2 " + p));
+
+            // a new name with a mnemonic code too long: the row is refused whole, its new name is not kept
+            Erp("update customer set cCusName = @p0, cCusMnemCode = @p1, dModifyDate = @p2 where cCusCode = @p3", "Beta2 " + p, new string('M', 51), DateTime.Now, p + "C2");
+            Run(new DataSync().SyncCUSTOMER);
+            Assert.Equal(new[] { "Acme2 " + p, "Beta " + p }, Wms("select cclientname from BASE_CLIENT where cclientid like @p order by cclientid", new { p = p + "%" }));
+            Assert.Contains("助记码长度不能超过50", Log("WS_CUSTOMER_U8", "Beta2 " + p));
         }
 
         [Fact]
@@ -95,6 +111,12 @@ namespace EvveNex.Tests
             Assert.Equal(new[] { "Bolt2 " + p, "Nut " + p }, Wms("select cpartname from BASE_PART where cpartnumber like @p order by cpartnumber", new { p = p + "%" }));
             Assert.Equal(2, Wms("select area_id from BASE_PART_AREA where partnumber like @p", new { p = p + "%" }).Length);
             Assert.Equal("OK", Log("WS_MATERIAL_U8", "Bolt2 " + p));
+
+            // a new name with a unit too long: the row is refused whole, its new name is not kept
+            Erp("update inventory set cInvName = @p0, cVUnit = @p1, dModifyDate = @p2 where cInvCode = @p3", "Nut2 " + p, new string('U', 21), DateTime.Now, p + "P2");
+            Run(new DataSync().SyncMATERIAL);
+            Assert.Equal(new[] { "Bolt2 " + p, "Nut " + p }, Wms("select cpartname from BASE_PART where cpartnumber like @p order by cpartnumber", new { p = p + "%" }));
+            Assert.Contains("单位长度不能超过20", Log("WS_MATERIAL_U8", "Nut2 " + p));
         }
 
         [Fact]
@@ -133,6 +155,20 @@ namespace EvveNex.Tests
             Run(new DataSync().SyncPDTINASN);
             Assert.Equal(new[] { "1|Motor " + p + "|5.0000|XL|", "2|" + p + "M2|3.0000|XL|", "3|" + p + "M3|1.0000|XL|", "1|Motor " + p + "|4.0000|XL|" + p + "V" }, Lines("INASN", "LineID"));
             Assert.Equal("OK", Log("WS_PDTINASN_U8", p + "M3"));
+
+            // voucher a changed to an unknown customer: its lines are refused and keep their quantities;
+            // a voucher whose notice is in work is refused by its code (one with an '&');
+            // a voucher of 51 lines, one more than a batch (SYS_CONFIG 010001), comes whole
+            Erp("update RdRecord10 set dnmodifytime = @p0, cCusCode = @p1 where ID = @p2", DateTime.Now, p + "X", a);
+            Erp("update rdRecords10 set iQuantity = 9 where ID = @p0 and irowno = 1", a);
+            DapperHelper.Execute("insert into INASN (id, cticketcode, cerpcode, itype, cstatus, ccreateownercode) values (@id, @id, @id, '46', '1', 'ERP')", new { id = p + "R&D" });
+            Voucher("10", "102", p + "R&D", p + "V", DateTime.Now.AddSeconds(1), p + "M1", 1, 1);
+            int c = Voucher("08", "109", p + "OC", null, DateTime.Now.AddSeconds(1));
+            Erp("with n as (select 1 as i union all select i + 1 from n where i < 51) insert into rdRecords08 (ID, cInvCode, iQuantity, irowno) select @p0, @p1, 1, i from n", c, p + "M1");
+            Run(() => result = new DataSync().SyncINASNManual(), 2);
+            Assert.Equal("第1条数据客户编码在WMS中不存在!第2条数据客户编码在WMS中不存在!第3条数据客户编码在WMS中不存在!第4条数据" + p + "R&D已经开始作业!", result);
+            Assert.Equal(new[] { "5.0000", "3.0000", "1.0000" }, Wms("select cast(d.iquantity as varchar(20)) from INASN_D d join INASN h on h.id = d.id where h.cerpcode = @p order by d.LineID", new { p = p + "PA" }));
+            Assert.Equal(51, Wms("select d.ids from INASN_D d join INASN h on h.id = d.id where h.cerpcode = @p", new { p = p + "OC" }).Length);
         }
 
         [Fact]

@@ -290,8 +290,9 @@ namespace EvveNex.ExternalService.EvdaVio
 
 
             // The fallback value when there is no previous run record and config 900001 is
-            // missing.
-            interfacelstrundate = " ";
+            // missing: 1900-01-01, the date SQL Server reads a blank date as, so the ERP query
+            // takes every row and the WS_ methods can parse it.
+            interfacelstrundate = "1900-01-01 00:00:00.000";
             // 从WMS中获取上次执行的时间
             var baseInterface_RunTime = context.Base_Interface_RunTime.Where(x => x.CDEFINE1 == caseName.Trim()).OrderByDescending(x => x.RUNTIME).FirstOrDefault();
             if (baseInterface_RunTime != null && baseInterface_RunTime.RUNTIME != null)
@@ -498,6 +499,7 @@ namespace EvveNex.ExternalService.EvdaVio
                             runTime = DateTime.Now;
                             foreach (var row in lines)
                             {
+                                UndoRejectedChanges(modContext);
                                 num++;
                                 bool isAdd = true;
 
@@ -614,6 +616,7 @@ namespace EvveNex.ExternalService.EvdaVio
                                     break;
                                 }
                             }
+                            UndoRejectedChanges(modContext);
                         }
                     }
                     else
@@ -701,6 +704,7 @@ namespace EvveNex.ExternalService.EvdaVio
                             runTime = DateTime.Now;
                             foreach (var row in lines)
                             {
+                                UndoRejectedChanges(modContext);
                                 num++;
                                 bool isAdd = true;
 
@@ -949,11 +953,12 @@ namespace EvveNex.ExternalService.EvdaVio
                                     strCheck = strCheck + "第" + num.ToString() + "条数据格式不正确！";
                                     break;
                                 }
-                                // Saves after every row, including rows that only failed
-                                // validation after the part was changed in memory and never
-                                // reached Insert or Update.
+                                // Saves after every accepted row. A row that failed validation
+                                // after the part was changed in memory never reaches this save,
+                                // and UndoRejectedChanges drops its changes.
                                 resp.Save();
                             }
+                            UndoRejectedChanges(modContext);
                         }
                     }
                     else
@@ -1206,6 +1211,7 @@ namespace EvveNex.ExternalService.EvdaVio
 
                             foreach (var row in lines)
                             {
+                                UndoRejectedChanges(modContext);
                                 num++;
                                 bool isAdd = true;
                                 bool isAddDetail = true;
@@ -1555,6 +1561,7 @@ namespace EvveNex.ExternalService.EvdaVio
                                     break;
                                 }
                             }
+                            UndoRejectedChanges(modContext);
                         }
                     }
                     else
@@ -1669,6 +1676,7 @@ namespace EvveNex.ExternalService.EvdaVio
 
                             foreach (var row in lines)
                             {
+                                UndoRejectedChanges(modContext);
 
                                 num++;
                                 bool isAdd = true;
@@ -1987,6 +1995,7 @@ namespace EvveNex.ExternalService.EvdaVio
                                     break;
                                 }
                             }
+                            UndoRejectedChanges(modContext);
 
                         }
                     }
@@ -2099,6 +2108,7 @@ namespace EvveNex.ExternalService.EvdaVio
 
                             foreach (var row in lines)
                             {
+                                UndoRejectedChanges(modContext);
 
                                 num++;
                                 bool isAdd = true;
@@ -2431,6 +2441,7 @@ namespace EvveNex.ExternalService.EvdaVio
                                     break;
                                 }
                             }
+                            UndoRejectedChanges(modContext);
 
                         }
                     }
@@ -2538,6 +2549,7 @@ namespace EvveNex.ExternalService.EvdaVio
 
                             foreach (var row in lines)
                             {
+                                UndoRejectedChanges(modContext);
                                 num++;
 
                                 bool isAdd = true;
@@ -2859,6 +2871,7 @@ namespace EvveNex.ExternalService.EvdaVio
 
 
                             }
+                            UndoRejectedChanges(modContext);
 
                         }
                     }
@@ -2969,6 +2982,20 @@ namespace EvveNex.ExternalService.EvdaVio
             catch (Exception ex)
             {
                 LogHelper.Log("插入BASE_INTERFACELOG表失败:" + (ex.InnerException != null ? ex.InnerException : ex).ToString());
+            }
+        }
+
+        /// <summary>
+        /// A rejected row may already have changed the tracked rows it loaded (an existing client,
+        /// part, notice header or line) before its check failed. Those changes are read back from
+        /// the database here, so that no later SaveChanges of the same context writes them. Every
+        /// accepted row is saved at once, so any row still modified belongs to a rejected one.
+        /// </summary>
+        private static void UndoRejectedChanges(DBContext modContext)
+        {
+            foreach (var entry in modContext.ChangeTracker.Entries().Where(x => x.State == System.Data.Entity.EntityState.Modified).ToList())
+            {
+                entry.Reload();
             }
         }
 
