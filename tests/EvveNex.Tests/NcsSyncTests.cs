@@ -30,21 +30,6 @@ namespace EvveNex.Tests
             return string.Join(",", DapperHelper.Query<string>(sql, param));
         }
 
-        /// <summary>
-        /// Runs a scheduled pass. Our notices are dated 2000 so they come first; a notice of another
-        /// test that cannot be built (no DocDueDate, non-numeric ERP code) then ends the pass by design.
-        /// </summary>
-        static void Pass(Action job)
-        {
-            try
-            {
-                job();
-            }
-            catch (Exception)
-            {
-            }
-        }
-
         /// <summary>Inbound notice p+n (status st, ERP code, with lines when lines) with bill p+n+B (status 1) receiving 6 of 10.</summary>
         void InNotice(string n, string st, bool lines)
         {
@@ -77,8 +62,12 @@ namespace EvveNex.Tests
         public void InboundNoticeIsReportedAndMarkedSynced()
         {
             InNotice("I", "3", true);
-            Pass(new InAsnSync().InAsnAotoSync);
+            // an older notice whose ERP code is not a number can't be sent; the pass goes on past it
+            InNotice("J", "3", true);
+            DapperHelper.Execute("update INASN set cerpcode = 'X' + cerpcode, dcreatetime = '1999-01-01' where id = @id", new { id = p + "J" });
+            new InAsnSync().InAsnAotoSync();
             Assert.Equal("7|2|5:{\"Code\":\"1", State("INASN", "INBILL", "WS_INASN_COMPLETE", "I"));
+            Assert.Equal("3|1|", State("INASN", "INBILL", "WS_INASN_COMPLETE", "J"));
             string sent = File.ReadAllLines(RunFile("ncs-store.jsonl")).Single(l => l.Contains("\"WMSNO\":\"" + p + "I\""));
             Assert.Contains("\"Docentry\":\"" + erp + "\"", sent);
             Assert.Contains("\"Quantity\":\"10\",\"Quantity_InBound\":\"6\",\"Whscode\":\"101\"", sent);
@@ -88,7 +77,7 @@ namespace EvveNex.Tests
         public void NoticeWithoutLinesIsRefusedAndStaysUnsynced()
         {
             InNotice("R", "3", false);
-            Pass(new InAsnSync().InAsnAotoSync);
+            new InAsnSync().InAsnAotoSync();
             Assert.Equal("3|1|5:{\"Code\":\"0", State("INASN", "INBILL", "WS_INASN_COMPLETE", "R"));
             Assert.False(new InAsnSync().InAsnSyncById(p + "R", out string msg));
             Assert.Equal("INASN 1 (" + p + "R): Detaile holds no INASN_DF", msg);
@@ -101,8 +90,12 @@ namespace EvveNex.Tests
         {
             OutNotice("O", "3");
             OutNotice("P", "2");
-            Pass(new OutAsnSync().OutAsnAotoSync);
+            // an older notice whose bill has no audit time can't be sent; the pass goes on past it
+            OutNotice("Q", "3");
+            DapperHelper.Execute("update OUTASN set dcreatetime = '1999-01-01' where id = @id; update OUTBILL set daudittime = NULL where id = @id + 'B'", new { id = p + "Q" });
+            new OutAsnSync().OutAsnAotoSync();
             Assert.Equal("7|3|8:{\"Code\":\"1", State("OUTASN", "OUTBILL", "WS_OUTASN_COMPLETE", "O"));
+            Assert.Equal("3|2|", State("OUTASN", "OUTBILL", "WS_OUTASN_COMPLETE", "Q"));
             Assert.Equal("2|2|", State("OUTASN", "OUTBILL", "WS_OUTASN_COMPLETE", "P"));
             Assert.True(new OutAsnSync().OutAsnSyncById(p + "P", out string msg), msg);
             Assert.Equal("7|3|8:{\"Code\":\"1", State("OUTASN", "OUTBILL", "WS_OUTASN_COMPLETE", "P"));
@@ -114,14 +107,17 @@ namespace EvveNex.Tests
         public void StockDifferencesAreListedForToday()
         {
             DapperHelper.Execute(@"insert into STOCK_CURRENT (id, cwarehousecode, cinvcode, cinvname, iqty) values
-                (@p + '1', '101', @p + 'S1', 'one', 5), (@p + '2', '101', @p + 'S1', 'one', 3), (@p + '3', '101', @p + 'S2', 'two', 4), (@p + '4', '101', @p + 'S3', 'three', 7), (@p + '5', '101', @p + 'S5', 'five', 0)", new { p });
+                (@p + '1', '101', @p + 'S1', 'one', 5), (@p + '2', '101', @p + 'S1', 'one (old name)', 3), (@p + '3', '101', @p + 'S2', 'two', 4), (@p + '4', '101', @p + 'S3', 'three', 7), (@p + '5', '101', @p + 'S5', 'five', 0),
+                (@p + '6', '102', @p + 'S2', 'two', 9)", new { p });
             File.WriteAllText(RunFile("ncs-stock.json"), "[" + string.Join(",", new[] { "S1\",\"SAPQty\":10", "S2\",\"SAPQty\":4", "S4\",\"ItemName\":\"four\",\"SAPQty\":6" }
                 .Select(s => "{\"Whscode\":\"101\",\"ItemCode\":\"" + p + s + "}")) + "]");
             new StockCompare().CompareAllFromErp();
-            Assert.Equal(new[] { "S1 one 101 10 8 2", "S3 three 101 0 7 -7", "S4 four 101 6 0 6" },
+            // S1 is compared in whole under either name; S2 of warehouse 102 against no ERP stock there
+            Assert.Equal(new[] { "S1 one 101 10 8 2", "S2 two 102 0 9 -9", "S3 three 101 0 7 -7", "S4 four 101 6 0 6" },
                 DapperHelper.Query<Rrt_Stock_Discrepency>("select * from RPT_STOCK_DISCREPENCY where cpartnumber like @p and create_time >= cast(getdate() as date)", new { p = p + "%" })
                 .Select(r => string.Format("{0} {1} {2} {3:0} {4:0} {5:0}", r.cpartnumber.Substring(p.Length), r.cpartname, r.warehouseid, r.ebs_stock_qty, r.wms_stock_qty, r.discrepency_qty)).OrderBy(s => s));
             Assert.Equal("S1 2", new StockCompare().CompareStockByCeriaFromErp(p + "S1").Select(r => r.cpartnumber.Substring(p.Length) + " " + r.discrepency_qty.ToString("0")).Single());
+            Assert.Equal("S2 101 0", new StockCompare().CompareStockByCeriaFromErp(p + "S2").Select(r => r.cpartnumber.Substring(p.Length) + " " + r.warehouseid + " " + r.discrepency_qty.ToString("0")).Single());
         }
     }
 }

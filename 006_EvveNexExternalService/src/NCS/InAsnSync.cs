@@ -17,7 +17,7 @@ namespace EvveNex.ExternalService.NCS
         #region 入库通知单自动定时抛转
         /// <summary>
         /// Scheduled pass: each notice is sent on its own, so one rejected notice does not block
-        /// the others. Exceptions outside CallMethod are not caught here and end the whole pass.
+        /// the others. An exception for one notice is logged, and the pass goes on with the next.
         /// </summary>
         public void InAsnAotoSync()
         {
@@ -27,29 +27,38 @@ namespace EvveNex.ExternalService.NCS
             {
                 foreach (InAsnModel inAsn in syncInAsn)
                 {
-                    // A notice with no unsynced bills is skipped entirely, so it is never sent
-                    // with an empty receipt date.
-                    List<InbillModel> unSyncInbills = inStockRepository.GetUnSyncInBillListByAsnId(inAsn.id);
-                    if (unSyncInbills != null && unSyncInbills.Any())
+                    try
                     {
-                        bool syncResult = false;
-                        // The document date sent to the ERP is the latest receipt date among the
-                        // bills being reported, e.g. bills dated 3rd and 5th give the 5th.
-                        DateTime lastDate = unSyncInbills.Max(x => x.dindate);
-                        INASN[] requestData = new INASN[] { GetSyncData(inAsn, lastDate) };
-                        string outmsg = string.Empty;
-                        syncResult = CallMethod(requestData, out outmsg);
-                        if (syncResult)
+                        // A notice with no unsynced bills is skipped entirely, so it is never sent
+                        // with an empty receipt date.
+                        List<InbillModel> unSyncInbills = inStockRepository.GetUnSyncInBillListByAsnId(inAsn.id);
+                        if (unSyncInbills != null && unSyncInbills.Any())
                         {
-                            // Bills are marked before the notice; if marking stops partway, the
-                            // notice stays unsynced and its remaining bills are picked up on the
-                            // next pass.
-                            foreach (InbillModel inbill in unSyncInbills)
+                            bool syncResult = false;
+                            // The document date sent to the ERP is the latest receipt date among the
+                            // bills being reported, e.g. bills dated 3rd and 5th give the 5th.
+                            DateTime lastDate = unSyncInbills.Max(x => x.dindate);
+                            INASN[] requestData = new INASN[] { GetSyncData(inAsn, lastDate) };
+                            string outmsg = string.Empty;
+                            syncResult = CallMethod(requestData, out outmsg);
+                            if (syncResult)
                             {
-                                inStockRepository.UpdateInBillToSynced(inbill.id);
+                                // Bills are marked before the notice; if marking stops partway, the
+                                // notice stays unsynced and its remaining bills are picked up on the
+                                // next pass.
+                                foreach (InbillModel inbill in unSyncInbills)
+                                {
+                                    inStockRepository.UpdateInBillToSynced(inbill.id);
+                                }
+                                inStockRepository.UpdateInAsnToSynced(inAsn.id);
                             }
-                            inStockRepository.UpdateInAsnToSynced(inAsn.id);
                         }
+                    }
+                    catch (Exception ex)
+                    {
+                        // A notice that cannot be built or marked is logged and skipped, and the
+                        // pass goes on with the next notice.
+                        LogHelper.Log("入库通知单" + inAsn.cticketcode + "抛转出现异常:" + ex.ToString());
                     }
                 }
             }
@@ -181,10 +190,12 @@ namespace EvveNex.ExternalService.NCS
         {
             LogHelper.Log("开始调用ERP接口WS_INASN_COMPLETE，请求参数是：" );
             outmsg = string.Empty;
+            ReMsg relsult = null;
             try
             {
                 MethodSoapClient call = new MethodSoapClient();
-                ReMsg relsult = call.WS_INASN_COMPLETE(requestData);
+                relsult = call.WS_INASN_COMPLETE(requestData);
+                call.Close();
                 LogHelper.Log("ERP接口WS_INASN_COMPLETE,返回参数是：" );
                 LogHelper.SaveInterFaceLog("","5", "入库确认", "WS_INASN_COMPLETE", requestData, relsult);
                 if (relsult.Code == "1")
@@ -199,6 +210,12 @@ namespace EvveNex.ExternalService.NCS
             }
             catch (Exception ex)
             {
+                // Once the ERP has accepted the notice, a failure in closing or logging afterwards
+                // must not report it as unsent, or the next pass would send it again.
+                if (relsult != null && relsult.Code == "1")
+                {
+                    return true;
+                }
                 outmsg = "抛转入库信息出现异常:" + ex.ToString();
                 LogHelper.Log("调用ERP接口WS_INASN_COMPLETE出现异常,错误信息是：" + ex.ToString());
                 return false;

@@ -16,8 +16,8 @@ namespace EvveNex.ExternalService.NCS
     {
         #region 出库通知单自动定时抛转
         /// <summary>
-        /// Each notice is sent on its own; a rejection leaves that notice and its bills unsynced
-        /// for the next run.
+        /// Each notice is sent on its own; a rejection, or an exception for that notice, leaves it
+        /// and its bills unsynced for the next run, and the pass goes on with the next notice.
         /// </summary>
         public void OutAsnAotoSync()
         {
@@ -27,26 +27,35 @@ namespace EvveNex.ExternalService.NCS
             {
                 foreach (OutAsnModel outAsn in syncOutAsn)
                 {
-                    List<OutBillModel> unSyncOutbills = outStockRepository.GetUnSyncOutBillListByAsnId(outAsn.id);
-                    if (unSyncOutbills != null && unSyncOutbills.Any())
+                    try
                     {
-                        bool syncResult = false;
-                        // The scheduled pass dates the document by the latest audit time, and
-                        // .Value throws if every bill lacks one.
-                        DateTime lastDate = unSyncOutbills.Max(x => x.daudittime).Value;
-                        OutAsnCompletion[] requestData = new OutAsnCompletion[] { GetSyncData(outAsn,lastDate) };
-                        string outmsg = string.Empty;
-                        syncResult = CallMethod(requestData, out outmsg);
-                        if (syncResult)
+                        List<OutBillModel> unSyncOutbills = outStockRepository.GetUnSyncOutBillListByAsnId(outAsn.id);
+                        if (unSyncOutbills != null && unSyncOutbills.Any())
                         {
-                            foreach (OutBillModel outbill in unSyncOutbills)
+                            bool syncResult = false;
+                            // The scheduled pass dates the document by the latest audit time, and
+                            // .Value throws if every bill lacks one.
+                            DateTime lastDate = unSyncOutbills.Max(x => x.daudittime).Value;
+                            OutAsnCompletion[] requestData = new OutAsnCompletion[] { GetSyncData(outAsn,lastDate) };
+                            string outmsg = string.Empty;
+                            syncResult = CallMethod(requestData, out outmsg);
+                            if (syncResult)
                             {
-                                outStockRepository.UpdateOutBillToSynced(outbill.id);
+                                foreach (OutBillModel outbill in unSyncOutbills)
+                                {
+                                    outStockRepository.UpdateOutBillToSynced(outbill.id);
+                                }
+                                // The notice is marked only after all its bills, so a partial failure
+                                // leaves it for retry.
+                                outStockRepository.UpdateOutAsnToSynced(outAsn.id);
                             }
-                            // The notice is marked only after all its bills, so a partial failure
-                            // leaves it for retry.
-                            outStockRepository.UpdateOutAsnToSynced(outAsn.id);
                         }
+                    }
+                    catch (Exception ex)
+                    {
+                        // A notice that cannot be built or marked is logged and skipped, and the
+                        // pass goes on with the next notice.
+                        LogHelper.Log("出库通知单" + outAsn.cticketcode + "抛转出现异常:" + ex.ToString());
                     }
                 }
             }
@@ -178,10 +187,12 @@ namespace EvveNex.ExternalService.NCS
         {
             LogHelper.Log("开始调用ERP接口WS_OUTASN_COMPLETE，请求参数是：");
             outmsg = string.Empty;
+            ReMsg relsult = null;
             try
             {
                 MethodSoapClient call = new MethodSoapClient();
-                ReMsg relsult = call.WS_OUTASN_COMPLETE(requestData);
+                relsult = call.WS_OUTASN_COMPLETE(requestData);
+                call.Close();
                 LogHelper.Log("ERP接口WS_OUTASN_COMPLETE,返回参数是：");
                 LogHelper.SaveInterFaceLog("", "8", "出库确认", "WS_OUTASN_COMPLETE", requestData, relsult);
                 if (relsult.Code == "1")
@@ -196,6 +207,12 @@ namespace EvveNex.ExternalService.NCS
             }
             catch (Exception ex)
             {
+                // Once the ERP has accepted the notice, a failure in closing or logging afterwards
+                // must not report it as unsent, or the next pass would send it again.
+                if (relsult != null && relsult.Code == "1")
+                {
+                    return true;
+                }
                 outmsg = "抛转出库信息出现异常:" + ex.ToString();
                 LogHelper.Log("调用ERP接口WS_OUTASN_COMPLETE出现异常,错误信息是：" + ex.ToString());
                 return false;

@@ -20,10 +20,11 @@ namespace EvveNex.ExternalService.NCS
             sapList = sapList ?? new List<Repertory>();
 
             List<Stock_Current> stockCurrents = new StockRepository().GetAllStockCurrent();
-            // WMS rows are summed per warehouse, item code and item name. For example, rows of 5,
-            // 2 and 1 for one item give iqty 8. The same code under two names gives two groups.
-            var stockGroup = stockCurrents.GroupBy(x => new { x.cwarehousecode, x.cinvcode, x.cinvname })
-                                    .Select(t=>new {cwarehousecode=t.Key.cwarehousecode,cinvcode=t.Key.cinvcode,cinvname=t.Key.cinvname,iqty=t.Sum(x=>x.iqty) }).ToList();
+            // WMS rows are summed per warehouse and item code. For example, rows of 5, 2 and 1 for
+            // one item give iqty 8. The same code under two names gives one group, named after its
+            // first row, as the ERP holds one quantity for it.
+            var stockGroup = stockCurrents.GroupBy(x => new { x.cwarehousecode, x.cinvcode })
+                                    .Select(t=>new {cwarehousecode=t.Key.cwarehousecode,cinvcode=t.Key.cinvcode,cinvname=t.First().cinvname,iqty=t.Sum(x=>x.iqty) }).ToList();
 
             // Today's discrepancy rows are removed before any inserts, so running this again on
             // the same day rebuilds the set instead of adding to it.
@@ -122,24 +123,24 @@ namespace EvveNex.ExternalService.NCS
                 {
                     // The filter is a substring match on the item code, so a code can pull in
                     // every item that contains it.
-                    stockGroup = stockCurrents.Where(x => x.cinvcode.Contains(cinvcode)).GroupBy(x => new { x.cwarehousecode, x.cinvcode, x.cinvname })
+                    stockGroup = stockCurrents.Where(x => x.cinvcode.Contains(cinvcode)).GroupBy(x => new { x.cwarehousecode, x.cinvcode })
                                    .Select(t => new WMS_Group_Stock
                                    {
                                        cwarehousecode = t.Key.cwarehousecode,
                                        cinvcode = t.Key.cinvcode,
-                                       cinvname = t.Key.cinvname,
+                                       cinvname = t.First().cinvname,
                                        iqty = t.Sum(x => x.iqty)
                                    }).ToList();
                 }
                 else
                 {
                     // An empty code groups all current stock, as in CompareAllFromErp.
-                    stockGroup = stockCurrents.GroupBy(x => new { x.cwarehousecode, x.cinvcode, x.cinvname })
+                    stockGroup = stockCurrents.GroupBy(x => new { x.cwarehousecode, x.cinvcode })
                                    .Select(t => new WMS_Group_Stock
                                    {
                                        cwarehousecode = t.Key.cwarehousecode,
                                        cinvcode = t.Key.cinvcode,
-                                       cinvname = t.Key.cinvname,
+                                       cinvname = t.First().cinvname,
                                        iqty = t.Sum(x => x.iqty)
                                    }).ToList();
                 }                          
@@ -149,11 +150,12 @@ namespace EvveNex.ExternalService.NCS
             // The list stays empty when WMS returned null or no rows.
             stockGroup = stockGroup == null ? new List<WMS_Group_Stock>() : stockGroup;
 
-            // This is a left join from the ERP side on item code alone, so WMS-only items never
-            // appear. The query is deferred and runs on each enumeration, and nothing is saved.
+            // This is a left join from the ERP side on warehouse and item code, so WMS-only items
+            // never appear. The query is deferred and runs on each enumeration, and nothing is
+            // saved.
             var differences = from e in sapList
                               join o in stockGroup
-                              on e.ItemCode equals o.cinvcode into j_join
+                              on new { w = e.Whscode, c = e.ItemCode } equals new { w = o.cwarehousecode, c = o.cinvcode } into j_join
                               from x in j_join.DefaultIfEmpty()
                               orderby e.ItemCode
                               select new Rrt_Stock_Discrepency
@@ -181,6 +183,7 @@ namespace EvveNex.ExternalService.NCS
             // The warehouse code is fixed at "101". An empty item code is passed through
             // unchanged.
             Repertory[] Listre = soapClient.WS_STOCK("101", cinvcode);
+            soapClient.Close();
 
             LogHelper.Log("ERP接口WS_STOCK,返回结果是：" + LogHelper.GetSerializeString(Listre));
 
@@ -210,7 +213,7 @@ namespace EvveNex.ExternalService.NCS
     }
 
     /// <summary>
-    /// Holds WMS stock summed per warehouse, item code and name, used for the filtered compare.
+    /// Holds WMS stock summed per warehouse and item code, used for the filtered compare.
     /// </summary>
     public class WMS_Group_Stock
     {
