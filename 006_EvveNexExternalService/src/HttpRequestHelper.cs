@@ -24,9 +24,9 @@ namespace EvveNex.ExternalService
         public string DoRequest(string requestUrl, string jsonStr, string methodName)
         {
             string returnStr = string.Empty;
-            // The body uses the machine's default code page. ContentLength below comes from these
-            // same bytes, so the two always agree.
-            byte[] postDataArray = Encoding.Default.GetBytes(jsonStr);//转换为二进制
+            // The body is UTF-8, the encoding of JSON, whatever the machine's code page.
+            // ContentLength below comes from these same bytes, so the two always agree.
+            byte[] postDataArray = Encoding.UTF8.GetBytes(jsonStr);//转换为二进制
 
             HttpWebRequest request = WebRequest.Create(requestUrl) as HttpWebRequest;
             request.Method = "post";
@@ -48,9 +48,11 @@ namespace EvveNex.ExternalService
 
             }
 
-            //发送二进制数据作为请求体
-            stream.Write(postDataArray, 0, postDataArray.Length);
-            stream.Close();//关闭流
+            //发送二进制数据作为请求体，写入失败时也关闭流
+            using (stream)
+            {
+                stream.Write(postDataArray, 0, postDataArray.Length);
+            }
             HttpWebResponse response = null;
             try
             {

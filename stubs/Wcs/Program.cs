@@ -120,8 +120,8 @@ namespace WcsStandIn
                         context.Request.InputStream.CopyTo(buffer);
                         body = buffer.ToArray();
                     }
-                    // The client writes the body in Encoding.Default; on the machines it runs on
-                    // that is UTF-8, and the JSON itself is ASCII apart from the values.
+                    // The client writes the body in UTF-8, and the JSON itself is ASCII apart from
+                    // the values.
                     reply = Accept(Encoding.UTF8.GetString(body), store);
                 }
                 Console.Error.WriteLine(context.Request.HttpMethod + " " + context.Request.RawUrl + " -> "
