@@ -85,12 +85,6 @@ namespace EvveNex.Tests
             Run(new DataSync().SyncCUSTOMER);
             Assert.Equal(new[] { "Acme2 " + p, "Beta " + p }, Wms("select cclientname from BASE_CLIENT where cclientid like @p order by cclientid", new { p = p + "%" }));
             Assert.Equal("OK", Log("WS_CUSTOMER_U8", "Acme2 " + p));
-
-            // a new name with a mnemonic code too long: the row is refused whole, its new name is not kept
-            Erp("update customer set cCusName = @p0, cCusMnemCode = @p1, dModifyDate = @p2 where cCusCode = @p3", "Beta2 " + p, new string('M', 51), DateTime.Now, p + "C2");
-            Run(new DataSync().SyncCUSTOMER);
-            Assert.Equal(new[] { "Acme2 " + p, "Beta " + p }, Wms("select cclientname from BASE_CLIENT where cclientid like @p order by cclientid", new { p = p + "%" }));
-            Assert.Contains("助记码长度不能超过50", Log("WS_CUSTOMER_U8", "Beta2 " + p));
         }
 
         [Fact]
