@@ -156,12 +156,13 @@ namespace EvveNex.ASRS.Business.Others
                         }
                         if (InsertCmd_Mst(wmstskid, CmdSno, Loc, "", LocSize, 2, str_Space, LineId, CmdNO, pscode, "盘点出库", checkCode, out errmsg))
                              {
+                            int outWmsTskId = wmstskid;
                             CmdSno = GetSEQ("ASRS_SNO_SEQ", 5);
                             wmstskid = GetWmsTskID();
                             if (!InsertCmd_Mst(wmstskid, CmdSno, Loc, "", LocSize, 1, str_Space, LineId, CmdNO, pscode, "盘点入库", checkCode, out errmsg))
                             {
                                 // the take-out command of the pair goes too, so the line stays as it was
-                                context.Database.ExecuteSqlCommand("DELETE FROM CMD_MST WHERE CmdSts = '0' AND CmdMode = '2' AND cmdno = {0}", CmdNO);
+                                DeleteCmd_Mst(outWmsTskId, out string deleteMsg);
                                 return false;
                             }
                             // state 0 to 1
