@@ -33,7 +33,7 @@ namespace EvveNex.WinService
                 {
                     FileStream fileStre = new FileStream(LogPath + "/" + logName, FileMode.Append);
                     StreamWriter streamWr = new StreamWriter(fileStre);
-                    streamWr.WriteLine(info.ToString());
+                    streamWr.WriteLine(info);
                     streamWr.Close();
                     fileStre.Close();
                 }
@@ -41,7 +41,7 @@ namespace EvveNex.WinService
                 {
                     FileStream fileStre = new FileStream(LogPath + "/" + logName, FileMode.Create);
                     StreamWriter streamWr = new StreamWriter(fileStre);
-                    streamWr.WriteLine(info.ToString());
+                    streamWr.WriteLine(info);
                     streamWr.Close();
                     fileStre.Close();
                 }

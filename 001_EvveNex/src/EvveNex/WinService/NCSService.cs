@@ -103,7 +103,7 @@ namespace EvveNex.WinService
                             // Ids are compared here without regard to case, but dictionary keys
                             // are case-sensitive. Two ids differing only in case are both kept as
                             // separate entries.
-                            if (joblist[j].id.ToUpper() == jobKey.ToString().ToUpper()) //需要执行的任务中存在在总任务队列中的，不移除，保留
+                            if (joblist[j].id.ToUpper() == jobKey.ToUpper()) //需要执行的任务中存在在总任务队列中的，不移除，保留
                             {
                                 exist = true;
                             }
@@ -248,7 +248,7 @@ namespace EvveNex.WinService
                 }
                 else
                 {
-                    DateTime lastrun = Convert.ToDateTime(lastruntime);
+                    DateTime lastrun = lastruntime.Value;
                     // Compares calendar dates only. A job that ended at any time today is not run
                     // again until tomorrow.
                     if (lastrun.ToString("yyyy-MM-dd") == nowrutime.ToString("yyyy-MM-dd")) //今日已经执行过
@@ -260,7 +260,7 @@ namespace EvveNex.WinService
             }
             else if (jobInfo.dayfretype == 2) //间隔一定时间反复执行
             {
-                DateTime lastrun = Convert.ToDateTime(lastruntime);
+                DateTime lastrun = lastruntime.Value;
                 // For example, with splittime 300 and a last end of 10:00:00, the job is due from
                 // 10:05:00 on.
                 lastrun = lastrun.AddSeconds(jobInfo.splittime);
