@@ -62,7 +62,6 @@ namespace EvveNex.ASRS.Repository
                 }
 
                 String filename = GetFileName();
-                var time = DateTime.Now;
                 // The prefix is UTC time in sortable form (yyyy-MM-ddTHH:mm:ss) without an offset,
                 // while file names use the local date. Entries near midnight can therefore land in
                 // a file whose date differs from their stamp.
@@ -71,7 +70,7 @@ namespace EvveNex.ASRS.Repository
                 {
                     FileStream fs = new FileStream(dir + "/" + filename, FileMode.Append);
                     StreamWriter sw = new StreamWriter(fs);
-                    sw.WriteLine(info.ToString());
+                    sw.WriteLine(info);
                     sw.Close();
                     fs.Close();
                 }
@@ -79,7 +78,7 @@ namespace EvveNex.ASRS.Repository
                 {
                     FileStream fs = new FileStream(dir + "/" + filename, FileMode.Create);
                     StreamWriter sw = new StreamWriter(fs);
-                    sw.WriteLine(info.ToString());
+                    sw.WriteLine(info);
                     sw.Close();
                     fs.Close();
                 }
@@ -175,8 +174,8 @@ namespace EvveNex.ASRS.Repository
 
                 // A null bo gives empty text. Json.NET throws on reference loops by default, and
                 // the catch then records that message in place of the JSON.
-                String xml = SerializeObject(bo);
-                sbInofos.Append(xml);
+                String json = SerializeObject(bo);
+                sbInofos.Append(json);
             }
             catch (Exception e)
             {
@@ -206,8 +205,8 @@ namespace EvveNex.ASRS.Repository
                     sbInofos.Append("传入的XML: " + boType.Name + "\r\n");
                 }
 
-                String xml = SerializeObject(bo);
-                sbInofos.Append(xml);
+                String json = SerializeObject(bo);
+                sbInofos.Append(json);
             }
             catch (Exception e)
             {
@@ -224,11 +223,9 @@ namespace EvveNex.ASRS.Repository
         /// </summary>
         public static string RetureStringToBo(Object bo)
         {
-            StringBuilder sbInofos = new StringBuilder(@"");
             try
             {
-                String xml = SerializeObject(bo);
-                return xml;
+                return SerializeObject(bo);
             }
             catch (Exception)
             {
@@ -290,11 +287,11 @@ namespace EvveNex.ASRS.Repository
                         //列表、集合、字典都按枚举顺序取每一项
                         if (tmpObject is System.Collections.IEnumerable)
                         {
-                            foreach (Object object_array in (System.Collections.IEnumerable)tmpObject)
+                            foreach (Object item in (System.Collections.IEnumerable)tmpObject)
                             {
                                 // Each item prints its own Name= line. There is no visited set, so
                                 // the object graph must contain no cycles.
-                                stbPro.Append(GetBOPropertiesValue(object_array));
+                                stbPro.Append(GetBOPropertiesValue(item));
                             }
                         }
                     }

@@ -203,12 +203,12 @@ namespace EvveNex.ASRS.Repository
         /// <summary>
         /// Handles the Dispose logic. Just a standard code.
         /// </summary>
-        ///<param name="bl"></param>
-        protected virtual void Dispose(bool bl)
+        ///<param name="disposing"></param>
+        protected virtual void Dispose(bool disposing)
         {
             // Runs once; later calls change nothing.
             if (!this.disposed)
-                if (bl)
+                if (disposing)
                 {
                     this.context.Dispose();
                 }

@@ -40,8 +40,7 @@ namespace EvveNex.ASRS.Repository
                 }
 
                 // The connection is already disposed here; the DataSet keeps the filled rows.
-                var Resdatatable = ds.Tables[0];
-                return Resdatatable;
+                return ds.Tables[0];
 
             }
             catch (Exception)
@@ -156,8 +155,7 @@ namespace EvveNex.ASRS.Repository
                     ada.Fill(ds);
                 }
 
-                var Resdatatable = ds.Tables[0];
-                return Resdatatable;
+                return ds.Tables[0];
 
             }
             catch (Exception)
