@@ -18,11 +18,9 @@ namespace EvveNex.WMS.Repository.Wcs
         /// </summary>
         public List<CmdMst> GetCmdList(string lineId)
         {
-            List<CmdMst> models = new List<CmdMst>();
-
             string sql = @" EXEC dbo.Proc_LK_GetCommands @lineId  ";
 
-            models = DapperHelper.Query<CmdMst>(sql, new { lineId }).ToList<CmdMst>();
+            List<CmdMst> models = DapperHelper.Query<CmdMst>(sql, new { lineId }).ToList<CmdMst>();
 
             return models;
         }
