@@ -220,7 +220,7 @@ namespace EvveNex.ExternalService.EvdaVio
                         erpcRdCode = erpcRdCode + "'" + x.ERP_TypeCode + "',";
 
                     });
-                    erpcRdCode = erpcRdCode.TrimEnd(new char[] { ',' }).ToString();
+                    erpcRdCode = erpcRdCode.TrimEnd(new char[] { ',' });
                 }
                 else
                 {
@@ -238,7 +238,7 @@ namespace EvveNex.ExternalService.EvdaVio
                     {
                         erpcRdCode = erpcRdCode + "'" + x.ERP_TypeCode + "',";
                     });
-                    erpcRdCode = erpcRdCode.TrimEnd(new char[] { ',' }).ToString();
+                    erpcRdCode = erpcRdCode.TrimEnd(new char[] { ',' });
                 }
                 else
                 {
@@ -257,7 +257,7 @@ namespace EvveNex.ExternalService.EvdaVio
                         erpcRdCode = erpcRdCode + "'" + x.ERP_TypeCode + "',";
 
                     });
-                    erpcRdCode = erpcRdCode.TrimEnd(new char[] { ',' }).ToString();
+                    erpcRdCode = erpcRdCode.TrimEnd(new char[] { ',' });
                 }
                 else
                 {
@@ -277,7 +277,7 @@ namespace EvveNex.ExternalService.EvdaVio
 
                     });
 
-                    erpcRdCode = erpcRdCode.TrimEnd(new char[] { ',' }).ToString();
+                    erpcRdCode = erpcRdCode.TrimEnd(new char[] { ',' });
                 }
                 else
                 {
@@ -325,7 +325,7 @@ namespace EvveNex.ExternalService.EvdaVio
                 string qResult = XMLHelper.GetERPXML(countXml);
                 // A zero count returns status "1" without calling any WS_ method. In that case no
                 // run record is written, so the next run starts from the same timestamp.
-                int count = Convert.ToInt32(XMLHelper.GetCountInfo(qResult));
+                int count = XMLHelper.GetCountInfo(qResult);
                 if (count == 0)
                 {
                     result = XMLHelper.ReturnMSG("", "1", "请求信息格式不正确或者当前没有满足条件的数据！");
