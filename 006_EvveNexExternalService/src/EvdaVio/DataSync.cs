@@ -337,15 +337,15 @@ namespace EvveNex.ExternalService.EvdaVio
                 // request fetches everything, and the switch below processes it.
                 if (count > paramPagesize)
                 {
-                    int[] pagenumArr;
-                    int[] pagesizeArr;
-                    // Fills parallel arrays of page numbers and page sizes. Entry i of both arrays
+                    int[] startArr;
+                    int[] endArr;
+                    // Fills parallel arrays of first and last row numbers. Entry i of both arrays
                     // describes one request.
-                    XMLHelper.GetGroupByCount(count, paramPagesize, out pagenumArr, out pagesizeArr);
+                    XMLHelper.GetGroupByCount(count, paramPagesize, out startArr, out endArr);
 
-                    for (int i = 0; i < pagenumArr.Length; i++)
+                    for (int i = 0; i < startArr.Length; i++)
                     {
-                        xml = XMLHelper.processXML(caseName, pagenumArr[i], pagesizeArr[i], true, interfacelstrundate, wareHouseType, partType);
+                        xml = XMLHelper.processXML(caseName, startArr[i], endArr[i], true, interfacelstrundate, wareHouseType, partType);
 
                         try
                         {
