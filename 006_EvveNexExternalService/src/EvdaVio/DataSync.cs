@@ -1041,8 +1041,8 @@ namespace EvveNex.ExternalService.EvdaVio
                                 {
                                     string syncdate = DateTime.Now.ToString("yyyy-MM-dd");
 
-                                    TEMP_STOCK_CHECK modInAsn = new TEMP_STOCK_CHECK();
-                                    modInAsn.id = System.Guid.NewGuid().ToString();
+                                    TEMP_STOCK_CHECK modStock = new TEMP_STOCK_CHECK();
+                                    modStock.id = System.Guid.NewGuid().ToString();
 
                                     #region MyRegion
 
@@ -1060,7 +1060,7 @@ namespace EvveNex.ExternalService.EvdaVio
                                                 strCheck = strCheck + "第" + num.ToString() + "条数据仓库编码长度不能超过30!";
                                                 continue;
                                             }
-                                            modInAsn.whid = cWhCode.Value.Trim();
+                                            modStock.whid = cWhCode.Value.Trim();
 
                                         }
                                     }
@@ -1077,7 +1077,7 @@ namespace EvveNex.ExternalService.EvdaVio
                                             strCheck = strCheck + "第" + num.ToString() + "条数据物料编码长度不能超过240!";
                                             continue;
                                         }
-                                        modInAsn.cinvcode = cInvCode.Value.Trim();
+                                        modStock.cinvcode = cInvCode.Value.Trim();
 
                                     }
                                     else
@@ -1099,7 +1099,7 @@ namespace EvveNex.ExternalService.EvdaVio
                                             strCheck = strCheck + "第" + num.ToString() + "条数据数量格式不正确!";
                                             continue;
                                         }
-                                        modInAsn.iquantity = doiQuantity;
+                                        modStock.iquantity = doiQuantity;
                                     }
                                     else
                                     {
@@ -1108,11 +1108,11 @@ namespace EvveNex.ExternalService.EvdaVio
                                     }
                                     #endregion
 
-                                    modInAsn.createtime = DateTime.Now;
+                                    modStock.createtime = DateTime.Now;
 
                                     #region 保存数据
-                                    modInAsn.updatetime = modInAsn.createtime;
-                                    modContext.TEMP_STOCK_CHECK.Add(modInAsn);
+                                    modStock.updatetime = modStock.createtime;
+                                    modContext.TEMP_STOCK_CHECK.Add(modStock);
                                     modContext.SaveChanges();
                                     #endregion
                                 }
