@@ -2125,15 +2125,15 @@ namespace EvveNex.ExternalService.EvdaVio
                                 if (IDRow != null && rowcCode != null && rowcInvCode != null && rowirowno != null)
                                 {
                                   
-                                    XElement rowcVouchType = row.Descendants("cRdCode").FirstOrDefault();
-                                    if (rowcVouchType != null)
+                                    XElement cRdCode = row.Descendants("cRdCode").FirstOrDefault();
+                                    if (cRdCode != null)
                                     {
-                                        if (string.IsNullOrEmpty(rowcVouchType.Value.Trim()))
+                                        if (string.IsNullOrEmpty(cRdCode.Value.Trim()))
                                         {
                                             strCheck = strCheck + "第" + num.ToString() + "条数据出库类别不能为空!";
                                             continue;
                                         }
-                                        var modMapping = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(rowcVouchType.Value.Trim()) && x.CStatus == "0" && x.type == "OUT").FirstOrDefault();
+                                        var modMapping = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(cRdCode.Value.Trim()) && x.CStatus == "0" && x.type == "OUT").FirstOrDefault();
                                         if (modMapping != null)
                                         {
                                             // A non-numeric WMS code for an OUT mapping rejects
@@ -2187,10 +2187,10 @@ namespace EvveNex.ExternalService.EvdaVio
                                     }
 
 
-                                    if (rowcVouchType != null && !string.IsNullOrEmpty(rowcVouchType.Value.Trim()))
+                                    if (cRdCode != null && !string.IsNullOrEmpty(cRdCode.Value.Trim()))
                                     {
                                         BASE_DOCUREASON doReason = modContext.BASE_DOCUREASON.AsEnumerable()
-                                           .Where(x => x.reasoncode == rowcVouchType.Value.Trim() && x.isfromerp == "1")
+                                           .Where(x => x.reasoncode == cRdCode.Value.Trim() && x.isfromerp == "1")
                                            .FirstOrDefault();
 
                                         if (doReason != null)
@@ -2565,15 +2565,15 @@ namespace EvveNex.ExternalService.EvdaVio
                                 XElement rowirowno = row.Descendants("irowno").FirstOrDefault();
                                 if (IDRow != null && rowcCode != null && rowcInvCode != null && rowirowno != null)
                                 {
-                                    XElement rowcVouchType = row.Descendants("cRdCode").FirstOrDefault();
-                                    if (rowcVouchType != null)
+                                    XElement cRdCode = row.Descendants("cRdCode").FirstOrDefault();
+                                    if (cRdCode != null)
                                     {
-                                        if (string.IsNullOrEmpty(rowcVouchType.Value.Trim()))
+                                        if (string.IsNullOrEmpty(cRdCode.Value.Trim()))
                                         {
                                             strCheck = strCheck + "第" + num.ToString() + "条数据出库类别不能为空!";
                                             continue;
                                         }
-                                        var modMapping = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(rowcVouchType.Value.Trim()) && x.CStatus == "0" && x.type == "OUT").FirstOrDefault();
+                                        var modMapping = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(cRdCode.Value.Trim()) && x.CStatus == "0" && x.type == "OUT").FirstOrDefault();
                                         if (modMapping != null)
                                         {
                                             bool blt = Decimal.TryParse(modMapping.WMS_TypeCode.Trim(), out iType);
@@ -2623,10 +2623,10 @@ namespace EvveNex.ExternalService.EvdaVio
                                     }
 
 
-                                    if (rowcVouchType != null && !string.IsNullOrEmpty(rowcVouchType.Value.Trim()))
+                                    if (cRdCode != null && !string.IsNullOrEmpty(cRdCode.Value.Trim()))
                                     {
                                         BASE_DOCUREASON doReason = modContext.BASE_DOCUREASON.AsEnumerable()
-                                           .Where(x => x.reasoncode == rowcVouchType.Value.Trim() && x.isfromerp == "1")
+                                           .Where(x => x.reasoncode == cRdCode.Value.Trim() && x.isfromerp == "1")
                                            .FirstOrDefault();
 
                                         if (doReason != null)
