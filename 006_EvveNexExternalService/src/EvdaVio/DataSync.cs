@@ -1393,10 +1393,10 @@ namespace EvveNex.ExternalService.EvdaVio
                                                 continue;
                                             }
 
-                                            BASE_TypeMapping rowcWhCode1 = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(rowcWhCode.Value.Trim()) && x.CStatus == "0" && x.type == "WareHouse_Type").FirstOrDefault();
-                                            if (rowcWhCode1 != null)
+                                            BASE_TypeMapping wareHouseTypeModel = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(rowcWhCode.Value.Trim()) && x.CStatus == "0" && x.type == "WareHouse_Type").FirstOrDefault();
+                                            if (wareHouseTypeModel != null)
                                             {
-                                                modInAsn_D.DfWHSCode = rowcWhCode1.WMS_TypeCode.Trim();
+                                                modInAsn_D.DfWHSCode = wareHouseTypeModel.WMS_TypeCode.Trim();
                                                 // The work type is derived from the raw ERP
                                                 // warehouse code, not from the mapped WMS code.
                                                 modInAsn.WORKTYPE = ASRS.Business.CommonHelp.GetWorkTypeByWareHouse(rowcWhCode.Value.Trim());
@@ -1839,10 +1839,10 @@ namespace EvveNex.ExternalService.EvdaVio
                                                 continue;
                                             }
 
-                                            BASE_TypeMapping rowcWhCode1 = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(rowcWhCode.Value.Trim()) && x.CStatus == "0" && x.type == "WareHouse_Type").FirstOrDefault();
-                                            if (rowcWhCode1 != null)
+                                            BASE_TypeMapping wareHouseTypeModel = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(rowcWhCode.Value.Trim()) && x.CStatus == "0" && x.type == "WareHouse_Type").FirstOrDefault();
+                                            if (wareHouseTypeModel != null)
                                             {
-                                                modInAsn_D.DfWHSCode = rowcWhCode1.WMS_TypeCode.Trim();
+                                                modInAsn_D.DfWHSCode = wareHouseTypeModel.WMS_TypeCode.Trim();
                                                 modInAsn.WORKTYPE = ASRS.Business.CommonHelp.GetWorkTypeByWareHouse(rowcWhCode.Value.Trim());
                                             }
                                             else
@@ -2277,10 +2277,10 @@ namespace EvveNex.ExternalService.EvdaVio
                                                 continue;
                                             }
 
-                                            BASE_TypeMapping rowcWhCode1 = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(rowcWhCode.Value.Trim()) && x.CStatus == "0" && x.type == "WareHouse_Type").FirstOrDefault();
-                                            if (rowcWhCode1 != null)
+                                            BASE_TypeMapping wareHouseTypeModel = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(rowcWhCode.Value.Trim()) && x.CStatus == "0" && x.type == "WareHouse_Type").FirstOrDefault();
+                                            if (wareHouseTypeModel != null)
                                             {
-                                                modOutAsn_D.DfWHSCode = rowcWhCode1.WMS_TypeCode.Trim();
+                                                modOutAsn_D.DfWHSCode = wareHouseTypeModel.WMS_TypeCode.Trim();
                                                 modOutAsn.worktype = ASRS.Business.CommonHelp.GetWorkTypeByWareHouse(rowcWhCode.Value.Trim());
                                             }
                                             else
@@ -2710,10 +2710,10 @@ namespace EvveNex.ExternalService.EvdaVio
                                                 continue;
                                             }
 
-                                            BASE_TypeMapping rowcWhCode1 = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(rowcWhCode.Value.Trim()) && x.CStatus == "0" && x.type == "WareHouse_Type").FirstOrDefault();
-                                            if (rowcWhCode1 != null)
+                                            BASE_TypeMapping wareHouseTypeModel = modContext.BASE_TypeMapping.Where(x => x.ERP_TypeCode.Equals(rowcWhCode.Value.Trim()) && x.CStatus == "0" && x.type == "WareHouse_Type").FirstOrDefault();
+                                            if (wareHouseTypeModel != null)
                                             {
-                                                modOutAsn_D.DfWHSCode = rowcWhCode1.WMS_TypeCode.Trim();
+                                                modOutAsn_D.DfWHSCode = wareHouseTypeModel.WMS_TypeCode.Trim();
                                                 modOutAsn.worktype = ASRS.Business.CommonHelp.GetWorkTypeByWareHouse(rowcWhCode.Value.Trim());
                                             }
                                             else
