@@ -1428,11 +1428,11 @@ namespace EvveNex.ExternalService.EvdaVio
 
                                         // An unknown or inactive part does not reject the row; the
                                         // line then uses the code as its name.
-                                        BASE_PART cpartnumber = modContext.BASE_PART.Where(x => x.cpartnumber.Equals(rowcInvCode.Value.Trim()) && x.cstatus == "0").FirstOrDefault();
-                                        if (cpartnumber != null)
+                                        BASE_PART modPart = modContext.BASE_PART.Where(x => x.cpartnumber.Equals(rowcInvCode.Value.Trim()) && x.cstatus == "0").FirstOrDefault();
+                                        if (modPart != null)
                                         {
                                             modInAsn_D.cinvcode = rowcInvCode.Value.Trim();
-                                            modInAsn_D.cinvname = cpartnumber.cpartname;
+                                            modInAsn_D.cinvname = modPart.cpartname;
                                         }
                                         else
                                         {
@@ -1870,12 +1870,12 @@ namespace EvveNex.ExternalService.EvdaVio
                                             continue;
                                         }
 
-                                        BASE_PART cpartnumber = modContext.BASE_PART.Where(x => x.cpartnumber.Equals(rowcInvCode.Value.Trim()) && x.cstatus == "0").FirstOrDefault();
-                                        if (cpartnumber != null)
+                                        BASE_PART modPart = modContext.BASE_PART.Where(x => x.cpartnumber.Equals(rowcInvCode.Value.Trim()) && x.cstatus == "0").FirstOrDefault();
+                                        if (modPart != null)
                                         {
 
                                             modInAsn_D.cinvcode = rowcInvCode.Value.Trim();
-                                            modInAsn_D.cinvname = cpartnumber.cpartname;
+                                            modInAsn_D.cinvname = modPart.cpartname;
                                         }
                                         else
                                         {
@@ -2308,11 +2308,11 @@ namespace EvveNex.ExternalService.EvdaVio
                                             continue;
                                         }
 
-                                        BASE_PART cpartnumber = modContext.BASE_PART.Where(x => x.cpartnumber.Equals(rowcInvCode.Value.Trim()) && x.cstatus == "0").FirstOrDefault();
-                                        if (cpartnumber != null)
+                                        BASE_PART modPart = modContext.BASE_PART.Where(x => x.cpartnumber.Equals(rowcInvCode.Value.Trim()) && x.cstatus == "0").FirstOrDefault();
+                                        if (modPart != null)
                                         {
                                             modOutAsn_D.cinvcode = rowcInvCode.Value.Trim();
-                                            modOutAsn_D.cinvname = cpartnumber.cpartname;
+                                            modOutAsn_D.cinvname = modPart.cpartname;
                                         }
                                         else
                                         {
@@ -2741,11 +2741,11 @@ namespace EvveNex.ExternalService.EvdaVio
                                             continue;
                                         }
 
-                                        BASE_PART cpartnumber = modContext.BASE_PART.Where(x => x.cpartnumber.Equals(rowcInvCode.Value.Trim()) && x.cstatus == "0").FirstOrDefault();
-                                        if (cpartnumber != null)
+                                        BASE_PART modPart = modContext.BASE_PART.Where(x => x.cpartnumber.Equals(rowcInvCode.Value.Trim()) && x.cstatus == "0").FirstOrDefault();
+                                        if (modPart != null)
                                         {
                                             modOutAsn_D.cinvcode = rowcInvCode.Value.Trim();
-                                            modOutAsn_D.cinvname = cpartnumber.cpartname;
+                                            modOutAsn_D.cinvname = modPart.cpartname;
                                         }
                                         else
                                         {
