@@ -74,7 +74,7 @@ namespace EvveNex.ExternalService
 
         public static string GetXMLInfo(string xml, string name)
         {
-            string requestid = "";
+            string value = "";
             try
             {
                 XElement xmlParse = XElement.Parse(xml);
@@ -82,15 +82,15 @@ namespace EvveNex.ExternalService
                 // from its value.
                 string strvalue = (from item in xmlParse.Descendants(name)
                                    select item).FirstOrDefault().Value;
-                requestid = strvalue.Replace("\"", "");
-                return requestid;
+                value = strvalue.Replace("\"", "");
+                return value;
 
             }
             catch
             {
                 // On any failure (no such element, or text that is not XML) the value is empty.
-                requestid = "";
-                return requestid;
+                value = "";
+                return value;
             }
         }
 
