@@ -353,8 +353,6 @@ namespace EvveNex.ExternalService
         public static void GetDateFormat1(string strdate, out string strdateformat)
         {
             strdateformat = "";
-            int datelenght = 0;
-            datelenght = strdate.Length;
             if(strdate.Contains(" "))
             {
                 strdateformat = strdate.Split(' ')[0].Replace("T", " ");
