@@ -56,7 +56,7 @@ namespace EvveNex.ExternalService
                 {
                     FileStream fs = new FileStream(logPath + "/" + FileName, FileMode.Append);
                     StreamWriter sw = new StreamWriter(fs);
-                    sw.WriteLine(info.ToString());
+                    sw.WriteLine(info);
                     sw.Close();
                     fs.Close();
 
@@ -65,7 +65,7 @@ namespace EvveNex.ExternalService
                 {
                     FileStream fs = new FileStream(logPath + "/" + FileName, FileMode.Create);
                     StreamWriter sw = new StreamWriter(fs);
-                    sw.WriteLine(info.ToString());
+                    sw.WriteLine(info);
                     sw.Close();
                     fs.Close();
                 }
