@@ -27,8 +27,8 @@ namespace EvveNex.ExternalService
 
             using (StreamWriter sw = File.AppendText(path))
             {
-                String time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "  " + str;
-                sw.WriteLine(time);
+                String line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "  " + str;
+                sw.WriteLine(line);
             }
 
         }
