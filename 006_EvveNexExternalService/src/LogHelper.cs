@@ -205,12 +205,12 @@ namespace EvveNex.ExternalService
         {
             try
             {
-                string xmlstr = string.Empty;
+                string jsonStr = string.Empty;
                 if (bo != null)
                 {
-                    xmlstr = Newtonsoft.Json.JsonConvert.SerializeObject(bo);
+                    jsonStr = Newtonsoft.Json.JsonConvert.SerializeObject(bo);
                 }
-                return xmlstr;
+                return jsonStr;
             }
             catch (Exception ex)
             {
