@@ -44,7 +44,7 @@ namespace EvveNex.ExternalService
 
                 // If the connection cannot be opened, the exception message is returned in place
                 // of a reply body, and callers get a string either way.
-                return er.Message.ToString();
+                return er.Message;
 
             }
 
