@@ -13,22 +13,22 @@ namespace EvveNex.ASRS.Business.Tools
         public static bool IsDecimal(this string str)
         {
             decimal result;
-            bool flag = false;
+            bool isDecimal = false;
             if (decimal.TryParse(str, out result))
             {
-                flag = true;
+                isDecimal = true;
             }
-            return flag;
+            return isDecimal;
         }
 
         public static bool IsNullOrEmpty(this string str)
         {
-            bool flag = false;
+            bool isEmpty = false;
             if (string.IsNullOrEmpty(str))
             {
-                flag = true;
+                isEmpty = true;
             }
-            return flag;
+            return isEmpty;
         }
 
         public static string SerializeObject(object obj)
@@ -43,8 +43,7 @@ namespace EvveNex.ASRS.Business.Tools
 
         public static T DeserializeObject<T>(string json)
         {
-            T dtReturn = JsonConvert.DeserializeObject<T>(json);
-            return dtReturn;
+            return JsonConvert.DeserializeObject<T>(json);
         }
 
         public static string ExecuteGetUrl(string postUrl)
@@ -60,11 +59,11 @@ namespace EvveNex.ASRS.Business.Tools
             using (var response = request.GetResponse() as HttpWebResponse)
             {
                 StreamReader sreader = new StreamReader(response.GetResponseStream());
-                string str = sreader.ReadToEnd();
+                string responseText = sreader.ReadToEnd();
 
-                string str1 = HttpUtility.UrlDecode(str);
-                Console.WriteLine(str1);
-                return str1;
+                string decodedText = HttpUtility.UrlDecode(responseText);
+                Console.WriteLine(decodedText);
+                return decodedText;
             }
         }
     }
