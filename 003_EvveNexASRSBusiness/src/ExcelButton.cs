@@ -102,27 +102,27 @@ namespace EvveNex.ASRS.Business
         {
             add
             {
-                GetExportToExcelSourceHandler handler2;
+                GetExportToExcelSourceHandler previous;
                 GetExportToExcelSourceHandler dtOutPut = this.dtOutPut;
                 do
                 {
-                    handler2 = dtOutPut;
-                    GetExportToExcelSourceHandler handler3 = (GetExportToExcelSourceHandler)Delegate.Combine(handler2, value);
-                    dtOutPut = System.Threading.Interlocked.CompareExchange<GetExportToExcelSourceHandler>(ref this.dtOutPut, handler3, handler2);
+                    previous = dtOutPut;
+                    GetExportToExcelSourceHandler updated = (GetExportToExcelSourceHandler)Delegate.Combine(previous, value);
+                    dtOutPut = System.Threading.Interlocked.CompareExchange<GetExportToExcelSourceHandler>(ref this.dtOutPut, updated, previous);
                 }
-                while (dtOutPut != handler2);
+                while (dtOutPut != previous);
             }
             remove
             {
-                GetExportToExcelSourceHandler handler2;
+                GetExportToExcelSourceHandler previous;
                 GetExportToExcelSourceHandler dtOutPut = this.dtOutPut;
                 do
                 {
-                    handler2 = dtOutPut;
-                    GetExportToExcelSourceHandler handler3 = (GetExportToExcelSourceHandler)Delegate.Remove(handler2, value);
-                    dtOutPut = System.Threading.Interlocked.CompareExchange<GetExportToExcelSourceHandler>(ref this.dtOutPut, handler3, handler2);
+                    previous = dtOutPut;
+                    GetExportToExcelSourceHandler updated = (GetExportToExcelSourceHandler)Delegate.Remove(previous, value);
+                    dtOutPut = System.Threading.Interlocked.CompareExchange<GetExportToExcelSourceHandler>(ref this.dtOutPut, updated, previous);
                 }
-                while (dtOutPut != handler2);
+                while (dtOutPut != previous);
             }
         }
 
@@ -130,27 +130,27 @@ namespace EvveNex.ASRS.Business
         {
             add
             {
-                GetExportToExcelSourceHandler3 handler2;
+                GetExportToExcelSourceHandler3 previous;
                 GetExportToExcelSourceHandler3 dtOutPut3 = this.dtOutPut3;
                 do
                 {
-                    handler2 = dtOutPut3;
-                    GetExportToExcelSourceHandler3 handler3 = (GetExportToExcelSourceHandler3)Delegate.Combine(handler2, value);
-                    dtOutPut3 = System.Threading.Interlocked.CompareExchange<GetExportToExcelSourceHandler3>(ref this.dtOutPut3, handler3, handler2);
+                    previous = dtOutPut3;
+                    GetExportToExcelSourceHandler3 updated = (GetExportToExcelSourceHandler3)Delegate.Combine(previous, value);
+                    dtOutPut3 = System.Threading.Interlocked.CompareExchange<GetExportToExcelSourceHandler3>(ref this.dtOutPut3, updated, previous);
                 }
-                while (dtOutPut3 != handler2);
+                while (dtOutPut3 != previous);
             }
             remove
             {
-                GetExportToExcelSourceHandler3 handler2;
+                GetExportToExcelSourceHandler3 previous;
                 GetExportToExcelSourceHandler3 dtOutPut3 = this.dtOutPut3;
                 do
                 {
-                    handler2 = dtOutPut3;
-                    GetExportToExcelSourceHandler3 handler3 = (GetExportToExcelSourceHandler3)Delegate.Remove(handler2, value);
-                    dtOutPut3 = System.Threading.Interlocked.CompareExchange<GetExportToExcelSourceHandler3>(ref this.dtOutPut3, handler3, handler2);
+                    previous = dtOutPut3;
+                    GetExportToExcelSourceHandler3 updated = (GetExportToExcelSourceHandler3)Delegate.Remove(previous, value);
+                    dtOutPut3 = System.Threading.Interlocked.CompareExchange<GetExportToExcelSourceHandler3>(ref this.dtOutPut3, updated, previous);
                 }
-                while (dtOutPut3 != handler2);
+                while (dtOutPut3 != previous);
             }
         }
 
