@@ -110,12 +110,12 @@ namespace EvveNex.ASRS.Business
         public string GetAREANAMEBYName(string name)
         {
             string id = string.Empty;
-            BASE_AREA cii = GetBASE_AREA_Name(name);
+            BASE_AREA area = GetBASE_AREA_Name(name);
             // GetBASE_AREA_Name returns an empty object, not null, when no area matches. The
             // area_name check is what tells that case apart, and it yields an empty string.
-            if (cii != null && cii.area_name != null )
+            if (area != null && area.area_name != null )
             {
-                id = cii.id;
+                id = area.id;
             }
             return id;
         }
@@ -127,15 +127,15 @@ namespace EvveNex.ASRS.Business
         public BASE_AREA GetBASE_AREA_ById(string id)
         {
             // When no area matches, the caller gets this empty object rather than null.
-            BASE_AREA cii = new BASE_AREA();
-            IGenericRepository<BASE_AREA> ciiInfo = new GenericRepository<BASE_AREA>(context);
-            var cityInfo = ciiInfo.Get().Where(p => p.id == id);
-            if (cityInfo != null && cityInfo.Count() > 0)
+            BASE_AREA area = new BASE_AREA();
+            IGenericRepository<BASE_AREA> areaInfo = new GenericRepository<BASE_AREA>(context);
+            var areas = areaInfo.Get().Where(p => p.id == id);
+            if (areas != null && areas.Count() > 0)
             {
-                cii = cityInfo.FirstOrDefault();
+                area = areas.FirstOrDefault();
             }
 
-            return cii;
+            return area;
         }
         /// <summary>
         /// 根据区域名返回区域对象
@@ -144,14 +144,14 @@ namespace EvveNex.ASRS.Business
         /// <returns></returns>
         public BASE_AREA GetBASE_AREA_Name(string name)
         {
-            BASE_AREA cii = new BASE_AREA();
-            IGenericRepository<BASE_AREA> ciiInfo = new GenericRepository<BASE_AREA>(context);
-            var cityInfo = ciiInfo.Get().Where(p => p.area_name == name);
-            if (cityInfo != null && cityInfo.Count() > 0)
+            BASE_AREA area = new BASE_AREA();
+            IGenericRepository<BASE_AREA> areaInfo = new GenericRepository<BASE_AREA>(context);
+            var areas = areaInfo.Get().Where(p => p.area_name == name);
+            if (areas != null && areas.Count() > 0)
             {
-                cii = cityInfo.FirstOrDefault();
+                area = areas.FirstOrDefault();
             }
-            return cii;
+            return area;
         }
         /// <summary>
         /// 校验选择的货位中的itemsource的数量
@@ -267,15 +267,15 @@ namespace EvveNex.ASRS.Business
             // This save must come before the exec call, or the procedure finds no rows for the
             // guid.
             TmpCargoInfo.Save();
-            SqlParameter prama = new SqlParameter("@P_Guid", guid);
-            SqlParameter prama1 = new SqlParameter("@P_PartId", PartId);
-            SqlParameter prama2 = new SqlParameter("@P_ReturnValue", SqlDbType.Float);
-            prama2.Direction = ParameterDirection.Output;
-            this.context.Database.ExecuteSqlCommand("exec [Proc_SetBasePartCargospace] @P_Guid,@P_PartId,@P_ReturnValue output", prama, prama1, prama2);
+            SqlParameter guidParam = new SqlParameter("@P_Guid", guid);
+            SqlParameter partIdParam = new SqlParameter("@P_PartId", PartId);
+            SqlParameter returnValueParam = new SqlParameter("@P_ReturnValue", SqlDbType.Float);
+            returnValueParam.Direction = ParameterDirection.Output;
+            this.context.Database.ExecuteSqlCommand("exec [Proc_SetBasePartCargospace] @P_Guid,@P_PartId,@P_ReturnValue output", guidParam, partIdParam, returnValueParam);
 
             // The Float output is read back through its string form and compared as a decimal. Any
             // value other than 1 counts as success.
-            decimal flage = Convert.ToDecimal(prama2.Value.ToString());
+            decimal flage = Convert.ToDecimal(returnValueParam.Value.ToString());
             if (flage == 1.0m)
             {
                 b = false;
@@ -308,16 +308,16 @@ namespace EvveNex.ASRS.Business
                 TmpCargoInfo.Insert(Area);
                 // This commits the temporary row so the procedure can read it by guid.
                 this.context.SaveChanges();
-                SqlParameter prama = new SqlParameter("@P_Guid", Area.guid);
-                SqlParameter prama1 = new SqlParameter("@P_PartId", wlId);
-                SqlParameter prama2 = new SqlParameter("@P_ReturnValue", SqlDbType.Float);
-                prama2.Direction = ParameterDirection.Output;
-                this.context.Database.ExecuteSqlCommand("exec [Proc_SetBasePartCargospace] @P_Guid,@P_PartId,@P_ReturnValue output", prama, prama1, prama2);
+                SqlParameter guidParam = new SqlParameter("@P_Guid", Area.guid);
+                SqlParameter partIdParam = new SqlParameter("@P_PartId", wlId);
+                SqlParameter returnValueParam = new SqlParameter("@P_ReturnValue", SqlDbType.Float);
+                returnValueParam.Direction = ParameterDirection.Output;
+                this.context.Database.ExecuteSqlCommand("exec [Proc_SetBasePartCargospace] @P_Guid,@P_PartId,@P_ReturnValue output", guidParam, partIdParam, returnValueParam);
 
                 // The output is declared as SqlDbType.Float, so the boxed value is cast straight
                 // to double. A failed cast or a database error is caught below and reported as
                 // false.
-                double flage = (double)prama2.Value;
+                double flage = (double)returnValueParam.Value;
                 if (flage == 1.0)
                 {
                     b = false;
