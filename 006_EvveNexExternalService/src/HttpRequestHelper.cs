@@ -95,7 +95,7 @@ namespace EvveNex.ExternalService
         /// </summary>
         public static EvveNex.ExternalService.Model.BaseReturn JSONParse(string result)
         {
-            EvveNex.ExternalService.Model.BaseReturn product = new BaseReturn();
+            EvveNex.ExternalService.Model.BaseReturn baseReturn = new BaseReturn();
 
 
             try
@@ -113,11 +113,11 @@ namespace EvveNex.ExternalService
             catch (Exception er)
             {
 
-                product.errMsg = er.Message;
+                baseReturn.errMsg = er.Message;
 
             }
 
-            return product;
+            return baseReturn;
         }
     }
 }
