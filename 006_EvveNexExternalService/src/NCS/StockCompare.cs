@@ -182,21 +182,21 @@ namespace EvveNex.ExternalService.NCS
             MethodSoapClient soapClient = new MethodSoapClient();
             // The warehouse code is fixed at "101". An empty item code is passed through
             // unchanged.
-            Repertory[] Listre = soapClient.WS_STOCK("101", cinvcode);
+            Repertory[] repertories = soapClient.WS_STOCK("101", cinvcode);
             soapClient.Close();
 
-            LogHelper.Log("ERP接口WS_STOCK,返回结果是：" + LogHelper.GetSerializeString(Listre));
+            LogHelper.Log("ERP接口WS_STOCK,返回结果是：" + LogHelper.GetSerializeString(repertories));
 
             // This object is built only for the interface log. It mirrors the arguments sent to
             // WS_STOCK.
             WS_STOCK_Request wS_STOCK_Request = new WS_STOCK_Request();
             wS_STOCK_Request.Whscode = "101";
             wS_STOCK_Request.ItemCode = cinvcode;
-            LogHelper.SaveInterFaceLog("", "3", "库存存货", "WS_STOCK", wS_STOCK_Request, Listre);
+            LogHelper.SaveInterFaceLog("", "3", "库存存货", "WS_STOCK", wS_STOCK_Request, repertories);
 
 
             // Returns null when the service returns null. Callers turn that into an empty list.
-            List<Repertory> sapList = Listre != null ? Listre.ToList() : null;
+            List<Repertory> sapList = repertories != null ? repertories.ToList() : null;
 
             return sapList;
         }
