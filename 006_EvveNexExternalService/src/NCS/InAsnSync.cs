@@ -134,9 +134,9 @@ namespace EvveNex.ExternalService.NCS
             INASN inasnModel = new INASN();
             inasnModel.Docentry = Convert.ToInt32(inAsn.cerpcode);
             inasnModel.DocType = "";
-            TypeMapping materials = new Base_ResourcesRepository().GetMappingByWMSCode("IN", inAsn.itype);
+            TypeMapping typeMapping = new Base_ResourcesRepository().GetMappingByWMSCode("IN", inAsn.itype);
             // An unmapped notice type is sent as an empty DocType rather than failing.
-            inasnModel.DocType = materials != null ? materials.ERP_TypeCode : "";
+            inasnModel.DocType = typeMapping != null ? typeMapping.ERP_TypeCode : "";
             // Formatting and reparsing drops the time of day, so only the date reaches the ERP.
             inasnModel.DocDate = Convert.ToDateTime(lastDate.ToString("yyyy-MM-dd"));
             inasnModel.DocDueDate = inAsn.DocDueDate.Value;

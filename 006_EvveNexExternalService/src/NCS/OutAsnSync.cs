@@ -134,9 +134,9 @@ namespace EvveNex.ExternalService.NCS
             OutStockRepository repository = new OutStockRepository();
             outaasnModel.Docentry = Convert.ToInt32(outAsn.cerpcode);
             outaasnModel.DocType = "";
-            TypeMapping materials = new Base_ResourcesRepository().GetMappingByWMSCode("OUT", outAsn.itype.ToString());
+            TypeMapping typeMapping = new Base_ResourcesRepository().GetMappingByWMSCode("OUT", outAsn.itype.ToString());
             // An unmapped outbound type gives an empty DocType.
-            outaasnModel.DocType = materials != null ? materials.ERP_TypeCode : "";
+            outaasnModel.DocType = typeMapping != null ? typeMapping.ERP_TypeCode : "";
             // Keeps only the date part of the chosen bill time.
             outaasnModel.Docdate = Convert.ToDateTime(lastDate.ToString("yyyy-MM-dd"));
             outaasnModel.DocDueDate = outAsn.DocDueDate.Value;
