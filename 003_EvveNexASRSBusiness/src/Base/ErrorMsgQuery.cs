@@ -15,10 +15,10 @@ namespace EvveNex.ASRS.Business.Base
         {
             IGenericRepository<CHECKERRORMSG> checkerrorRepository = new GenericRepository<CHECKERRORMSG>(db);
             StringBuilder sbErrorMsg = new StringBuilder();
-            var generatePositionList = checkerrorRepository.Get().Where(p => p.guid == guid);
-            if (generatePositionList != null && generatePositionList.Count() > 0)
+            var errorMsgList = checkerrorRepository.Get().Where(p => p.guid == guid);
+            if (errorMsgList != null && errorMsgList.Count() > 0)
             {
-                foreach (var u in generatePositionList)
+                foreach (var u in errorMsgList)
                 {
                     sbErrorMsg.Append(u.errormsg + "\r\n");
                 }
