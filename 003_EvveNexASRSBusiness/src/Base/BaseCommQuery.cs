@@ -501,9 +501,9 @@ namespace EvveNex.ASRS.Business.Base
 
             // The function returns text. Anything that does not parse leaves 0, so 0 also stands
             // for "no quantity found".
-            string intResult = context.Database.SqlQuery<string>(strsql, strSN).SingleOrDefault();
+            string strResult = context.Database.SqlQuery<string>(strsql, strSN).SingleOrDefault();
             decimal decResult = 0;
-            decimal.TryParse(intResult, out decResult);
+            decimal.TryParse(strResult, out decResult);
             return decResult;
         }
 
@@ -742,8 +742,8 @@ namespace EvveNex.ASRS.Business.Base
         public int GetOutTypeCount(string outType)
         {
             string sql = @" select count(1) from outasn t where t.itype=@p0 ";
-            int inTypeCount = context.Database.SqlQuery<int>(sql, outType).SingleOrDefault();
-            return inTypeCount;
+            int outTypeCount = context.Database.SqlQuery<int>(sql, outType).SingleOrDefault();
+            return outTypeCount;
         }
         public int GetOutTypeIDCount(string erpCode)
         {
@@ -816,9 +816,8 @@ namespace EvveNex.ASRS.Business.Base
                                 and bid.ids=@p0";
             // Trim is called first, so a null ids throws. Type '43' is the only inbill type
             // counted.
-            int result = context.Database.SqlQuery<int>(sql, ids.Trim()).SingleOrDefault();
-            bool intResult = result > 0 ? true : false;
-            return intResult;
+            int count = context.Database.SqlQuery<int>(sql, ids.Trim()).SingleOrDefault();
+            return count > 0 ? true : false;
         }
         /// <summary>
         /// 校验调拨数量与出入库数量的关系
