@@ -262,7 +262,7 @@ namespace EvveNex.ASRS.Business.Base
             cmd.CommandText = sql;
             for (int i = 0; i < values.Length; i++)
             {
-                cmd.Parameters.AddWithValue("@p" + i, values[i] ?? (object)DBNull.Value);
+                cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
             }
             DataTable dt = new DataTable();
             new System.Data.SqlClient.SqlDataAdapter(cmd).Fill(dt);
