@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Data.SqlClient;
-using System.Data;
 using EvveNex.ASRS.Repository;
 using EvveNex.ASRS.DAL;
 namespace EvveNex.ASRS.Business.Others
