@@ -125,7 +125,7 @@ namespace EvveNex.ASRS.Business.Others
                         string CmdNO = GetSEQ("ASRS_cmdno_SEQ", 0);
                         var stockbilldrepository = new GenericRepository<STOCK_CHECKBILL_D>(context);
                         STOCK_CHECKBILL_D stockbilldentity = new STOCK_CHECKBILL_D();
-                        stockbilldentity = stockbilldrepository.Get().Where<STOCK_CHECKBILL_D>(p => p.ids == ids).ToList<STOCK_CHECKBILL_D>().FirstOrDefault<STOCK_CHECKBILL_D>();
+                        stockbilldentity = stockbilldrepository.Get().Where(p => p.ids == ids).ToList().FirstOrDefault();
 
                         if (string.IsNullOrEmpty(stockbilldentity.cpositioncode))
                         {
@@ -179,7 +179,7 @@ namespace EvveNex.ASRS.Business.Others
                     else if (asrs_status.Equals("1"))
                         {
                         var stockbilldrepository1 = new GenericRepository<STOCK_CHECKBILL_D>(context);
-                        STOCK_CHECKBILL_D entity1 = context.Database.SqlQuery<STOCK_CHECKBILL_D>("SELECT * FROM STOCK_CHECKBILL_D WHERE ids = '" + SqlSafe(ids) + "'").FirstOrDefault<STOCK_CHECKBILL_D>();
+                        STOCK_CHECKBILL_D entity1 = context.Database.SqlQuery<STOCK_CHECKBILL_D>("SELECT * FROM STOCK_CHECKBILL_D WHERE ids = '" + SqlSafe(ids) + "'").FirstOrDefault();
                         wmstskid = Convert.ToInt32(entity1.wmstskid);
                         string cmdsts = string.Empty;
                         if (GetCmd_MstStatus(wmstskid, out errmsg))
@@ -216,7 +216,7 @@ namespace EvveNex.ASRS.Business.Others
                     {
                         var stockbilldrepository2 = new GenericRepository<STOCK_CHECKBILL_D>(context);
                         STOCK_CHECKBILL_D stockbilldentity2 = new STOCK_CHECKBILL_D();
-                        stockbilldentity2 = stockbilldrepository2.Get().Where<STOCK_CHECKBILL_D>(p => p.ids == ids).ToList<STOCK_CHECKBILL_D>().FirstOrDefault<STOCK_CHECKBILL_D>();
+                        stockbilldentity2 = stockbilldrepository2.Get().Where(p => p.ids == ids).ToList().FirstOrDefault();
                         wmstskid = Convert.ToInt32(stockbilldentity2.wmstskid);
                         string cmdsts = string.Empty;
                         if (GetCmd_MstStatus(wmstskid, out errmsg))
@@ -470,7 +470,7 @@ namespace EvveNex.ASRS.Business.Others
                 {
                     ALLOCATE_D entity = new ALLOCATE_D();
                     entity.ids = ids;
-                    entity = repository.Get().Where<ALLOCATE_D>(p => p.ids == ids).ToList<ALLOCATE_D>().FirstOrDefault<ALLOCATE_D>();
+                    entity = repository.Get().Where(p => p.ids == ids).ToList().FirstOrDefault();
                     wmstskid = Convert.ToInt32(entity.wmstskid);
                     string cmdsts = string.Empty;
                     if (GetCmd_MstStatus(wmstskid, out errmsg))
@@ -576,7 +576,7 @@ namespace EvveNex.ASRS.Business.Others
                 int wmstskid = 0;
                 ALLOCATE_D entity = new ALLOCATE_D();
                 entity.ids = ids;
-                entity = repository.Get().Where<ALLOCATE_D>(p => p.ids == ids).ToList<ALLOCATE_D>().FirstOrDefault<ALLOCATE_D>();
+                entity = repository.Get().Where(p => p.ids == ids).ToList().FirstOrDefault();
                 if (entity.wmstskid == null || string.IsNullOrEmpty(entity.wmstskid.ToString()))
                 {
                     return true;
@@ -614,7 +614,7 @@ namespace EvveNex.ASRS.Business.Others
                                     }
                                     else
                                     {
-                                        entity.asrs_status = Convert.ToInt32(1);
+                                        entity.asrs_status = 1;
                                         repository.Update(entity);
                                         repository.Save();
                                         DBConnClose();
