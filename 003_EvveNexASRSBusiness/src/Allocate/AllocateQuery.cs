@@ -645,7 +645,7 @@ namespace EvveNex.ASRS.Business.Allocate
         {
             // The result is true when no row has status '0' for this id, so an unknown id is also
             // reported as audited.
-            bool isRepeat = true;
+            bool isAudited = true;
             try
             {
                 string strSql = "select count(*) from allocate te where te.cstatus='0' and te.id='" + EscapeSql(id) + "'";
@@ -654,9 +654,9 @@ namespace EvveNex.ASRS.Business.Allocate
             catch (Exception )
             {
                 // Errors are treated as audited, so a failing query stops the caller from editing.
-                isRepeat = true;
+                isAudited = true;
             }
-            return isRepeat;
+            return isAudited;
         }
 
         /// <summary>
