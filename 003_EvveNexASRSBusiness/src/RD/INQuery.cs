@@ -82,9 +82,9 @@ namespace EvveNex.ASRS.Business.RD
         {
             // Returns the function's text unchanged, or null when the function returns NULL.
             string strSql = @"select dbo.Fun_CheckInBillQty_Ajax({0},{1}) ";
-            string count = context.Database.SqlQuery<string>(strSql, inBill_ids, InQty).SingleOrDefault();
+            string checkResult = context.Database.SqlQuery<string>(strSql, inBill_ids, InQty).SingleOrDefault();
 
-            return count;
+            return checkResult;
         }
 
         /// <summary>
