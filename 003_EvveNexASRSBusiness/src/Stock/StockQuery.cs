@@ -123,13 +123,13 @@ namespace EvveNex.ASRS.Business.Stock
                         AND d.cpositioncode =@cpositioncode
                         AND d.cinvcode =@cinvcode";
             
-            int v = context.Database.SqlQuery<int>(sql,
+            int count = context.Database.SqlQuery<int>(sql,
                 new SqlParameter("@id", id ?? string.Empty),
                 new SqlParameter("@sncode", sncode ?? string.Empty),
                 new SqlParameter("@cpositioncode", cpositioncode ?? string.Empty),
                 new SqlParameter("@cinvcode", cinvcode ?? string.Empty)).SingleOrDefault();
 
-            return v > 0 ? true : false;
+            return count > 0 ? true : false;
         }
 
 
@@ -276,9 +276,9 @@ namespace EvveNex.ASRS.Business.Stock
         public string IsSameWithStock(string ID, string Cinvcode, string CpostionCode, string PallteCode)
         {
             string returnValue = "";
-            string str = "SELECT dbo.Fun_IsSameWithStock(@ID,@Cinvcode,@CpostionCode,@PallteCode)";
+            string sql = "SELECT dbo.Fun_IsSameWithStock(@ID,@Cinvcode,@CpostionCode,@PallteCode)";
 
-            returnValue = context.Database.SqlQuery<string>(str,
+            returnValue = context.Database.SqlQuery<string>(sql,
                 new SqlParameter("@ID", ID ?? string.Empty),
                 new SqlParameter("@Cinvcode", Cinvcode ?? string.Empty),
                 new SqlParameter("@CpostionCode", CpostionCode ?? string.Empty),
